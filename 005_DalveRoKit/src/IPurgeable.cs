@@ -1,0 +1,10 @@
+namespace DalveRo.Kit
+{
+    public interface IPurgeable
+    {
+        /// <summary>
+        /// A single cleanup call with no arguments or result.
+        /// </summary>
+        void Purge();
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+using DalveRo.Library.Condition.Operator;
+
+namespace DalveRo.Library.Condition.Base
+{
+  /// <summary>
+  /// Holds no state or behaviour; marked serializable so derived types can serialize.
+  /// </summary>
+  [Serializable]
+  class ConditionBase
+  {
+    public ConditionBase()
+    {
+    }
+  }
+}

@@ -1,0 +1,12 @@
+namespace DalveRo.Library.Model
+{
+    /// <summary>
+    /// Controls which links get rewritten when documents move.
+    /// </summary>
+    public enum LinkUpdateMode
+    {
+        DontUpdate,
+        LinksInScope,
+        AllLinks
+    }
+}

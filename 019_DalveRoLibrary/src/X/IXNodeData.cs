@@ -1,0 +1,7 @@
+namespace DalveRo.Library.X
+{
+    public interface IXNodeData
+    {
+        IXId Id { get; }
+    }
+}

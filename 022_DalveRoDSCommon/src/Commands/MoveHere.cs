@@ -1,0 +1,10 @@
+using DalveRo.DS.Common.Packages;
+
+namespace DalveRo.DS.Common.Commands {
+    /// <summary>
+    /// Settable message; the package may be null until assigned.
+    /// </summary>
+    public sealed class MoveHere {
+        public MovePackage Package { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+using DalveRo.DS.Common.Cms;
+
+namespace DalveRo.DS.Common.Events
+{
+	#region CopyHereDone
+	/// <summary>
+	/// Reports a copy into the target object and which id to select afterwards.
+	/// </summary>
+	public sealed class CopyHereDone
+	{
+		/// <summary>
+		/// Gets or sets the trigger.
+		/// </summary>
+		/// <value>
+		/// The trigger.
+		/// </value>
+		public string Trigger { get; set; }
+
+		/// <summary>
+		/// Gets or sets to identifier.
+		/// </summary>
+		/// <value>
+		/// To identifier.
+		/// </value>
+		public CmsId ToId { get; set; }
+
+		/// <summary>
+		/// Gets or sets the identifier to select.
+		/// </summary>
+		/// <value>
+		/// The identifier to select.
+		/// </value>
+		public CmsId IdToSelect { get; set; }
+	}
+	#endregion
+}

@@ -1,0 +1,93 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using DalveRo.Kit.Wpf.Commands;
+using DalveRo.Kit.Wpf.Extensions;
+
+namespace DalveRo.SPO.View.Docbase
+{
+    /// <summary>
+    /// Interaction logic for ObjectListView.xaml
+    /// </summary>
+    internal sealed partial class ObjectListView : UserControl
+    {
+        /// <summary>
+        /// Subscribing here, before Loaded, lets the one-time handlers catch the first load.
+        /// </summary>
+        public ObjectListView()
+        {
+            InitializeComponent();
+            _Subscribe();
+        }
+        public static DependencyProperty ContainerOnlyProperty = DependencyProperty.Register(
+            "ContainerOnly", typeof(bool), typeof(ObjectListView),
+            new UIPropertyMetadata(_ContainerOnlyChanged)
+        );
+        public bool ContainerOnly
+        {
+            get { return (bool)GetValue(ContainerOnlyProperty); }
+            set { SetValue(ContainerOnlyProperty, value); }
+        }
+        private static void _ContainerOnlyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var view = d as ObjectListView;
+            if (view != null)
+            {
+                // Relies on Filter being set; after unload it is null.
+                view.Filter.ContainerOnly = (bool)e.NewValue;
+            }
+        }
+        public ICommand ClearSortCommand
+        {
+            // Builds a new command on every read.
+            get { return new DelegateCommand(_ClearSort, _CanClearSort); }
+        }
+        private bool _CanClearSort()
+        {
+            return true;
+        }
+        private void _ClearSort()
+        {
+            // Reloading the grid drops any column sort.
+            uxObjectList.Reload();
+            uxObjectList.BeginFocus();
+        }
+        public ObjectItemFilter Filter { get; private set; } = new ObjectItemFilter();
+        // impl
+        private void _Subscribe()
+        {
+            Loaded += _Loaded;
+            uxObjectList.Loaded += uxObjectList_Loaded;
+            Unloaded += _Unloaded;
+        }
+        private void _Loaded(object sender, RoutedEventArgs e)
+        {
+            // Unsubscribes at once so that moving the view in the visual tree does not set the
+            // filter up twice.
+            Loaded -= _Loaded;
+            _Initialize();
+        }
+        private void uxObjectList_Loaded(object sender, RoutedEventArgs e)
+        {
+            uxObjectList.Loaded -= uxObjectList_Loaded;
+            var setFilter = new System.Action(() =>
+            {
+                Filter.Connect();
+            });
+            // Connect is posted to the dispatcher so it runs after the grid has finished loading.
+            Dispatcher.BeginInvoke(setFilter, new object[] { });
+        }
+        private void _Unloaded(object sender, RoutedEventArgs e)
+        {
+            // After unload Filter is null and the view is not rebuilt for a second load.
+            Unloaded -= _Unloaded;
+            Filter?.Purge();
+            Filter = null;
+        }
+        private void _Initialize()
+        {
+            string[] names = { "Title", "FileLeafRef" };
+            Filter.SetUp(uxObjectList, names);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace DalveRo.MD {
+
+    /// <summary>
+    /// Represents a preview view.
+    /// </summary>
+    internal interface IPreview
+    {
+        /// <summary>
+        /// Saves the given data.
+        /// </summary>
+        /// <param name="data"></param>
+        void Save(object data);
+    }
+}

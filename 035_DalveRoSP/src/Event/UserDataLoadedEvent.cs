@@ -1,0 +1,5 @@
+namespace DalveRo.SP.Event {
+
+  /// <summary>Event raised upon user data being loaded.</summary>
+  internal sealed class UserDataLoadedEvent { }
+}

@@ -1,0 +1,8 @@
+namespace DalveRo.SP.Module.Creation.Event {
+
+    /// <summary>
+    /// Asks the dialog to refresh its app bar state.
+    /// </summary>
+    internal sealed class DisplayUpdateRequestedEvent {
+    }
+}

@@ -1,0 +1,11 @@
+namespace DalveRo.SP.Search.Core
+{
+    /// <summary>
+    /// Silent commits without a dialog; Prompt asks first.
+    /// </summary>
+    internal enum SearchPlanCommitMode
+    {
+        Silent,
+        Prompt
+    }
+}

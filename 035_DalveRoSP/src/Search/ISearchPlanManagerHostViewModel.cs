@@ -1,0 +1,11 @@
+namespace DalveRo.SP.Search
+{
+    /// <summary>
+    /// Standalone window that hosts the search manager.
+    /// </summary>
+    internal interface ISearchPlanManagerHostViewModel
+    {
+        string DialogTitle { get; }
+        ISearchPlanManagerViewModel SearchPlanManagerViewModel { get; }
+    }
+}

@@ -1,0 +1,28 @@
+using DalveRo.Library.X;
+
+namespace DalveRo.SP.Common.Event
+{
+    public sealed class SearchResultNodeRequestedEvent
+    {
+        #region Constructor
+
+        /// <summary>
+        /// Both values are stored unchecked. Source is an untyped object.
+        /// </summary>
+        public SearchResultNodeRequestedEvent(IXId xid, object source)
+        {
+            Id = xid;
+            Source = source;
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        public IXId Id { get; private set; }
+
+        public object Source { get; private set; }
+
+        #endregion
+    }
+}

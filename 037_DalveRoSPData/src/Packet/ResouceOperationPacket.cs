@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using DalveRo.SP.Common.Message;
+using DalveRo.SP.Common.Model;
+
+namespace DalveRo.SP.Data.Packet
+{
+    /// <summary>
+    /// Groups one resource packet per target locator of a request.
+    /// </summary>
+    internal sealed class ResouceOperationPacket
+    {
+        #region Private constructors
+
+        private ResouceOperationPacket(IEnumerable<ResourcePacket> packets)
+        {
+            // Materialised at once, so each packet is created, and its cache lookup done, exactly
+            // once.
+            ResourcePackets = packets.ToArray();
+        }
+
+        #endregion
+
+        #region Internal properties
+
+        public IEnumerable<ResourcePacket> ResourcePackets { get; private set; }
+
+        #endregion
+
+        #region Internal methods
+
+        public static ResouceOperationPacket Create(IExecuteResourceActionRequest request, ISpCacheProvider cacheProvider)
+        {
+            var packets = request.TargetLocators.Select(
+                locator => ResourcePacket.Create(locator, request, cacheProvider));
+
+            return new ResouceOperationPacket(packets);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows.Controls;
+using DalveRo.SPO.App.Appl.Interface;
+using DalveRo.SPO.View.Strings;
+using DalveRo.SPO.View.View;
+using DalveRo.SPO.Domain.Entity;
+using DalveRo.Kit.Wpf;
+using DalveRo.SPO.App.View.Settings.VM;
+
+namespace DalveRo.SPO.App.View.Settings
+{
+	/// <summary>
+	/// Interaction logic for CheckinView.xaml
+	/// </summary>
+	internal partial class CheckinView : UserControl
+	{
+		/// <summary>
+		/// Builds the check-in settings panel. The version list and silent check-in box start empty
+		/// and unbound, so they must be filled from outside.
+		/// </summary>
+		public CheckinView()
+		{
+			InitializeComponent();
+		}
+	}
+}
