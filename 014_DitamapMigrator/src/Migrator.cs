@@ -220,7 +220,7 @@ namespace DitamapMigrator
 			// C:\maps\sub\a.ditamap and target T give T\sub\a.ditamap, and T\sub is created first.
 			if( !string.IsNullOrEmpty( fSourceDir))
 			{
-				var	srcDir = fSourceDir + "\\";
+				var	srcDir = fSourceDir + Path.DirectorySeparatorChar;
 				var	srcFile = fDitamap.Replace( srcDir, "").Replace( ditamapFilename, "");
 				Directory.CreateDirectory( Path.Combine( fTargetDir, srcFile));
 				fullpath = Path.Combine( fTargetDir, fDitamap.Replace( srcDir, ""));

@@ -35,6 +35,11 @@ namespace DalveRo
             // Both formats are required, so HTML copied from a browser alone is rejected.
             if (!hasExcel || !hasHtml) return null;
             string rawHtml = Clipboard.GetData(FMT_HTML) as string;
+            return FromHtml(rawHtml);
+        }
+
+        internal string FromHtml(string rawHtml)
+        {
             // The HTML clipboard format opens with a header of offsets before the markup; markup
             // is taken from "<html" on.
             int startIdx = rawHtml.IndexOf("<html");
