@@ -8,7 +8,7 @@ namespace DalveRo.Kit
     [Guid("FD1DF452-4CBD-4C2F-97A4-A6D307BB1CD8")]
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
-    public sealed class BootStrap
+    public sealed class BootStrap : IBootStrap
     {
         /// <summary>
         ///     https://support.microsoft.com/en-us/kb/830352

@@ -51,9 +51,14 @@ namespace DalveRo.Kit.Cms
         public bool IsValid => Path.HasValue() || Anchor.HasValue();
 
         /// <summary>
+        /// The link to the anchor alone, e.g. "#id1", for a reference into the same document.
+        /// </summary>
+        public string AnchorLinkValue => $"#{Anchor}";
+
+        /// <summary>
         /// Formats the value as a locator (optionally replaces the path)
         /// </summary>
-        public string ToLocator(string path = null)
+        public string ToLocatorValue(string path = null)
         {
             // A null or empty path falls back to the parsed Path.
             path = path.HasValue() ? path : Path;

@@ -37,6 +37,9 @@ public static class DictionaryExtensions
         return @default;
     }
 
+    public static TValue? SafeGet<TKey, TValue>(this IDictionary<TKey, TValue?>? dict, TKey key)
+        => dict.SafeGet(key, default);
+
     /// <summary>
     /// string 으로 형변환합니다.
     /// </summary>

@@ -93,7 +93,7 @@ namespace DalveRo.Kit.Extensions
         /// <summary>
         /// Invoke an action, trapping had exceptions.
         /// </summary>
-        public static Exception NoThrow(Action action, IXLogger logger = null)
+        public static Exception NoThrow(this Action action, IXLogger logger = null)
         {
             try
             {

@@ -104,7 +104,7 @@ namespace DalveRo.Kit.Transfer
     private void _CollectRootFolderPaths()
     {
       // Descending order sorts each folder before any folder whose path is a prefix of it. A
-      // folder is kept only when no folder still in the queue has it as a path prefix.
+      // folder is kept only when no folder still in the queue is a path prefix of it.
       var queue = new Queue<string>(fPaths
         .Where(p => p.IsDirPath())
         .OrderByDescending(p => p));
@@ -113,7 +113,7 @@ namespace DalveRo.Kit.Transfer
       {
         string dirPath = queue.Dequeue();
 
-        bool hasRoot = queue.Any(path => path.HasPathPrefix(dirPath));
+        bool hasRoot = queue.Any(path => dirPath.HasPathPrefix(path));
 
         if (hasRoot == false)
           fRootFolderPaths.Add(dirPath);
