@@ -320,7 +320,9 @@ namespace DalveRo.Library.Extension
       return url.StartsWithIgnoreCase(baseUrl) ? url.Substring(baseUrl.Length).EnsureStartSlash() : string.Empty;
     }
 
-    public static string[] Tokenize(this string str, char sep)
+    // The default separator is the one lists of names are joined by, e.g. the import schema's link
+    // attribute names.
+    public static string[] Tokenize(this string str, char sep = ';')
     {
       return HasContent(str) ? str.Split(sep)
         .Where(t => !string.IsNullOrEmpty(t.Trim()))

@@ -53,6 +53,11 @@ namespace DalveRo.Library.Extension
       return node.XPathSelectElements(xpath ?? String.Empty);
     }
 
+    public static IEnumerable<XElement> FindElementsIn(this XNode node, String xpath)
+    {
+      return xpath.FindElementsIn(node);
+    }
+
     public static String ElemString(this XElement elem)
     {
       if (elem == null)

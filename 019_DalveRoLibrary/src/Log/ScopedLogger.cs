@@ -1,4 +1,5 @@
 using System;
+using DalveRo.Kit.Logging;
 using DalveRo.Library.Model;
 
 namespace DalveRo.Library.Log

@@ -7,6 +7,9 @@ namespace DalveRo.Library.Model
 	{
 		Yes,
 		No,
-		Cancel
+		Cancel,
+
+		// Name the control panel tests a confirmed answer by.
+		Ok = Yes
 	}
 }

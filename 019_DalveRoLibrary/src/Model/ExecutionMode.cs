@@ -6,6 +6,10 @@ namespace DalveRo.Library.Model
 		/// Whether an operation runs synchronously or asynchronously.
 		/// </summary>
 		Sync,
-		Async
+		Async,
+
+		// Names the SP data provider uses for the same modes.
+		Serial = Sync,
+		Parallel = Async
 	}
 }

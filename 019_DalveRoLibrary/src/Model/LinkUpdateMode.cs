@@ -7,6 +7,10 @@ namespace DalveRo.Library.Model
     {
         DontUpdate,
         LinksInScope,
-        AllLinks
+        AllLinks,
+
+        // Names TransferConfig uses for the same modes.
+        Off = DontUpdate,
+        ByAttribute = LinksInScope
     }
 }

@@ -6,6 +6,12 @@ namespace DalveRo.Library.Model
     public enum LoadRequestMode
     {
         Skipped,
-        Requested
+        Requested,
+
+        // Names the SP services use for the same requests.
+        Load = Requested,
+        AutoLoad = Requested,
+        NoLoad = Skipped,
+        ManualLoad = Skipped
     }
 }

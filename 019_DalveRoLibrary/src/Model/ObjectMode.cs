@@ -8,6 +8,12 @@ namespace DalveRo.Library.Model
         Normal,
         Created,
         Updated,
-        Deleted
+        Deleted,
+
+        // Names the search plan view model uses for the same states.
+        Existing = Normal,
+        New = Created,
+        Modified = Updated,
+        Removed = Deleted
     }
 }

@@ -6,6 +6,11 @@ namespace DalveRo.Library.Model
     public enum OpenMode
     {
         View,
-        Edit
+        Edit,
+
+        // Names the SP parts use for the same modes: the view cache is the default one.
+        Read = View,
+        Default = View,
+        Write = Edit
     }
 }

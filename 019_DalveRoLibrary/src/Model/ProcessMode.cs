@@ -10,6 +10,10 @@ namespace DalveRo.Library.Model
         InProgress,
         Stopped,
         Done,
-        Cancelled
+        Cancelled,
+
+        // Names the SP view models test a finished selection by.
+        Sufficient = Done,
+        Background = Done
     }
 }

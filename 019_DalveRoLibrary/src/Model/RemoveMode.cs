@@ -6,6 +6,11 @@ namespace DalveRo.Library.Model
     public enum RemoveMode
     {
         Recycle,
-        Delete
+        Delete,
+
+        // PermanentDelete is the SP data provider's name for Delete; Everywhere, the user's
+        // default, is any other removal, which recycles.
+        PermanentDelete = Delete,
+        Everywhere
     }
 }

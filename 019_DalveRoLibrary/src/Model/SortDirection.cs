@@ -7,6 +7,12 @@ namespace DalveRo.Library.Model
     {
         None,
         Ascending,
-        Descending
+        Descending,
+
+        // Names the SP parts use for the same directions.
+        ASC = Ascending,
+        ASCENDING = Ascending,
+        DESC = Descending,
+        DESCENDING = Descending
     }
 }

@@ -24,6 +24,21 @@ namespace DalveRo.Library.Profile
         Computed,
         Calculated,
         WorkflowStatus,
-        Custom
+        Custom,
+
+        // Kinds the SP views name besides the ones above.
+        Date,
+        Counter,
+        Stars,
+        GPSCoordinates,
+        Title,
+        ItemType,
+
+        // Names the SP parts use for kinds above.
+        None = Unknown,
+        Int = Integer,
+        String = Text,
+        Multiline = Note,
+        Url = Uri
     }
 }

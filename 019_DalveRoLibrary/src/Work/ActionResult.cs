@@ -10,6 +10,18 @@ namespace DalveRo.Library.Work
         Completed,
         Skipped,
         Cancelled,
-        Failed
+        Failed,
+
+        // Names the SP parts use for the same results: a done action, and one that was skipped
+        // because its data was already there.
+        Success = Completed,
+        Succeeded = Completed,
+        Ok = Completed,
+        TargetItem = Completed,
+        Skip = Skipped,
+        Ignore = Skipped,
+        Ignored = Skipped,
+        Agitated = Skipped,
+        ChildItem = Skipped
     }
 }

@@ -7,6 +7,15 @@ namespace DalveRo.Library.Work
     {
         Default,
         Forced,
-        LocalOnly
+        LocalOnly,
+
+        // The SP parts load with Normal (search results) or High (containers) and refresh with
+        // High or Low; a load keeps children that are already there, which they test as Safe and
+        // Auto.
+        Normal,
+        High,
+        Low,
+        Safe = Normal,
+        Auto = High
     }
 }

@@ -8,6 +8,11 @@ namespace DalveRo.Library.Condition.Operator
 		None,
 		Not,
 		And,
-		Or
+		Or,
+
+		// Names the SP parts use: the first filter of a plan is combined with nothing.
+		Assign = None,
+		AND = And,
+		OR = Or
 	}
 }
