@@ -93,7 +93,14 @@ namespace DalveRo.Workbench
             {
                 return;
             }
-            
+            Package(dirs, zipFile);
+        }
+
+        /// <summary>
+        /// Starts the zip program on the checked folders and target.
+        /// </summary>
+        internal void Package(string dirs, string zipFile)
+        {
             var startInfo = new System.Diagnostics.ProcessStartInfo();
             startInfo.FileName = fZipExePath;
             startInfo.UseShellExecute = false;
@@ -104,10 +111,11 @@ namespace DalveRo.Workbench
             }
             startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Minimized;
             // The tool gets one argument string with the log path second to last and the zip path
-            // last. For example, "C:\a;C:\b" becomes "C:\a;C:\b;C:\run.log;C:\out.zip".
+            // last. For example, "C:\a;C:\b" becomes "C:\a;C:\b;C:\run.log;C:\out.zip". It is
+            // quoted so that paths with spaces stay one argument.
             dirs = dirs + ";" + fLogPath;
             dirs = dirs + ";" + zipFile;
-            startInfo.Arguments = dirs;
+            startInfo.Arguments = "\"" + dirs + "\"";
 
             var process = new System.Diagnostics.Process
             {

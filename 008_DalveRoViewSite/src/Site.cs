@@ -161,5 +161,5 @@ namespace DalveRo.ViewSite {
     void ShutDown();
   }
 
-  public enum OpResult { Done = 1, Failed = 0, Cancelled = -1 }
+  public enum OpResult { Done = 1, Failed = 0, Cancelled = -1, Handled = Done, Pass = Failed, Abort = Cancelled }
 }

@@ -164,6 +164,9 @@ namespace DalveRo.MD
 
         private static void _SaveAsDita(string markdown, string docPath, string filepath)
         {
+            var options = new Dita.RenderOptions { BaseUri = docPath, Html2DitaXsl = InOutSetting.Html2DitaXsl };
+            options.Normalize();
+            Dita.Dita.Render(Markdig.Markdown.Parse(markdown, MarkdigDoc.Pipeline), options)?.Save(filepath);
         }
 
         #endregion " Exporting "
@@ -1150,7 +1153,7 @@ namespace DalveRo.MD
         {
             var list = applyData.Document.FindContainingList(editor.CaretOffset);
             if (list != null) {
-                return ((IEnumerable<int>)(list.Offsets)).Select<int, DocumentLine>((
+                return ((IEnumerable<int>)(list.ChildPos)).Select<int, DocumentLine>((
                         int offset) => {
                     return editor.Document.GetLineByOffset(offset);
                 }).ToArray();

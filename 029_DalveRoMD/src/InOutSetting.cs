@@ -21,6 +21,7 @@ namespace DalveRo.MD {
 
 
     public static string PdfToolPath { get; set; }
+    public static string Html2DitaXsl { get; set; }
 
     /// <summary>
     /// Each read parses the current setting again, so later changes to RebaseTemplate or RebaseHtml

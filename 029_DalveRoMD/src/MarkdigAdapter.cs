@@ -1,6 +1,8 @@
 using Markdig.Syntax;
 using Markdig.Syntax.Inlines;
 using Markdig.Extensions.TaskLists;
+using Markdig.Extensions.Yaml;
+using Markdig.Extensions.CustomContainers;
 
 namespace DalveRo.MD
 {
@@ -20,6 +22,7 @@ namespace DalveRo.MD
             if (obj is ListBlock)                       { return MarkdownName.List; }
             if (obj is ListItemBlock)                   { return MarkdownName.ListItem; }
             if (obj is FencedCodeBlock)                 { return MarkdownName.FencedCode; }
+            if (obj is YamlFrontMatterBlock)            { return MarkdownName.YamlFrontMatter; }  // a CodeBlock too
             if (obj is CodeBlock)                       { return MarkdownName.IndentedCode; }
             if (obj is HtmlBlock)                       { return MarkdownName.HtmlBlock; }
             if (obj is ParagraphBlock)                  { return MarkdownName.Paragraph; }
@@ -38,6 +41,9 @@ namespace DalveRo.MD
             if (obj is LinkInline)                      { return (obj as LinkInline).IsImage ? 
                                                                 MarkdownName.Image : MarkdownName.Link; }
             if (obj is TaskList)                        { return MarkdownName.TaskList; }
+            if (obj is LinkReferenceDefinitionGroup)    { return MarkdownName.LinkRefDefGroup; }
+            if (obj is CustomContainer)                 { return MarkdownName.CustomContainer; }
+            if (obj is AutolinkInline)                  { return MarkdownName.AutoLink; }
             // Any node type not listed above, such as tables or footnotes, falls through to
             // Unknown.
             return name;

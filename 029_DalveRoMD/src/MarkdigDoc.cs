@@ -206,7 +206,7 @@ namespace DalveRo.MD
             }
         }
 
-        public object FindContainingList(int pos)
+        public dynamic FindContainingList(int pos)
         {
             // Walks from the innermost block at the position outward, so the innermost enclosing
             // list is returned.

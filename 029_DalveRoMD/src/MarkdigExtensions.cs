@@ -147,7 +147,7 @@ namespace DalveRo.MD
                 return string.Empty;
 
             var sb = new StringBuilder(leafBlock.Span.Length);
-            for (var inline = leafBlock.Inline; inline != null; inline = inline.NextSibling)
+            for (Inline inline = leafBlock.Inline; inline != null; inline = inline.NextSibling)
             {
                 _WriteText(sb, inline);
             }

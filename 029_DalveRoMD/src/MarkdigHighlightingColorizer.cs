@@ -82,7 +82,7 @@ namespace DalveRo.MD
                             var link = obj as LinkInline;
                             var urlSpan = (obj as LinkInline).FirstChild?.Span;
                             var labelSpan = link.LabelSpan;
-                            if (labelSpan != null)
+                            if (!labelSpan.IsEmpty)
                             {
                                 Highlighter.InlineHighlighter.TryGetValue(MarkdownName.LinkLabel, out var style);
 
@@ -96,18 +96,18 @@ namespace DalveRo.MD
                                     ApplyLinePart(style(theme), urlBeg, len, lineBeg, lineEnd, leadingSpaces, double.NaN);
                                 }
 
-                                var labelBeg = labelSpan.Value.Start;
-                                var labelLength = labelSpan.Value.Length;
+                                var labelBeg = labelSpan.Start;
+                                var labelLength = labelSpan.Length;
                                 ApplyLinePart(style(theme), labelBeg, labelLength, lineBeg, lineEnd, leadingSpaces, double.NaN);
                             }
 
                             // The link's main style then applies only to the URL when one exists;
                             // otherwise it covers the whole link.
                             var span = link.UrlSpan;
-                            if (span!=null)
+                            if (!span.IsEmpty)
                             {
-                                beg = span.Value.Start;
-                                matchLength = span.Value.Length;
+                                beg = span.Start;
+                                matchLength = span.Length;
                             }
                         }
                         ApplyLinePart(makeInlineStyle(theme), beg, matchLength, lineBeg, lineEnd, leadingSpaces, double.NaN);

@@ -20,6 +20,11 @@ namespace DalveRo.MD {
         SetextHeading,
         ThematicBreak,
         ReferenceDefinition,
+        YamlFrontMatter,
+        LinkRefDefGroup,
+        CustomContainer,
+        // Names the highlighter uses for kinds listed above.
+        HeadingBlock = AtxHeading, QuoteBlock = BlockQuote, CodeBlock = FencedCode, LinkRef = ReferenceDefinition,
 
         String = 100,
         SoftBreak,
@@ -37,6 +42,9 @@ namespace DalveRo.MD {
         Superscript,
         MarkedText,
         TaskList,
+        AutoLink,
+        // Names the highlighter uses for kinds listed above.
+        CodeInline = Code, BoldEm = Strong, BoldEm2 = Strong, Insert = Insertion, Highlight = MarkedText, LinkDef = LinkLabel,
 
         /// <summary>
         /// Byte-sized enum, so values stay within 0 to 255; 255 marks an unknown kind.

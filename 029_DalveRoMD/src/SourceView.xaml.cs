@@ -217,6 +217,7 @@ namespace DalveRo.MD
 
         public void SetupExport(ContextMenu menu)
         {
+            _AddMenuItem(menu, Nls.Export, ExportCommand);
         }
 
         public void Setup(IHub hub)

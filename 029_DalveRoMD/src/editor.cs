@@ -38,6 +38,7 @@ namespace DalveRo.MD
       _InitializeCommands();
       uxSourceView.Setup(this);
       uxWebView.Setup(this);
+      uxSearch.DataContext = uxSourceView.SearchViewModel;
       fWatcher.Setup(this);
       _HideSearch();
     }
@@ -78,7 +79,7 @@ namespace DalveRo.MD
       fUserDataPath = args.user_data_path;
       fLocator = args.doc_locator;
       fCallback = args.doc_callback;
-      fHtml2DitaXsl = args.html2dita_xsl;
+      fHtml2DitaXsl = InOutSetting.Html2DitaXsl = args.html2dita_xsl;
       viewer.Setup(args);
       editor.Setup(args);
       // The read-only marker and the export button start collapsed in the XAML and are only ever

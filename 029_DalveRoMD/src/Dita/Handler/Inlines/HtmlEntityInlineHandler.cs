@@ -1,4 +1,5 @@
 using System;
+using Markdig.Syntax;
 using Markdig.Syntax.Inlines;
 
 namespace DalveRo.MD.Dita.Handler.Inlines

@@ -1,0 +1,17 @@
+using System;
+using System.Windows;
+
+namespace DalveRo.Kit.Wpf.Service
+{
+    /// <summary>
+    /// Shows dialogs owned by the host's window.
+    /// </summary>
+    public interface IViewService
+    {
+        /// <summary>
+        /// Shows the view (a Window, or an IView that is one) modally; closed, when given, runs
+        /// after the window has closed. Returns the dialog result.
+        /// </summary>
+        bool ShowDialog(object view, Action<Window> closed = null);
+    }
+}
