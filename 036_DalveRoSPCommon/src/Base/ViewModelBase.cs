@@ -240,9 +240,9 @@ namespace DalveRo.SP.Common.Base
 			region.ShowSingleActiveView(view);
 		}
 
-		protected void _UpdateCommandStates(ICommand command)
+		protected void _UpdateCommandStates(params ICommand[] commands)
 		{
-			_UpdateCommandStates(new[] { command });
+			_UpdateCommandStates((IEnumerable<ICommand>)commands);
 		}
 
 		protected void _UpdateCommandStates(IEnumerable<ICommand> commands)

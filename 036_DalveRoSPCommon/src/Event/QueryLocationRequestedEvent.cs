@@ -6,10 +6,10 @@ namespace DalveRo.SP.Common.Event
     {
         #region Constructor
 
-        public QueryLocationRequestedEvent(IEnumerable<string> paths)
+        public QueryLocationRequestedEvent(IEnumerable<string> from)
         {
             // Null becomes an empty array, so Paths can always be enumerated without a null check.
-            Paths = paths ?? new string[0];
+            Paths = from ?? new string[0];
         }
 
         #endregion

@@ -1,7 +1,6 @@
 namespace DalveRo.SP.Common.Extension
 {
     using Library.Extension;
-    using Library.ViewModel;
     using Model;
     using Wpf.Library.ViewModel;
 

@@ -7,5 +7,12 @@ namespace DalveRo.SP.Common.Model
     {
         Credential,
         Form,
+
+        // Names the login view and the stored logins use: Windows sign-in with a user name and
+        // password, or forms sign-in.
+        Windows = Credential,
+        Wcm = Credential,
+        CAML = Credential,
+        Web = Form,
     }
 }

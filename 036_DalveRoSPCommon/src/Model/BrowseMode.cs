@@ -14,6 +14,10 @@ namespace DalveRo.SP.Common.Model
         /// <summary>
         /// All equals 3, the two bits together.
         /// </summary>
-        All = ContainerOnly | Proxy
+        All = ContainerOnly | Proxy,
+
+        // The folder pickers browse containers only.
+        Folder = ContainerOnly,
+        Folders = ContainerOnly
     }
 }

@@ -4,7 +4,6 @@ namespace DalveRo.SP.Common.Model
     using Newtonsoft.Json;
     using Library;
     using Library.Extension;
-    using Library.ViewModel;
     using Library.X;
     using Wpf.Library.ViewModel;
     using Extension;

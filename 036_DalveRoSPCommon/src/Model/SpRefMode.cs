@@ -8,5 +8,9 @@ namespace DalveRo.SP.Common.Model
         IdMode = 0,
         AbsoluteMode = 1,
         NixMode = 2,
+
+        // The link converter's names: full addresses, or paths relative to the server.
+        Absolute = AbsoluteMode,
+        ServerRelative = NixMode,
     }
 }

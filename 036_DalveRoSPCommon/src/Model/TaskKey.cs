@@ -7,6 +7,13 @@ namespace DalveRo.SP.Common.Model
     {
         LoadChildren,
         RefreshChildren,
-        RefreshSelf
+        RefreshSelf,
+
+        // The data layer's names: a container fetched the first time loads its children, one
+        // fetched again refreshes them, and a file fetched refreshes itself.
+        Fetch = LoadChildren,
+        FetchChildren = RefreshChildren,
+        Refresh = RefreshChildren,
+        Select = RefreshSelf
     }
 }

@@ -14,5 +14,38 @@ namespace DalveRo.SP.Common.Model
         OtherLock = 3,
         MetaLock = 4,
         LocalLock = 5,
+
+        /// <summary>
+        /// A lock of mine still being taken; it becomes MyLock once the checkout completes.
+        /// </summary>
+        Pending = 6,
+
+        /// <summary>
+        /// A new file checked in: it holds no lock.
+        /// </summary>
+        CheckedInNewFile = 7,
+
+        // The names the data layer, the connector and the views use for the same states: no lock;
+        // checked out to me with the content here; checked out to someone else; checked out to
+        // me on the server with no local copy; held on this machine only.
+        None = NoLock,
+        Unlocked = NoLock,
+        IsNotLocked = NoLock,
+        LockMe = MyLock,
+        LockedByMe = MyLock,
+        Locked = MyLock,
+        CheckedOut = MyLock,
+        IsLockedBySelf = MyLock,
+        IsLockedByOwner = MyLock,
+        LockedByOthers = OtherLock,
+        LockedByAnother = OtherLock,
+        IsLockedByOther = OtherLock,
+        IsLockedByOthers = OtherLock,
+        LockedByMeNoCache = MetaLock,
+        LockRestricted = MetaLock,
+        RemoteLocked = MetaLock,
+        IsLockedByOwnerInSharedCache = MetaLock,
+        IsLockedByLargeFile = LocalLock,
+        IsLockedByOwnerInPersonalCache = LocalLock
     }
 }

@@ -16,5 +16,16 @@ namespace DalveRo.SP.Common.Service
         ConfigTemplate,
         Import,
         Search,
+
+        // Topics the dialogs ask for under their own names; each has its own line in the help map.
+        BrowseSiteDashboardHelp,
+        ConfigView,
+        ControlPanel_Cache,
+        LogView,
+        NewDialog,
+        None,
+        SearchPlanDlg,
+        SettingView,
+        TemplateConfig,
     }
 }

@@ -1,0 +1,61 @@
+using System.Collections;
+using System.Windows;
+
+namespace DalveRo.Wpf.Library.DnD
+{
+    /// <summary>
+    /// A view model that takes drops: DragOver says whether and how (Effects), Drop takes the data.
+    /// </summary>
+    public interface IDropTarget
+    {
+        void DragOver(DropInfo dropInfo);
+
+        void Drop(DropInfo dropInfo);
+    }
+
+    /// <summary>
+    /// Where a drag started: the items collection the dragged data came from.
+    /// </summary>
+    public sealed class DragInfo
+    {
+        public DragInfo(IEnumerable sourceCollection)
+        {
+            SourceCollection = sourceCollection;
+        }
+
+        public IEnumerable SourceCollection { get; private set; }
+    }
+
+    /// <summary>
+    /// How the drop target shows that it takes the drop.
+    /// </summary>
+    public enum DropTargetAdorners
+    {
+        None,
+        Highlight
+    }
+
+    /// <summary>
+    /// A drag over or a drop on a target item: the dragged data and where it came from; the
+    /// target sets the effects it allows and its adorner.
+    /// </summary>
+    public sealed class DropInfo
+    {
+        public DropInfo(object data, object targetItem, DragInfo dragInfo)
+        {
+            Data = data;
+            TargetItem = targetItem;
+            DragInfo = dragInfo;
+        }
+
+        public object Data { get; private set; }
+
+        public object TargetItem { get; private set; }
+
+        public DragInfo DragInfo { get; private set; }
+
+        public DragDropEffects Effects { get; set; }
+
+        public DropTargetAdorners DropTargetAdorner { get; set; }
+    }
+}
