@@ -159,6 +159,8 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Profiles {
         
         /// <remarks/>
         ANY,
+        /// <remarks>No page is selected.</remarks>
+        NONE,
     }
 
     /// <remarks/>
@@ -170,6 +172,8 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Profiles {
         
         /// <remarks/>
         ANY,
+        /// <remarks>Every page modifier.</remarks>
+        ALL,
     }
 
     /// <remarks/>
@@ -207,6 +211,10 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Profiles {
         
         /// <remarks/>
         ALL,
+        /// <remarks>Summary and EXTENDED_ATTR: every property, extended ones included; IncludeTypes: the included properties and the object type.</remarks>
+        Summary,
+        IncludeTypes,
+        EXTENDED_ATTR,
     }
 
     /// <remarks/>
@@ -244,6 +252,8 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Profiles {
         
         /// <remarks/>
         PRIMARY_AND_SERVER,        
+        /// <remarks>The primary content together with any rendition the other filters select.</remarks>
+        INCLUDE_PRIMARY,
     }
 
     /// <remarks/>
@@ -496,7 +506,9 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Query {
         /// New conditions belong after IS_NOT_NULL so that the integer values of the existing
         /// members do not change.
         /// </summary>
-        IS_NOT_NULL
+        IS_NOT_NULL,
+        /// <remarks>No condition: the expression does not narrow the result.</remarks>
+        NONE,
     }
 
     /// <remarks/>
@@ -767,6 +779,8 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Query {
         
         /// <remarks/>
         ALL,
+        /// <remarks>Saved queries the caller may run: own and public ones.</remarks>
+        Available,
     }
 
     /// <remarks/>
@@ -784,6 +798,8 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Query {
         
         /// <remarks/>
         STOPPED,
+        /// <remarks>The repository reported an error; the status info carries message and trace.</remarks>
+        Error,
     }
 
     /// <remarks/>
@@ -876,7 +892,11 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Schema {
 		/// <summary>
 		/// ALL must stay spelled as it is, because the service matches this member by its name.
 		/// </summary>
-		ALL		
+		ALL,
+		/// <remarks>Visibility filters combined by callers.</remarks>
+		SEEABLE,
+		READABLE,
+		USETYPEEXCLUDED,		
 	}	
 
 	/// <summary>

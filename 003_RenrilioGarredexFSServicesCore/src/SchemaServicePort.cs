@@ -5,7 +5,6 @@ using Renrilio.Garredex.FS.DataModel.Core;
 using Renrilio.Garredex.FS.DataModel.Core.Profiles;
 using Renrilio.Garredex.FS.DataModel.Core.Properties;
 using Renrilio.Garredex.FS.Runtime.Impl.Common;
-using Renrilio.Garredex.FS.Runtime.Impl.Common.Tracing;
 using Renrilio.Garredex.FS.Runtime.Impl.ServiceProvider.WCF;
 using TypeInfo = Renrilio.Garredex.FS.DataModel.Core.Schema.TypeInfo;
 namespace Renrilio.Garredex.FS.Services.Core

@@ -14,6 +14,8 @@ namespace Renrilio.Garredex.FS.Services.Search
         [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.Grouping))]
         [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingTree))]
         [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingStrategy))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.RepositoryQueryExecution))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.QueryExecution))]
         [FaultContract(typeof(Renrilio.Garredex.FS.Runtime.SerializableException), Action="", Name="SerializableException", Namespace="http://rt.fs.garredex.renrilio.com/")]
         [return: MessageParameter(Name="return")]
         executeResponse execute(executeRequest request);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Renrilio.Garredex.FS.DataModel.Core.Types;
 using System.Xml.Serialization;
 
 namespace Renrilio.Garredex.FS.DataModel.Core.Properties

@@ -1,5 +1,4 @@
 using System;
-using Renrilio.Garredex.FS.DataModel.Core.Types;
 using System.Reflection;
 
 namespace Renrilio.Garredex.FS.DataModel.Core.Properties

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using System.Linq;
-using Renrilio.Garredex.FS.DataModel.Core.Types;
 using System.Xml.Serialization;
 
 namespace Renrilio.Garredex.FS.DataModel.Core.Properties

@@ -1,0 +1,25 @@
+using System.ServiceModel;
+using Renrilio.Garredex.FS.DataModel.Core;
+
+namespace Renrilio.Garredex.FS.Services.Core
+{
+  [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
+  [System.Diagnostics.DebuggerStepThroughAttribute()]
+  [MessageContractAttribute(IsWrapped=true, WrapperName="checkoutResponse", WrapperNamespace = "http://core.services.fs.garredex.renrilio.com/")]
+  public class checkoutResponse
+  {
+
+    [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+    [MessageBodyMemberAttribute(Namespace="http://core.services.fs.garredex.renrilio.com/", Order=0)]
+    public Renrilio.Garredex.FS.DataModel.Core.DataPackage @return;
+
+    public checkoutResponse()
+    {
+    }
+
+    public checkoutResponse(Renrilio.Garredex.FS.DataModel.Core.DataPackage @return)
+    {
+      this.@return = @return;
+    }
+  }
+}
