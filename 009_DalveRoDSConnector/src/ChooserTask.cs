@@ -11,6 +11,11 @@ namespace DalveRo.DS.Connector
 		public const long Create = 2L;
 		public const long SelectFile = 3L;
 		public const long FindFile = 4L;
+		// The names the connector's chooser switches use for the same four tasks.
+		public const long DownloadImage = Open;
+		public const long CreateContentReference = Create;
+		public const long Import = SelectFile;
+		public const long DisplayUri = FindFile;
 
 		public const long ElementWithContentReference = 111;
 		public const long ContentReference = 112;

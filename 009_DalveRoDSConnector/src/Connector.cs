@@ -15,8 +15,9 @@ using DalveRo.DS.Common.Packages;
 using DalveRo.DS.Common.Queries;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Models;
+using Json = DalveRo.DS.Common.Json;
 
 namespace DalveRo.DS.Connector
 {    
@@ -424,7 +425,7 @@ namespace DalveRo.DS.Connector
                 fPubSub.Publish(query);
                 switch (query.CmsLock)
                 {
-                    case CmsLock.Locked:
+                    case CmsLock.MyLock:
                         status = -1;
                         break;
                     case CmsLock.RemoteLock:
@@ -449,7 +450,7 @@ namespace DalveRo.DS.Connector
         {
             ICmsObject obj = null;
             var fetch = new Fetch(new[] {
-                new FetchPackage(rid, fetchTree:false, getLatest:true, displayName:display)
+                new FetchPackage(rid, withContent:false, current:true, display:display)
             });
             SubscriptionToken token = null;
             Action<FetchDone> handler = (e) => {
@@ -471,7 +472,7 @@ namespace DalveRo.DS.Connector
             string lockOwner = string.Empty;
             var rid = new ResourceId(resourceId);
             var fetch = new Fetch(new[] {
-                new FetchPackage(rid.Path, fetchTree:false, getLatest:true, displayName:"")
+                new FetchPackage(rid.Path, withContent:false, current:true, display:"")
             });
             SubscriptionToken token = null;
             // Fetching a relation also records its mapping, so later calls to DoFetch and
@@ -782,7 +783,7 @@ namespace DalveRo.DS.Connector
             };
             try {
                 token = fPubSub.SubscribeOne(handler);
-                var package = new CreatePackage(cmsObj, hasAssetBrowser:true);
+                var package = new CreatePackage(cmsObj, asDocument:true);
                 fPubSub.Publish(new Create(package));
                 // Properties are shown only when the package asks for it and a CreateDone event
                 // returned an object during Publish.
@@ -905,7 +906,7 @@ namespace DalveRo.DS.Connector
             var lockStatus = 0; // Freed
             if (query.ObjectId.HasValue()) {
                 switch(query.Lock) {
-                    case CmsLock.Locked:
+                    case CmsLock.MyLock:
                         lockStatus = -1;
                         break;
                     case CmsLock.RemoteLock:

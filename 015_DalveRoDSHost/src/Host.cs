@@ -6,7 +6,7 @@ using DalveRo.DS.Common.Events;
 using DalveRo.DS.Common.Models;
 using DalveRo.DS.Addin;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 using IServiceContext = Renrilio.Garredex.FS.Runtime.Context.IServiceContext;
 

@@ -13,7 +13,7 @@ namespace DalveRo.DS.Dfs
 			// The path is read once here so the registration lambda captures only the string, not
 			// the whole AppData.
 			var dqlPath = data.DqlPath;
-			builder.Register(c => new Factory(c.Resolve<IPubSub>(), c.Resolve<Kit.Logging.IXLogger>(), dqlPath)).As<IFactory>().SingleInstance();
+			builder.Register(c => new Factory(c.Resolve<IPubSub>(), c.Resolve<DalveRo.Log.IXLogger>(), dqlPath)).As<IFactory>().SingleInstance();
 			builder.RegisterType<DfsHelper>().As<IDfsHelper>();
 		}
 

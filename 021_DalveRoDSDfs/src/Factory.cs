@@ -14,6 +14,7 @@ using Renrilio.Garredex.FS.DataModel.Core.Properties;
 using Renrilio.Garredex.FS.DataModel.Core.Profiles;
 using Renrilio.Garredex.FS.DataModel.Core.Query;
 using Renrilio.Garredex.FS.DataModel.Core.Schema;
+using Renrilio.Garredex.FS.Runtime;
 using Renrilio.Garredex.FS.Runtime.Context;
 using Renrilio.Garredex.FS.Runtime.Ucf;
 using Renrilio.Garredex.FS.Services.Core;
@@ -22,7 +23,7 @@ using Renrilio.Garredex.FS.Services.Search;
 using DalveRo.DS.Common.Cms;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Models;
 
 namespace DalveRo.DS.Dfs {

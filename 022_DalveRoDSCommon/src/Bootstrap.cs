@@ -1,5 +1,5 @@
 using Autofac;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Common
 {

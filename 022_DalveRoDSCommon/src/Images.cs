@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Media.Imaging;
 using DalveRo.DS.Common.Cms;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 
 namespace DalveRo.DS.Common

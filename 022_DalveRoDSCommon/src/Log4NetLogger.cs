@@ -5,7 +5,7 @@ using log4net.Core;
 using log4net.Layout;
 using log4net.Repository.Hierarchy;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 
 namespace DalveRo.DS.Common

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.DS.Common;
 using DalveRo.DS.Common.Events;
 using DalveRo.DS.Common.Commands;

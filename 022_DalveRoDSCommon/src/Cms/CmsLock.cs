@@ -7,6 +7,11 @@ namespace DalveRo.DS.Common.Cms
     {
         MyLock,
         OtLock,
-        NoLock
+        NoLock,
+        // The names the callers of other revisions use for the same three states.
+        LockedByMe = MyLock, Self = MyLock, Editor = MyLock, AtMe = MyLock, CheckedOut = MyLock,
+        LockedByOther = OtLock, Other = OtLock, Remote = OtLock, ByOthers = OtLock, ToOthers = OtLock,
+        Locked = OtLock, RemoteLock = OtLock,
+        None = NoLock, CheckedIn = NoLock
     }
 }

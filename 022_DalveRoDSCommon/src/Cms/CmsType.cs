@@ -10,6 +10,11 @@ namespace DalveRo.DS.Common.Cms
         Cabinet,
         Folder,
         Document,
-        Vdm
+        Vdm,
+        // The names the callers of other revisions use for the same kinds.
+        NA = None, Real = None, Error = None, Invalid = None,
+        CmsFolder = Folder,
+        File = Document,
+        VirtualDocument = Vdm, CmsVdm = Vdm, Model = Vdm, View = Vdm, Viewset = Vdm
     }
 }

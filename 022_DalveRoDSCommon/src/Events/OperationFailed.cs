@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Common.Events
 {
