@@ -1,6 +1,5 @@
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
-using Log = DalveRo.Log.Log;
 
 namespace DalveRo.SPO.Domain
 {

@@ -9,7 +9,7 @@ namespace DalveRo.SPO.Domain
 {
     public static class Parallel
     {
-        public static async Task Execute(IEnumerable<dynamic> pkgs, ISession session, Action<dynamic, ISession> action)
+        public static async Task Execute(this IEnumerable<dynamic> pkgs, ISession session, Action<dynamic, ISession> action)
         {
             // Deferred query, so each session is created inside the loop just before its task
             // starts.

@@ -1,7 +1,3 @@
-using DalveRo.SPO.Domain.Cms.Fields;
-using DalveRo.SPO.Domain.Cms.Web;
-using DalveRo.SPO.Domain.Cms.Web.Fields;
-
 namespace DalveRo.SPO.Domain
 {
     /// <summary>

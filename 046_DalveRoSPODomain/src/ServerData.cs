@@ -1,5 +1,3 @@
-using DalveRo.SPO.Domain.Properties;
-
 namespace DalveRo.SPO.Domain
 {
     public sealed class ServerData

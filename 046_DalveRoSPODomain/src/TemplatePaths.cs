@@ -1,5 +1,3 @@
-using DalveRo.SPO.Domain.Cms.Web;
-
 namespace DalveRo.SPO.Domain
 {
     /// <summary>

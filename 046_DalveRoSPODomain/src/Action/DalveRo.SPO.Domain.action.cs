@@ -125,6 +125,13 @@ namespace DalveRo.SPO.Domain.Action
         }
 
         /// <summary>
+        /// For objects outside any work set entry, such as search results in the task set.
+        /// </summary>
+        public FetchActions(string src, IEnumerable<CmsId> objIds) : this(src, objIds, null, null)
+        {
+        }
+
+        /// <summary>
         /// Defaults to true; a failure has to be reported by setting it to false.
         /// </summary>
         public bool Succeeded { get; set; } = true;

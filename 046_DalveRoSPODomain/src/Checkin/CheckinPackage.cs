@@ -7,20 +7,20 @@ using DalveRo.Log;
 namespace DalveRo.SPO.Domain.Checkin {
     /// <summary>
     /// Check-in settings for one object, with defaults of a major scheme, the mode
-    /// MajorNextMinorZero and an empty comment.
+    /// Major and an empty comment.
     /// </summary>
     public sealed class CheckinPackage : OperationPackage {
         public CmsVersionScheme VersionScheme { get; set; } = CmsVersionScheme.Major;
-        public CmsVersionMode VersionMode { get; set; } = CmsVersionMode.MajorNextMinorZero;
+        public CmsVersionMode VersionMode { get; set; } = CmsVersionMode.Major;
         public string Comment { get; set; } = string.Empty;
         public CheckinPackage(ICmsObject cmsObj, string editFilePath) : base(cmsObj) {
             EditFilePath = editFilePath;
             // derive the version scheme from the current version
             var vsstr = cmsObj.Version;
-            // A dotted version such as "1.2" selects MajorAndMinor; a version with no dot keeps
+            // A dotted version such as "1.2" selects Minor (major and minor); a version with no dot keeps
             // the Major default.
             if(vsstr.Contains(".")) {
-                VersionScheme = CmsVersionScheme.MajorAndMinor;
+                VersionScheme = CmsVersionScheme.Minor;
             } else if(!vsstr.HasValue()) {
                 // An empty version selects None.
                 VersionScheme = CmsVersionScheme.None;

@@ -12,7 +12,11 @@ namespace DalveRo.SPO.Domain.Cms
         None,
         Online,
         Windows,
-        FormsBased
+        FormsBased,
+
+        // Other names the document cache uses: claims (SAML) sign-in is forms-based, P3 is Windows.
+        SAML = FormsBased,
+        P3 = Windows
     }
 
     /// <summary>
@@ -29,6 +33,34 @@ namespace DalveRo.SPO.Domain.Cms
         DocumentSet,
         File,
         ListItem,
-        DocumentLink
+        DocumentLink,
+        /// <summary>
+        /// The whole work set, as a container of its entries.
+        /// </summary>
+        Workset,
+
+        // Other names the parts use for the same kinds; each stands for the value it is set to.
+        Unknown = None,
+        Other = None,
+        MultipleFolder = Mixed,
+        WebSite = Web,
+        Site = Web,
+        OnlineProf = Web,
+        ListDef = List,
+        GenericList = List,
+        OtherLibrary = List,
+        Library = DocumentLibrary,
+        DocLibrary = DocumentLibrary,
+        DocLib = DocumentLibrary,
+        Subfolder = DocumentSet,
+        StorageLocation = DocumentSet,
+        Microsite = DocumentSet,
+        DocSet = DocumentSet,
+        Font = DocumentSet,
+        Document = File,
+        Page = File,
+        Item = File,
+        Link = DocumentLink,
+        ContentRepository = Workset
     }
 }

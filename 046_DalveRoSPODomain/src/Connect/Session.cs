@@ -228,7 +228,6 @@ namespace DalveRo.SPO.Domain.Connect
             switch (that.CmsType)
             {
                 case File:
-                case Document:
                     that.ListId = null;
                     that.FolderRelativeUrl = cmsObj["FileRef"];
                     break;

@@ -1,3 +1,4 @@
+using System.Xml.Serialization;
 using DalveRo.Kit.Models;
 using DalveRo.SPO.Domain.ContentType;
 using System;
@@ -58,7 +59,17 @@ namespace DalveRo.SPO.Domain.Metadata
         /// <summary>
         /// None is -1, distinct from Invalid, which is 0 and the enum's default.
         /// </summary>
-        None = -1
+        None = -1,
+
+        /// <summary>
+        /// Kinds only the query page and the CAML builder name; no server field maps to them.
+        /// </summary>
+        PercentComplete = 101,
+        ChoiceCascade = 102,
+
+        // Other names the parts use for the kinds above.
+        [XmlIgnore] Money = Currency,
+        [XmlIgnore] TaxonomyFieldType = Taxonomy
     }
 
     public interface IField

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DalveRo.Kit.Cms;
-using DalveRo.SPO.Common.Setting;
 using DalveRo.SPO.Domain.Link;
 
 namespace DalveRo.SPO.Domain.Settings
