@@ -17,14 +17,22 @@ namespace DalveRo.Kit.Cms
         NoLock,
         MyLock,
         MetaLock,
-        OtLock
+        OtLock,
+        // The names SPO callers of other revisions give the same four states (not checked out;
+        // checked out to me with the copy here; to me elsewhere; to another user).
+        None = NoLock, Unlocked = NoLock, Published = NoLock, ByDefault = NoLock,
+        My = MyLock, LockedByMe = MyLock, LockedByYou = MyLock, Checked = MyLock, Edit = MyLock, MineAndCached = MyLock,
+        ByCheckOut = MyLock,
+        Meta = MetaLock, LockedBySelf = MetaLock, NotLocked = MetaLock, WorkSet = MetaLock, MineAndLocal = MetaLock,
+        Other = OtLock, LockedByOther = OtLock, LockedByOthers = OtLock, LockedByAnother = OtLock, ByWebConfig = OtLock
     }
 
     public enum CmsVersionScheme
     {
         None,
         Major,
-        Minor
+        Minor,
+        MajorWithMinor = Minor
     }
 
     /// <summary>
@@ -35,6 +43,7 @@ namespace DalveRo.Kit.Cms
     {
         Current,
         Minor,
-        Major
+        Major,
+        None
     }
 }

@@ -15,7 +15,12 @@ namespace DalveRo.Kit.Models
 		Warning,
 		Hint,
         Emphasis,
-		Heading
+		Heading,
+		// Other names callers give plain text.
+		Info = Text,
+		Default = Text,
+		Normal = Text,
+		None = Text
 	}
 
 	public enum FieldType
@@ -27,7 +32,10 @@ namespace DalveRo.Kit.Models
 		Number,
 		Boolean,
 		Image,
-		Template
+		Template,
+		// Other names DS callers give plain text.
+		String = Text,
+		TextBased = Text
 	}
 
 	public enum SortDirection
