@@ -99,7 +99,7 @@ namespace Microsoft.SharePoint.Client
 
     public sealed class File : ClientObject
     {
-        readonly Func<string> fPath;
+        Func<string> fPath;
         ListItem fItem;
 
         internal File(ClientRuntimeContext context, Func<string> path) : base(context) => fPath = path;
@@ -135,8 +135,14 @@ namespace Microsoft.SharePoint.Client
         public void UnPublish(string comment) => Context.Enqueue(() => Server.Publish(Existing, comment, false, Context.UserId));
         public void DeleteObject() => Context.Enqueue(() => Server.Delete(Existing, Context.UserId));
 
+        /// <summary>Once moved, this object names the file at its new place.</summary>
         public void MoveTo(string newUrl, MoveOperations flags) =>
-            Context.Enqueue(() => Server.Move(Existing, Folder.Target(Server, newUrl, Store.Parent(Existing)), (flags & MoveOperations.Overwrite) != 0, Context.UserId));
+            Context.Enqueue(() =>
+            {
+                var target = Folder.Target(Server, newUrl, Store.Parent(Existing));
+                Server.Move(Existing, target, (flags & MoveOperations.Overwrite) != 0, Context.UserId);
+                fPath = () => target;
+            });
 
         public void CopyTo(string strNewUrl, bool bOverWrite) =>
             Context.Enqueue(() => Server.Copy(Existing, Folder.Target(Server, strNewUrl, Store.Parent(Existing)), bOverWrite, true, Context.UserId));

@@ -16,9 +16,9 @@ namespace DalveRo.SP.Common.Model
         LocalLock = 5,
 
         /// <summary>
-        /// A lock of mine still being taken; it becomes MyLock once the checkout completes.
+        /// Checked out to me with no local copy yet; it becomes MyLock once the content is cached.
         /// </summary>
-        Pending = 6,
+        Pending = MetaLock,
 
         /// <summary>
         /// A new file checked in: it holds no lock.

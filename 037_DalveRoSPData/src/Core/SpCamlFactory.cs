@@ -66,7 +66,7 @@ namespace DalveRo.SP.Data.Core {
 		/// <summary>
 		/// The And clause restricts a match to folders (FSObjType 1) with the given leaf name.
 		/// </summary>
-		public static string CreateFolderFetchByNameXml(string folderName, IEnumerable<string> fieldNames) {
+		public static string CreateFolderFetchByNameXml(string folderName, params string[] fieldNames) {
 			return string.Format(_ViewFolderByNameCaml, folderName, _CreateFieldRefsXml(fieldNames));
 		}
 

@@ -996,6 +996,34 @@ namespace DalveRo.SP.Data.Core
                 response.ActionResult = ActionResult.Cancelled;
             return response.ActionResult == ActionResult.Cancelled;
         }
+
+        static bool _TryFinishFailedTask<TResponse>(Task task, TResponse response)
+            where TResponse : IActionResponse
+        {
+            // A fault of the work or of one of its child fetches becomes the response's error (the
+            // one inner exception when there is only one); a response that carries an error of its
+            // own fails the same way.
+            if (task.Exception != null)
+            {
+                var inner = task.Exception.Flatten().InnerExceptions;
+                response.Exception = inner.Count == 1 ? inner[0] : task.Exception;
+            }
+            if (!response.HasError)
+                return false;
+            response.ActionResult = ActionResult.Failed;
+            return true;
+        }
+
+        static void _TryFinishCompletedTask<TResponse>(TResponse response)
+            where TResponse : IActionResponse
+        {
+            // The response puts its results together (a login's root web takes its webs and
+            // lists). A result set on the way (Success, Skip) stays; only a response still at
+            // Started is marked as completed.
+            response.Initialize();
+            if (response.ActionResult == ActionResult.Started)
+                response.ActionResult = ActionResult.Completed;
+        }
         #endregion
 
         #region - Logger -

@@ -2096,6 +2096,29 @@ namespace DalveRo.SP.Data.Core
             return web.RecycleBin;
         }
 
+        private static RecycleBinItemCollection _LoadRecycleBin(ClientContext context, string relativeWebUrl)
+        {
+            var bin = _QueryRecycleBin(context, relativeWebUrl);
+            _LoadRecycleBinItems(bin);
+            return bin;
+        }
+
+        /// <summary>
+        /// (Re)loads the bin's items with what the recycled item model reads, and builds the model.
+        /// </summary>
+        private ISpRecycleBin _FetchRecycleBin(string relativeWebUrl, RecycleBinItemCollection bin)
+        {
+            _LoadRecycleBinItems(bin);
+            return fSpFactory.CreateSpRecycleBin(relativeWebUrl, bin);
+        }
+
+        private static void _LoadRecycleBinItems(RecycleBinItemCollection bin)
+        {
+            bin.Context.LoadAndExecute(bin, items => items.Include(
+                i => i.Id, i => i.Title, i => i.LeafName, i => i.DirName, i => i.ItemType, i => i.Size,
+                i => i.DeletedDate, i => i.DeletedBy.Title, i => i.Author.Title));
+        }
+
 		/// <summary>
 		/// Combines the item errors and the optional extra error. Null means nothing failed.
 		/// </summary>

@@ -204,7 +204,7 @@ namespace DalveRo.SP.Data.Message
 			// For non-creation actions only nodes whose id matches a source id by head id count as
 			// updated; creation actions report every node as updated.
 			result.UpdatedCollection = fFetchResult.Where(r => r.Node != null)
-				.Where(r => _IsCreationAction || r.Id.MatchByHeadIds(fSourceIds))
+				.Where(r => _IsCreationAction || fSourceIds.Any(r.MatchByHeadId))
 				.Select(r => r.Node).ToArray();
 		}
 
@@ -229,7 +229,7 @@ namespace DalveRo.SP.Data.Message
 		{
 			// Nodes that match no source id are new items that came back with the action.
 			result.AddedCollection = fFetchResult.Where(r => r.Node != null)
-				.Where(r => ! r.Id.MatchByHeadIds(fSourceIds))
+				.Where(r => ! fSourceIds.Any(r.MatchByHeadId))
 				.Select(r => r.Node).ToArray();
 		}
 

@@ -61,7 +61,7 @@ namespace DalveRo.SP.Data.Model
         {
             // The list id is stamped before the event is raised, so handlers can tell which list
             // the file belongs to.
-            response.ListId = FindAncestorIdByNodeType((int)ContainerKind.List);
+            response.ListId = FindAncestorIdByNodeType((int)SpNodeType.List);
             // The path and the service are read before _CompleteFetch, which may detach this node
             // from its parent.
             var path = Parent.CreateIdPath();

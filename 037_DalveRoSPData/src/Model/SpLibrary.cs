@@ -47,12 +47,12 @@ namespace DalveRo.SP.Data.Model
         }
 
         /// <summary>
-        /// Makes ancestor lookups by ContainerKind.List find libraries too, which is how files
+        /// Makes ancestor lookups by SpNodeType.List find libraries too, which is how files
         /// resolve their list id.
         /// </summary>
         protected override bool _MatchByNodeTypeCore(int nodeType)
         {
-            return nodeType == (int)ContainerKind.List;
+            return nodeType == (int)SpNodeType.List;
         }
     }
 }

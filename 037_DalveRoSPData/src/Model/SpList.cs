@@ -48,11 +48,11 @@ namespace DalveRo.SP.Data.Model
         }
 
         /// <summary>
-        /// A list answers to ContainerKind.List, so it is the ancestor found by list-id lookups.
+        /// A list answers to SpNodeType.List, so it is the ancestor found by list-id lookups.
         /// </summary>
         protected override bool _MatchByNodeTypeCore(int nodeType)
         {
-            return nodeType == (int)ContainerKind.List;
+            return nodeType == (int)SpNodeType.List;
         }
     }
 }

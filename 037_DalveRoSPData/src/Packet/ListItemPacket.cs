@@ -1,7 +1,6 @@
 using System.Linq;
 using DalveRo.Library.Extension;
 using DalveRo.SP.Common.Command;
-using DalveRo.SP.Common.Localization;
 using DalveRo.SP.Common.Message;
 using DalveRo.SP.Common.Model;
 using DalveRo.SP.Common.Profile;

@@ -3,6 +3,7 @@ using System.Linq;
 
 using Microsoft.Practices.Unity;
 
+using DalveRo.Library;
 using DalveRo.Library.Log;
 using DalveRo.Library.Model;
 using DalveRo.Library.Packet;

@@ -155,6 +155,14 @@ namespace DalveRo.SP.Data.Cache.Core
             return files;
         }
 
+        IEnumerable<string> _RemoveItemsNotOlderThan(ICacheItem item)
+        {
+            var removed = fItems.Where(i => i.CompareVersion(item) >= 0).ToArray();
+            removed.ToList().ForEach(i => fItems.Remove(i));
+            // A file the new item reuses holds the new content, so it is not handed out for deletion.
+            return removed.Select(i => i.FilePath).Where(path => !item.MatchByFilePath(path)).ToArray();
+        }
+
         void _AddItemImpl(ICacheItem item)
         {
             fItems.Add(item);

@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using DalveRo.Library.Concurrency;
 using DalveRo.Library.Extension;
 
 namespace DalveRo.SP.Domain.Search.Plan.Core

@@ -16,7 +16,7 @@ namespace DalveRo.SP.Domain.Search.Result.Core {
   /// it serves as the event, image-key and query service that those children find by walking up to
   /// it.
   /// </summary>
-  internal sealed class SearchHistoryNode : XContainer, ISearchHistoryNode {
+  internal sealed class SearchHistoryNode : XContainer, ISearchHistoryNode, ISearchNodeService, IEventService, IImageKeyService {
     private readonly IL10NService        fL10NService;
     private readonly IPubSub             fPubSub;
     private readonly IImageKeyService    fImageKeyService;
