@@ -54,8 +54,21 @@ namespace DalveRo.Kit
             // Null sorts before any string, and two nulls compare equal.
             if (s1 == null && s2 == null) return 0;
             // Runs of digits compare by value, so "file2" comes before "file10".
-            if (s1 != null) return s2 == null ? 1 : StrCmpLogicalW(s1, s2);
+            if (s1 != null) return s2 == null ? 1 : _StrCmpLogical(s1, s2);
             return -1;
+        }
+
+        private static int _StrCmpLogical(string s1, string s2)
+        {
+            try
+            {
+                return StrCmpLogicalW(s1, s2);
+            }
+            catch (DllNotFoundException)
+            {
+                // No shlwapi off Windows (Mono): compare as plain text.
+                return string.Compare(s1, s2, StringComparison.CurrentCultureIgnoreCase);
+            }
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ using DalveRo.SPO.Query.Search;
 using DalveRo.SPO.Query.Template;
 using DalveRo.Kit.Extensions;
 using DalveRo.SPO.Domain.Fields;
+using DalveRo.SPO.Domain.Scheme;
 using DalveRo.SPO.Common;
 
 namespace DalveRo.SPO.Query

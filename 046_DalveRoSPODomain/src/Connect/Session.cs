@@ -122,7 +122,6 @@ namespace DalveRo.SPO.Domain.Connect
             }
         }
 
-        [JsonIgnore]
         public CmsType CmsType { get; set; } = Web;
 
         #endregion

@@ -1,6 +1,5 @@
 using Microsoft.SharePoint.Client;
 using DalveRo.Log;
-using DalveRo.SPO.Domain.Common;
 using DalveRo.SPO.Domain.Metadata;
 
 namespace DalveRo.SPO.Query.Depot

@@ -5,7 +5,6 @@ using Microsoft.SharePoint.Client;
 using DalveRo.Kit.Extensions;
 using DalveRo.Log;
 using DalveRo.SPO.Common;
-using DalveRo.SPO.Domain.Common;
 using DalveRo.SPO.Domain.Metadata;
 
 namespace DalveRo.SPO.Query.Depot

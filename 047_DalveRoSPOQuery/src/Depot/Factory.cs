@@ -275,7 +275,7 @@ namespace DalveRo.SPO.Query.Depot
                 Description = spField.Description,
                 EnforceUniqueValues = spField.EnforceUniqueValues,
                 FieldTypeKind = spField.FieldTypeKind.ToString(),
-                FieldType = spField.FieldTypeKind,
+                FieldType = spField.TypeAsString.StartsWith("TaxonomyFieldType") ? FieldType.Taxonomy : (FieldType)spField.FieldTypeKind,
                 Filterable = spField.Filterable,
                 Group = spField.Group,
                 Hidden = spField.Hidden,

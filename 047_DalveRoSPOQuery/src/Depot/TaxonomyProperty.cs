@@ -5,6 +5,7 @@ using DalveRo.Log;
 using DalveRo.SPO.Common;
 using DalveRo.SPO.Domain.Metadata;
 using DalveRo.SPO.SharePoint;
+using FieldType = DalveRo.SPO.Domain.Metadata.FieldType;
 
 using static System.String;
 using static System.Array;

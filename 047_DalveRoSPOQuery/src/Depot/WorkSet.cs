@@ -338,7 +338,7 @@ internal sealed class WorkSetEntry
     /// <summary>
     /// This is a new anonymous object on every read, holding the session and the tree root id.
     /// </summary>
-    public object Data => new { Session = fSession, CId = fTree.Id };
+    public object Data => new { Session = fSession, Id = fTree.Id };
 
     public bool SelfOrDescendantOf(ICmsObject cmsObj, CmsSite site)
     {

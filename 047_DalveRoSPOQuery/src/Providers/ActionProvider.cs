@@ -7,8 +7,6 @@ using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Action;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
-using DalveRo.SPO.Domain.Log;
-using DalveRo.SPO.Domain.Query;
 using DalveRo.SPO.Domain.Settings;
 using DalveRo.SPO.Query.Clipboard;
 using DalveRo.SPO.Query.Depot;
@@ -86,16 +84,16 @@ namespace DalveRo.SPO.Query.Providers
 				actions.RemoveRange(new[] { "CopyHere", "MoveHere" });
 			
 
-			if (types.Any(t => t == CmsType.Web || t == CmsType.Folder || t == CmsType.DocLibrary))
+			if (types.Any(t => t == CmsType.Web || t == CmsType.List || t == CmsType.DocLibrary))
 				actions.RemoveRange(new[] { "Properties", "Recycle", "AddToClipboard" } );
 
 			bool hasWeb = types.Any(t => t == CmsType.Web);
-			bool hasFolders = types.Any(t => t == CmsType.GenericList || t == CmsType.Font);
+			bool hasFolders = types.Any(t => t == CmsType.Folder || t == CmsType.DocumentSet);
 			CmsType cmsType = CmsType.Unknown;
 			if (count > 0)
 			{
 				// A single object keeps its own type. Several objects become MultipleFolder when
-				// any is a web or a list/font kind, else Item.
+				// any is a web or a folder kind, else Item.
 				cmsType = count == 1 ? types[0] : (hasFolders | hasWeb) ? CmsType.MultipleFolder : CmsType.Item;
 			}
 
@@ -204,7 +202,7 @@ namespace DalveRo.SPO.Query.Providers
 					actions.Add("Collapse");
 					actions.Add("DeleteEntry");
 					break;
-				case CmsType.Folder:
+				case CmsType.List:
 					_AddContainerActions(actions);
 					actions.Add("DeleteEntry");
 					actions.Remove("Export");
@@ -214,8 +212,8 @@ namespace DalveRo.SPO.Query.Providers
 					actions.AddRange(new[] { "DeleteEntry", "CopyHere", "MoveHere" });
 					actions.Remove("Export");
 					break;
-				case CmsType.GenericList:
-				case CmsType.Font:
+				case CmsType.Folder:
+				case CmsType.DocumentSet:
 					_AddFolderActions(actions);
 					_AddClipboardActions(actions);
 					actions.Add("DeleteEntry");

@@ -4,7 +4,6 @@ using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.Domain.Fetch;
-using DalveRo.SPO.Domain.SP;
 using DalveRo.SPO.Query.Depot;
 using DalveRo.SPO.Query.Messages;
 using DalveRo.SPO.SharePoint;

@@ -668,7 +668,7 @@ namespace DalveRo.SPO.Query.Providers
             {
                 PubSub?.Publish(new MessagePosted(fMessage, msg, type));
                 Logger?.Info(msg);
-            }, wait: true);
+            }, async: false);
         }
 
         private void _Notify (Exception ex)
@@ -684,7 +684,7 @@ namespace DalveRo.SPO.Query.Providers
             WpfExtensions.InvokeOnMain(delegate
             {
                 Logger?.Error(ex);
-            }, wait: true);
+            }, async: false);
         }
 
         private void _Initialize (Message src, ISession session)

@@ -14,11 +14,9 @@ using DalveRo.Kit.Extensions;
 using DalveRo.Log;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.ContentType;
-using DalveRo.SPO.Domain.Router;
 using DalveRo.SPO.Domain.Search;
 using DalveRo.SPO.Domain.Settings;
 using DalveRo.SPO.Query.Messages;
-using DalveRo.SPO.Query.Query;
 using DalveRo.SPO.SharePoint;
 
 #endregion

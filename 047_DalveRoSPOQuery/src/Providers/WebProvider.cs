@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Microsoft.SharePoint.Client;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Ext;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Author;
 using DalveRo.SPO.Domain.Cms;

@@ -111,7 +111,7 @@ namespace DalveRo.SPO.Query.Providers
             if (entryId == null)
                 return null;
 
-            var entry = Depot.FindEntryData(entryId);
+            dynamic entry = Depot.FindEntryData(entryId);
 
             var session = entry?.Session;
             var item = Depot.Find(entry?.Id);
@@ -178,7 +178,7 @@ namespace DalveRo.SPO.Query.Providers
 
         void _LoadContent(string worksetId, string fp)
         {
-            var data = Json.Read(fp);
+            dynamic data = Json.Read(fp);
 
             if (data != null)
             {

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Models;
 using DalveRo.SPO.Domain.Metadata;
-using XLogging = DalveRo.Log.Logging;
+using FieldType = DalveRo.SPO.Domain.Metadata.FieldType;
 
 namespace DalveRo.SPO.Query.Scheme
 {
@@ -252,9 +252,9 @@ namespace DalveRo.SPO.Query.Scheme
                     // WebId is optional here and is passed on as null when absent.
                     var web = fSchema.Attribute("WebId")?.Value;
                     var list = fSchema.Attribute("List").Value;
-                    var field = fSchema.Attribute("ShowField").Value;
+                    var @field = fSchema.Attribute("ShowField").Value;
 
-                    return new LookupSource(web, list, field);
+                    return new LookupSource(web, list, @field);
                 }
 
                 return null;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DalveRo.Kit.Extensions;
 using Microsoft.SharePoint.Client;
-using XLogging = DalveRo.Log.Logging;
 
 namespace DalveRo.SPO.Query.Scheme
 {

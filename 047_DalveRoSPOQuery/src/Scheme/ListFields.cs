@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using DalveRo.SPO.Domain.Metadata;
 using DalveRo.Kit.Extensions;
 using Microsoft.SharePoint.Client;
-using XLogging = DalveRo.Log.Logging;
 
 namespace DalveRo.SPO.Query.Scheme
 {

@@ -3,7 +3,6 @@ using XSource = DalveRo.SPO.Domain.Cms.ICmsData;
 using DalveRo.Kit.Cms;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.Kit.Extensions;
-using XLogging = DalveRo.Log.Logging;
 
 namespace DalveRo.SPO.Query.Scheme
 {

@@ -1,5 +1,4 @@
 using Microsoft.SharePoint.Client;
-using XLogging = DalveRo.Log.Logging;
 
 namespace DalveRo.SPO.Query.Scheme
 {

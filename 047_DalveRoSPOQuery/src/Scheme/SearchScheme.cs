@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using DalveRo.Kit.Extensions;
 using DalveRo.SPO.Domain.Cms;
-using DalveRo.SPO.Domain.Log;
 
 namespace DalveRo.SPO.Query.Scheme
 {

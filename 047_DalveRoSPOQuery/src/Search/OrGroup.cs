@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using DalveRo.SPO.Domain.Entity;
 using DalveRo.SPO.Domain.Search;
 using CAML = JohnHolliday.Caml.Net.CAML;
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -36,20 +38,36 @@ namespace DalveRo.Kit.Wpf.Extensions
         /// </summary>
         public static void InvokeOnMain(this Action action, bool async = false)
         {
-            var dispatcher = Application.Current?.Dispatcher;
+            var dispatcher = _MainDispatcher();
             if (dispatcher == null || dispatcher.CheckAccess())
             {
                 action();
             }
             else if (async)
             {
-                dispatcher.BeginInvoke(action);
+                dispatcher.BeginInvoke((Delegate)action);
             }
             else
             {
-                dispatcher.Invoke(action);
+                dispatcher.Invoke((Delegate)action);
             }
         }
+
+        private static Dispatcher _MainDispatcher()
+        {
+            try
+            {
+                return _AppDispatcher();
+            }
+            catch (FileNotFoundException)
+            {
+                // No PresentationFramework (Mono): there is no UI thread to go to.
+                return null;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static Dispatcher _AppDispatcher() => Application.Current?.Dispatcher;
 
         /// <summary>
         /// Focuses the element once the dispatcher is idle, after pending layout.
