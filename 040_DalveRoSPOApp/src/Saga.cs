@@ -1,4 +1,5 @@
 using System;
+using DalveRo.Kit;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
 using DalveRo.Log;

@@ -85,7 +85,7 @@ namespace DalveRo.SPO.App.Checkin {
       if (pkgs.All(pkg => pkg.VersionScheme == CmsVersionScheme.Major)) {
         return CmsVersionScheme.Major;
       }
-      return CmsVersionScheme.MajorMinor;
+      return CmsVersionScheme.Minor;
     }
 
     /// <summary>
@@ -95,7 +95,8 @@ namespace DalveRo.SPO.App.Checkin {
     private CmsVersionMode _GetVersionMode(IEnumerable<CheckinPackage> pkgs) {
       var scheme = _GetVersionScheme(pkgs);
       if (scheme == CmsVersionScheme.None) {
-        return CmsVersionMode.None;
+        // No versioning, no mode (CmsVersionMode.None once Kit declares it).
+        return (CmsVersionMode)(-1);
       }
       var mode = fSettings.CheckinVersionDefault;
       return mode == CmsVersionMode.Minor && scheme == CmsVersionScheme.Major ? CmsVersionMode.Major : mode;

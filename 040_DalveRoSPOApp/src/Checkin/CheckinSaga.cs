@@ -13,7 +13,6 @@ namespace DalveRo.SPO.App.Checkin
 	using Domain.Messages;
 	using Domain.Settings;
 	using Common;
-	using static Common.Environment;
 
 	internal sealed class CheckinSaga : Saga
 	{
@@ -97,7 +96,7 @@ namespace DalveRo.SPO.App.Checkin
 
 		void _StartSilentCheckin()
 		{
-			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Default);
+			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Text);
 			fPackages.ForEach(pkg =>
 			{
 				// Update the mode from settings
@@ -139,7 +138,7 @@ namespace DalveRo.SPO.App.Checkin
 		/// </summary>
 		private void _Handle(CheckinReady e)
 		{
-			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Default);
+			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Text);
 			fPackages.ForEach(pkg =>
 			{
 				// Update the mode from the User's dialog

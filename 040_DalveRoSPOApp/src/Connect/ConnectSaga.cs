@@ -2,9 +2,9 @@ namespace DalveRo.SPO.App.Connect
 {
 	using System;
 	using Domain;
+	using Kit.Extensions;
 	using Domain.Connect;
 	using Domain.WorkSet;
-	using static Common.Environment;
 	using Connect = Domain.Connect.Connect;
 
 	/// <summary>

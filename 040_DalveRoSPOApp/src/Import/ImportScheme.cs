@@ -41,7 +41,7 @@ namespace DalveRo.SPO.App.Import
     /// <summary>
     /// Neither mode is true for any other ReferenceMode value.
     /// </summary>
-    public bool                           IsRelativeMode => fSettings.ReferenceMode == ReferenceMode.Relative;
+    public bool                           IsRelativeMode => fSettings.ReferenceMode == ReferenceMode.RelativePath;
     public bool                           IsUrlMode => fSettings.ReferenceMode == ReferenceMode.Url;
     public ILinkEncoder                   LinkEncoder { get; private set; }
 

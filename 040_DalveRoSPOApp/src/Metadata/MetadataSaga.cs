@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using DalveRo.Kit;
 using DalveRo.SPO.Common;
-using DalveRo.SPO.Common.Extensions;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
@@ -130,7 +129,7 @@ namespace DalveRo.SPO.App.Metadata
         private void _View(IPropertySet props, IEnumerable<String> viewFieldNames)
         {
             // A checked lock passes no edit callback, so the view offers no edit action.
-            if (fObject.Lock == Kit.Cms.CmsLock.Checked)
+            if (fObject.Lock == Kit.Cms.CmsLock.MyLock)
             {
                 fView.View(props, viewFieldNames, _Select, null, _Close);
                 return;

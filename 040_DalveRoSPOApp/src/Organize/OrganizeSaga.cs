@@ -12,7 +12,6 @@ namespace DalveRo.SPO.App.Organize
   using Domain.Fetch;
   using Domain.Messages;
   using Domain.Move;
-  using Domain.UploadFiles;
   using Kit;
   using Kit.Events;
   using Kit.Extensions;

@@ -1,7 +1,6 @@
 using System.IO;
 using DalveRo.Kit;
 using DalveRo.SPO.Common;
-using DalveRo.SPO.Common.Extensions;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.Domain.Messages;
 using DalveRo.SPO.Domain.Publish;

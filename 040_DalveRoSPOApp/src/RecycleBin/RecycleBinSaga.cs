@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using DalveRo.Kit;
-using DalveRo.Kit.Exceptions;
 using DalveRo.Kit.Models;
 using DalveRo.SPO.Common;
-using DalveRo.SPO.Common.Extensions;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.Domain.Messages;
 using DalveRo.SPO.Domain.RecycleBin;
@@ -52,7 +50,7 @@ namespace DalveRo.SPO.App.RecycleBin
                 // The session is stored before the fetch because the fetched-items handler reads
                 // its Site.
                 String msg = String.Format(fNls.FetchRecycleBin, fSession.SiteRelativeUrl);
-                fView.UpdateProgress(msg, TextType.Normal);
+                fView.UpdateProgress(msg, TextType.Text);
                 fRecycleBin.Fetch(cmd, fSession);
 
                 fView.Display();

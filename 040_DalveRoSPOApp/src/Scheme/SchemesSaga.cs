@@ -6,7 +6,6 @@ using DalveRo.SPO.Domain.Messages;
 using DalveRo.SPO.Domain.Scheme;
 
 namespace DalveRo.SPO.App.Scheme {
-  using Sessions;
 
   internal sealed class SchemesSaga: Saga {
 

@@ -5,7 +5,6 @@ using DalveRo.Kit.Models;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Fields;
 using DalveRo.SPO.Domain.Metadata;
-using DalveRo.SPO.Domain.Query;
 using DalveRo.SPO.Domain.Search;
 using DalveRo.SPO.Domain.WorkSet;
 

@@ -110,13 +110,13 @@ namespace DalveRo.SPO.App.Upload
             if (!e.HasErrors)
             {
                 fView.UpdateProgress((string)string.Format(fNls.UpdateObjects),
-                    TextType.Info);
+                    TextType.Text);
                 if (!e.DataMap.IsEmpty())
                     PubSub.Publish(new SomeChildObjectsFetched(e, e.DataMap, e.User, e.Container));
             }
             // The shared handler runs on both success and error, after the success message is
             // shown.
-            _Handle(this, e, fView, fNls, new Action(() => fView.Close()));
+            _Handle(e, fView, fNls, new Action(() => fView.Close()));
             // Selection and completion are published even when the upload reported errors.
             PubSub.Publish(new SelectionRequested(e, e.ChronicleIds)).Publish(new UploadCompleted(e, e.ChronicleId));
         }//_Handle

@@ -5,7 +5,6 @@ using DalveRo.SPO.Common;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.UserData;
 using DalveRo.SPO.Domain.WorkSet;
-using DalveRo.SPO.Domain.WorkSet.Views;
 
 
 namespace DalveRo.SPO.App.WorkSet {
