@@ -156,8 +156,8 @@ namespace DalveRo.SPO.Command
             var type = CheckinType.MinorCheckIn;
             switch (pkg.VersionMode)
             {
-                // Dynamic overwrites the current version instead of adding a new one.
-                case Kit.Cms.CmsVersionMode.Dynamic:    type = CheckinType.OverwriteCheckIn;break;
+                // Current overwrites the current version instead of adding a new one.
+                case Kit.Cms.CmsVersionMode.Current:    type = CheckinType.OverwriteCheckIn;break;
                 case Kit.Cms.CmsVersionMode.Minor:      type = CheckinType.MinorCheckIn;    break;
                 case Kit.Cms.CmsVersionMode.Major:      type = CheckinType.MajorCheckIn;    break;
             }

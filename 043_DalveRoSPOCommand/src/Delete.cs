@@ -14,6 +14,7 @@ using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.Domain.Delete;
 using DalveRo.SPO.Domain.Fetch;
+using DalveRo.SPO.SharePoint;
 
 namespace DalveRo.SPO.Command
 {

@@ -1,5 +1,4 @@
 using Autofac.Features.Indexed;
-using Microsoft.SharePoint.Client.DocumentManagement;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -15,10 +14,7 @@ using DalveRo.SPO.App;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
-using DalveRo.SPO.Domain.Logs;
 using DalveRo.SPO.Domain.Move;
-using DalveRo.SPO.Domain.Serialization;
-using DalveRo.SPO.Domain.Services;
 using DalveRo.SPO.SharePoint;
 using Microsoft.SharePoint.Client;
 using System.Linq.Expressions;
@@ -204,7 +200,7 @@ namespace DalveRo.SPO.Command
             // query, which runs when the new file is loaded.
             file.MoveTo(newUrl, options);
 
-            var newFile = _CreateSPFile(formUrl: null, toUrl: newRelUrl, spCtx: spCtx);
+            var newFile = _CreateSPFile(null, newRelUrl, spCtx);
             _CollectData(newFile, spCtx, title, needCheckin);
         }
 

@@ -13,10 +13,7 @@ using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.Domain.Fetch;
 using DalveRo.SPO.Domain.Publish;
-using DalveRo.SPO.Domain.Publish.Cms;
-using DalveRo.SPO.Domain.Versions;
 using DalveRo.SPO.SharePoint;
-using DalveRo.SPO.SharePoint.Publish.Cms;
 
 namespace DalveRo.SPO.Command {
   /// <summary>

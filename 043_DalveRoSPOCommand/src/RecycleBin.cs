@@ -7,7 +7,6 @@ using DalveRo.Kit.Async;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Models;
 using DalveRo.SPO.App.RecycleBin;
-using DalveRo.SPO.Command.Providers;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.Domain.Fetch;

@@ -86,10 +86,22 @@ namespace Microsoft.Practices.Unity
                     new global::Unity.Injection.ResolvedParameter(p.PropertyType, _DependencyName(p))));
         }
 
+        /// <summary>
+        /// A type whose properties the runtime cannot list (one names a WPF type, and Mono has no
+        /// WPF) is taken as having no [Dependency] properties, so registering it still goes through.
+        /// </summary>
         private static IEnumerable<PropertyInfo> _DependencyProperties(Type type)
         {
-            return type.GetProperties(BindingFlags.Instance | BindingFlags.Public)
-                .Where(p => p.GetSetMethod() != null && _DependencyAttribute(p) != null);
+            PropertyInfo[] properties;
+            try
+            {
+                properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            }
+            catch (TypeLoadException)
+            {
+                return Enumerable.Empty<PropertyInfo>();
+            }
+            return properties.Where(p => p.GetSetMethod() != null && _DependencyAttribute(p) != null);
         }
 
         private static string _DependencyName(PropertyInfo property)

@@ -15,7 +15,6 @@ using DalveRo.Library.Work;
 using DalveRo.SP.Common.Event;
 using DalveRo.SP.Common.Model;
 using DalveRo.SP.Common.Service;
-using DalveRo.SP.Connector.Adapter;
 using DalveRo.SP.Connector.Link;
 using DalveRo.SP.Connector.Model;
 using DalveRo.SP.Data;
@@ -56,6 +55,8 @@ namespace DalveRo.SP.Connector.Core
         private dynamic fCoreInstance;
 
         private int fMemoryPressure;
+
+        private int fLoginStatus = LoginStatus.NotLoggedIn;
 
         public SpConnector(IXLogger logger,
             IL10NService l10NService,
@@ -103,7 +104,18 @@ namespace DalveRo.SP.Connector.Core
 
         private void _OnLogoutRequested(LogoutRequestedEvent evt)
         {
+            fLoginStatus = LoginStatus.NotLoggedIn;
             _SaveAndCloseOpenedDocuments();
+        }
+
+        private void _OnLoginCompleted(LoginCompletedEvent evt)
+        {
+            fLoginStatus = LoginStatus.LoggedIn;
+        }
+
+        private void _OnLoginFailed(LoginFailedEvent evt)
+        {
+            fLoginStatus = LoginStatus.Failed;
         }
 
         private bool _HasSiteLocation
@@ -118,6 +130,10 @@ namespace DalveRo.SP.Connector.Core
             fPubSub.Subscribe<ConfigReloadedEvent>(_OnConfigReloaded);
 
             fPubSub.Subscribe<LogoutRequestedEvent>(_OnLogoutRequested);
+
+            fPubSub.Subscribe<LoginCompletedEvent>(_OnLoginCompleted);
+
+            fPubSub.Subscribe<LoginFailedEvent>(_OnLoginFailed);
         }
 
         #endregion
@@ -834,7 +850,7 @@ namespace DalveRo.SP.Connector.Core
             switch (task)
             {
                 case ConnectorTasks.QueryLockStatus:
-                    return _QueryLockStatusByFilePath(args.filepath);
+                    return _QueryLockStatusByFilePath((string)args.filepath);
                 case ConnectorTasks.StartOperationGroup:
                     _StartOperationGroupService();
                     break;
@@ -1081,6 +1097,183 @@ namespace DalveRo.SP.Connector.Core
             return _ConvertStringsToResourceRoles(resourceRoles);
         }
 
+        #region ILogin Members
+
+        /// <summary>
+        /// Asks for a login to the configured site with the editor's credentials; the session
+        /// controller signs in with them. The status is read back from the login events, so a
+        /// login still on its way reports "not logged in" until it completes.
+        /// </summary>
+        public int Login(string userName, string password)
+        {
+            if (!_HasSiteLocation)
+            {
+                return LoginStatus.Failed;
+            }
+
+            var evt = new LoginRequestedEvent
+            {
+                SiteLocation = SiteLocation,
+                UserInfo = new CredentialInfo(userName, password)
+            };
+
+            return _RaiseAndHandleLoginRequest(evt) ? GetLoginStatus() : LoginStatus.Failed;
+        }
+
+        public int GetLoginStatus()
+        {
+            return fLoginStatus;
+        }
+
+        #endregion
+
+        #region IRepositoryReading and IMetadataAccess Members
+
+        /// <summary>
+        /// 1 when the server knows the resource, 0 when it does not, -1 when no login is possible.
+        /// </summary>
+        public long CanRetrieveResource(string resouceId)
+        {
+            if (!_EnsureLoggedIn())
+            {
+                return -1;
+            }
+
+            return string.IsNullOrEmpty(fConnectorService.QueryResourceId(new SpLocator(new ResourceId(resouceId).Path))) ? 0 : 1;
+        }
+
+        /// <summary>
+        /// 1 when a cached copy (edit or view) of the resource is on disk, else 0.
+        /// </summary>
+        public long DoesResourceExistOffline(string resourceId)
+        {
+            var cacheId = _ToCacheId(new ResourceId(resourceId));
+
+            return string.IsNullOrEmpty(fConnectorService.QueryCachedFilePath(cacheId, OpenMode.Write))
+                && string.IsNullOrEmpty(fConnectorService.QueryCachedFilePath(cacheId, OpenMode.Read)) ? 0 : 1;
+        }
+
+        public long GetValidityStatus(string resourceId)
+        {
+            return CanRetrieveResource(resourceId);
+        }
+
+        public string GetResourceName(string resourceId)
+        {
+            var path = new ResourceId(resourceId).Path.TrimEnd('/');
+
+            return path.Substring(path.LastIndexOf('/') + 1);
+        }
+
+        public string GetResourceMimeType(string resourceId)
+        {
+            return string.Empty;
+        }
+
+        public string GetLastChangeTime(string resourceId)
+        {
+            return string.Empty;
+        }
+
+        public dynamic GetGenericInfo(string resourceId)
+        {
+            return null;
+        }
+
+        public dynamic GetData(long task, dynamic args)
+        {
+            return null;
+        }
+
+        #endregion
+
+        #region Resource exchange, addressing forms and versions
+
+        /// <summary>
+        /// Imports a local file the way the chooser's import does and returns the new resource id,
+        /// or an empty string when nothing was imported.
+        /// </summary>
+        public string DoImport(string filepath, dynamic mimeTypes, dynamic roles, string resourceId, string hint)
+        {
+            if (!_EnsureLoggedIn())
+            {
+                return string.Empty;
+            }
+
+            var evt = new DocumentImportRequestedEvent
+            {
+                DialogTitle = fChooserTitles[ShowChooserTasks.Create],
+                LocalFilePath = filepath
+            };
+
+            fPubSub.Publish(evt);
+
+            return _ConvertRelativeUrlToResourceId(evt.NewNodeUrl) ?? string.Empty;
+        }
+
+        /// <summary>Nothing to push: documents go to the server when they are checked in.</summary>
+        public void SynchronizeRepository()
+        {
+        }
+
+        public dynamic NewResource(dynamic resource, string suggestedId, string contextDocumentId)
+        {
+            return null;
+        }
+
+        public dynamic GetAcceptingAddressingForms()
+        {
+            return _ConvertStringsToResourceRoles(new string[0]);
+        }
+
+        public dynamic GetExportingAddressingForms()
+        {
+            return _ConvertStringsToResourceRoles(new string[0]);
+        }
+
+        public string TranslateAddressingForm(string resourceId, int crclIdentifier)
+        {
+            return string.Empty;
+        }
+
+        public dynamic TranslateResource(string resourceId, int crclIdentifier)
+        {
+            return null;
+        }
+
+        /// <summary>The repository keeps no symbolic versions: a resource is always its latest.</summary>
+        public dynamic ConvertLocator(string resourceId, bool isSymbolic, string versionName)
+        {
+            return _CreateResourceLocator(resourceId);
+        }
+
+        public dynamic GetAllSymbolicNames()
+        {
+            return _ConvertStringsToResourceRoles(new string[0]);
+        }
+
+        public dynamic GetAvailableVersions(string resourceId)
+        {
+            return _ConvertStringsToResourceRoles(new string[0]);
+        }
+
+        public bool IsLatest(string resourceId)
+        {
+            return true;
+        }
+
+        public dynamic GetRepositoryAddressType(string resourceId, string documentResourceId)
+        {
+            return 0;
+        }
+
+        public dynamic GetResourceRepositoryAddressType(string resourceId)
+        {
+            return GetRepositoryAddressType(resourceId, resourceId);
+        }
+
+        #endregion
+
         public void Logout()
         {
             _InitializeLocation();
@@ -1098,6 +1291,16 @@ namespace DalveRo.SP.Connector.Core
             public const int ShowMetadataForChecksoutResource = 1042;
             public const int CheckOut = 1060;
             public const int ReadOnly = 1061;
+        }
+
+        /// <summary>
+        /// LOGIN_STATUS codes of the editor's connector interface.
+        /// </summary>
+        private static class LoginStatus
+        {
+            public const int Failed = -1;
+            public const int NotLoggedIn = 0;
+            public const int LoggedIn = 1;
         }
 
         private static class ConnectorTasks

@@ -5,11 +5,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Data;
 using DalveRo.Library;
-using DalveRo.Library.Args;
 using DalveRo.Library.Feature;
 using DalveRo.Library.Log;
 using DalveRo.Library.Model;
-using DalveRo.Library.Resource;
 using DalveRo.Library.X;
 using DalveRo.SP.Common.Event;
 using DalveRo.SP.Common.Model;
@@ -29,7 +27,7 @@ namespace DalveRo.SP.Display {
   /// View model for the recycle bin pane; it shows the bin's deleted items and sends restore or
   /// delete requests for the selected ones as queued commands.
   /// </summary>
-  internal sealed class RecycleBinViewModel : InlineViewModelBase, IRecycleBinViewModel {
+  internal sealed class RecycleBinViewModel : InlineViewModelBase, IRecycleBinViewModel, IProgressAware {
 
     #region Constructors
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DalveRo.Library.Work;
-using DalveRo.SP.Common.Constants;
 
 namespace DalveRo.SP.Event
 {

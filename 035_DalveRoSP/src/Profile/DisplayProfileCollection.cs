@@ -3,7 +3,6 @@ using System.Linq;
 using DalveRo.Library.Profile;
 using DalveRo.SP.Common.Extension;
 using DalveRo.SP.Common.Profile;
-using DalveRo.SP.Core;
 
 namespace DalveRo.SP.Profile
 {

@@ -1,5 +1,6 @@
 using System;
 using DalveRo.Library;
+using DalveRo.Library.Model;
 using DalveRo.SP.Common.Service;
 using DalveRo.Wpf.Library.Service;
 using DalveRo.Wpf.Library.ViewModel;

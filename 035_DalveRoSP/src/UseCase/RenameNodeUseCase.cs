@@ -1,5 +1,6 @@
 using System.Linq;
 using DalveRo.Library;
+using DalveRo.Library.Model;
 using DalveRo.Library.X;
 using DalveRo.SP.Common.Base;
 using DalveRo.SP.Common.Event;

@@ -216,13 +216,13 @@ namespace DalveRo.SP.Common.Base
 		#region _ Operations
 
 		protected void _CreateAndActivateSingleView<TView, TViewModel>(string regionName)
-			where TView : FrameworkElement, IView
+			where TView : IView
 		{
 			_CreateAndActivateSingleView<TView, TViewModel>(regionName, _RegionManager);
 		}
 
 		protected void _CreateAndActivateSingleView<TView, TViewModel>(string regionName, IRegionManager regionManager)
-			where TView : FrameworkElement, IView
+			where TView : IView
 		{
 			// Prism's region collection throws when no region with this name is registered.
 			var region = regionManager.Regions[regionName];
@@ -232,7 +232,7 @@ namespace DalveRo.SP.Common.Base
 		}
 
 		protected void _CreateAndActivateSingleView<TView, TViewModel>(string regionName, TViewModel viewModel, IRegionManager regionManager)
-			where TView : FrameworkElement, IView
+			where TView : IView
 		{
 			var region = regionManager.Regions[regionName];
 			var view = _ViewService.CreateView<TView>(viewModel);

@@ -501,7 +501,7 @@ namespace DalveRo.SP.Data.Core
 				Key					= id.Key,
 				Version				= id.Version,
 				VersionMode			= content.VersionMode,
-				LockStatus			= content.LockStatus,
+				LockStatus			= node.LockStatus,
 				RelativeFilePath	= relativeFilePath,
 				FilePath			= filepath,
 				RelativeWebUrl		= content.RelativeWebUrl,

@@ -26,14 +26,17 @@ namespace DalveRo.Wpf.Library.Service
         public PrismServiceProvider(IPubSub pubSub, IRegionManager regionManager, IUnityContainer container,
             IServiceLocator serviceLocator, IViewService viewService)
         {
-            PubSub = pubSub;
             RegionManager = regionManager;
             Container = container;
             ServiceLocator = serviceLocator;
             ViewService = viewService;
         }
 
-        public IPubSub PubSub { get; private set; }
+        /// <summary>
+        /// A bus of its own for each user (IPubSub is registered transient): one that unsubscribes
+        /// all on shutdown silences no one else.
+        /// </summary>
+        public IPubSub PubSub { get { return Container.Resolve<IPubSub>(); } }
 
         public IRegionManager RegionManager { get; private set; }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using DalveRo.SP.Command.Command;
 using DalveRo.Wpf.Library.Command;
 using DalveRo.Wpf.Library.ViewModel;
 using DalveRo.Library.Work;

@@ -4,17 +4,11 @@ namespace DalveRo.SP.Command.Core {
 	using Common.Service;
 	using Domain.Search;
 	using Domain.Search.Plan;
-	using Library.Base;
-	using Library.Command;
-	using Library.Domain.Resource;
 	using Microsoft.Practices.Prism.Commands;
-	using Resources;
-	using Sd.Extension;
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
 	using System.Linq;
 	using Wpf.Library.Command;
-	using Wpf.Library.Utility;
 	using Wpf.Library.ViewModel;
 
 	/// <summary>

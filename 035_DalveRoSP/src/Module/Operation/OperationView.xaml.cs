@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls;
 using DalveRo.Library.Feature;
-using DalveRo.SP.Extension;
 using DalveRo.SP.View;
 
 namespace DalveRo.SP.Module.Operation

@@ -48,7 +48,11 @@ namespace DalveRo.SP.Module.Session
 
 		private void _OnLoginRequested(LoginRequestedEvent evt)
 		{
-			if (_IsLoginRequired(evt.SiteLocation))
+			if (_IsLoginRequired(evt.SiteLocation) && evt.UserInfo != null)
+			{
+				_LoginWithUserInfo(evt);
+			}
+			else if (_IsLoginRequired(evt.SiteLocation))
 			{
 				_Login(evt);
 			}
@@ -85,6 +89,16 @@ namespace DalveRo.SP.Module.Session
 			_ShowLoginView(evt);
 			evt.ActionResult = _IsLoginRequired(evt.SiteLocation) ? ActionResult.Cancelled : ActionResult.Completed;
 			evt.InvokePostLoginCallback(evt.ActionResult);
+		}
+
+		/// <summary>
+		/// The editor handed in the credentials (the connector's Login): they are used as they
+		/// are, without the dialog. The login runs on; its result comes with the login events.
+		/// </summary>
+		private void _LoginWithUserInfo(LoginRequestedEvent evt)
+		{
+			Login(evt.SiteLocation, evt.UserInfo.LoginName, evt.UserInfo.Password, evt.UserInfo.AuthMode);
+			evt.ActionResult = ActionResult.Started;
 		}
 
 		/// <summary>

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 
 using Microsoft.Practices.Unity;
 
-using DalveRo.SP.Common.Properties;
 using DalveRo.Wpf.Library;
 using DalveRo.Wpf.Library.Extension;
 using DalveRo.SP.Common.Service;

@@ -1,6 +1,7 @@
 using Microsoft.Practices.Prism.Commands;
 using DalveRo.Library.Extension;
 using DalveRo.Library.Work;
+using DalveRo.Library.Model;
 using DalveRo.SP.Common.Profile;
 using DalveRo.SP.Domain.Search.Plan.Builder;
 using DalveRo.SP.Search.Event;
@@ -20,7 +21,7 @@ namespace DalveRo.SP.Search.Core
   /// View model for one search plan, tracking whether it is new, existing, modified or removed so
   /// the manager knows what to save, revert or delete.
   /// </summary>
-  internal sealed class SearchPlanViewModel : NotificationObject, ISearchPlanViewModel
+  internal sealed class SearchPlanViewModel : NotificationObject, ISearchPlanViewModel, IObjectModeMonitor
   {
     public SearchPlanViewModel(
       IDisplayProfileManager profileManager,

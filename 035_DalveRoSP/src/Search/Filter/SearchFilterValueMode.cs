@@ -7,6 +7,12 @@ namespace DalveRo.SP.Search.Filter
     {
         Text,
         Hidden,
-        Date
+        Date,
+        // A choice field picks one of its choices.
+        Choice,
+
+        // Names the filter view model and the value converter use for free text entry.
+        Textbox = Text,
+        String = Text
     }
 }

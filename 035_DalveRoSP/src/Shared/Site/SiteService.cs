@@ -287,7 +287,7 @@ namespace DalveRo.SP.Shared.Site
                 {
                     var title = fXspService.Display[NlsKey.InputTitleFolderName];
                     var message = fXspService.Display[NlsKey.InputMsgFolderName];
-                    newName = fShellService.InputBox(title, message, defaultValue: "");
+                    newName = fShellService.InputBox(message, title, defaultValue: "");
                     if (string.IsNullOrEmpty(newName))
                     {
                         return;

@@ -5,7 +5,6 @@ using DalveRo.Library.Extension;
 using DalveRo.Library.Log;
 using DalveRo.SP.Common.Event;
 using DalveRo.SP.Common.Model;
-using DalveRo.SP.Core;
 using DalveRo.SP.Domain;
 using DalveRo.SP.Event;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using Microsoft.Practices.Unity;
 using DalveRo.Library.Extension;
 using DalveRo.Library.Feature;
-using DalveRo.Wpf.Library.Control;
 using DalveRo.Wpf.Library.Widget.Adorner;
 using DalveRo.SP.Display;
 using DalveRo.SP.View;

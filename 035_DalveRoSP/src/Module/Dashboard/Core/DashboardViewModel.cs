@@ -5,7 +5,6 @@ using DalveRo.SP.Common.Base;
 using DalveRo.SP.Common.Event;
 using DalveRo.SP.Common.Model;
 using DalveRo.SP.Common.Service;
-using DalveRo.SP.Data.Search;
 using DalveRo.SP.Domain.Search.Plan;
 using DalveRo.SP.Event;
 using DalveRo.SP.Module.Dashboard.Common;

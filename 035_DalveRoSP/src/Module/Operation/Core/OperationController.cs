@@ -1,13 +1,12 @@
 using System;
-using DalveRo.Library.Diagnostics;
 using DalveRo.Library.Extension;
-using DalveRo.SP.Utility;
 using DalveRo.SP.View;
 using DalveRo.Wpf.Library.Service;
 using DalveRo.SP.Common.Base;
 using DalveRo.SP.Common.Event;
 using DalveRo.SP.Common.Model;
 using DalveRo.SP.Common.Service;
+using DalveRo.SP.Common.Message;
 using DalveRo.SP.Domain.Site;
 using DalveRo.SP.Message;
 using DalveRo.SP.Event;

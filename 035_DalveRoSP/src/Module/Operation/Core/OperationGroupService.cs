@@ -1,4 +1,3 @@
-using DalveRo.SP.Utility;
 using DalveRo.SP.Common.Service;
 using DalveRo.SP.Module.Operation.Model;
 
@@ -7,7 +6,7 @@ namespace DalveRo.SP.Module.Operation.Core
 {
     /// <summary>
     /// Caches download results and the latest resource ids during one operation group. Before Start
-    /// or after Reset, records are dropped and lookups return an empty string.
+    /// or after Reset, records are dropped and lookups find nothing.
     /// </summary>
     internal sealed class OperationGroupService: IOperationGroupService
     {
@@ -58,13 +57,17 @@ namespace DalveRo.SP.Module.Operation.Core
             }
 
         }
+        /// <summary>
+        /// Null means nothing is recorded (not started, or not found), so the caller asks the
+        /// server; a recorded empty answer comes back as an empty string.
+        /// </summary>
         public string FindLatestResourceId(string resourceId)
         {
             if(this.fStarted)
             {
                 return this.fResourceIds.Find(resourceId);
             }
-            return string.Empty;
+            return null;
         }
         public void RecordLatestResourceId(string resourceId, string latestResourceId)
         {

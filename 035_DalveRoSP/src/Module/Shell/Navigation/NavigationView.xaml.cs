@@ -5,7 +5,6 @@ namespace DalveRo.SP.Module.Shell.Navigation
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using DalveRo.Wpf.Library.Framework;
     using DalveRo.Wpf.Library.Util;
 
     #endregion

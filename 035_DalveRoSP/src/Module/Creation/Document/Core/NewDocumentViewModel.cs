@@ -164,7 +164,7 @@ namespace DalveRo.SP.Module.Creation.Document.Core {
         /// ignored.
         /// </summary>
         private void _OnCommandDone(SP.Event.CommandDoneEvent evt) {
-            if (evt.ActionKey == SP.Common.Service.ActionKey.CreateNewDocument) {
+            if (evt.ActionKey == Library.Model.ActionKey.CreateNewDocument) {
                 fResultEvent.NewNodeId = evt.NewNodeId;
                 _NotifyClose();
             }

@@ -1,4 +1,5 @@
 using System.Linq;
+using DalveRo.Library.Model;
 using DalveRo.SP.Common.Service;
 using DalveRo.SP.Display;
 using DalveRo.SP.Display.Base;
@@ -35,7 +36,7 @@ namespace DalveRo.SP.Module.Creation.InlineView.Core
         /// </summary>
         protected override bool _StartViewCore (CommandRequestedEvent evt)
         {
-            switch ((ActionKey)evt.ActionKey)
+            switch (evt.ActionKey)
             {
             case ActionKey.CreateFolder:
                 _HandleCreateFolder(evt);
@@ -81,7 +82,7 @@ namespace DalveRo.SP.Module.Creation.InlineView.Core
             // Views are hidden for every completed command, but only create and rename publish
             // CommandDoneEvent; a finished delete publishes nothing.
             _HideViews();
-            switch ((ActionKey)evt.ActionKey)
+            switch (evt.ActionKey)
             {
             case ActionKey.CreateDocument:
             case ActionKey.CreateDocumentFromTemplate:

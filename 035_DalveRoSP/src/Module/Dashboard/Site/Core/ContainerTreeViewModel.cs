@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DalveRo.Library.Service;
 using DalveRo.Library.X;
 using DalveRo.SP.Command;
 using DalveRo.SP.Common.Base;

@@ -18,6 +18,7 @@ using DalveRo.SP.Shared.UserData;
 using DalveRo.SP.UseCase;
 using DalveRo.SP.UserData;
 using DalveRo.SP.View;
+using DalveRo.SP.ViewModel;
 using DalveRo.Wpf.Library.Command;
 using DalveRo.Wpf.Library.Packet;
 using DalveRo.Wpf.Library.Service;
@@ -29,7 +30,7 @@ namespace DalveRo.SP.Module.Shell.Search.Core
   /// Feature controller for the search-history tree: builds its root from saved result ids, keeps
   /// results in sync with repository events, and saves the remaining ids at shutdown.
   /// </summary>
-  sealed class SearchHistoryController : ShellFeatureControllerBase, ISearchHistoryController
+  sealed class SearchHistoryController : ShellFeatureControllerBase, ISearchHistoryController, ISearchServiceProvider, ICommandService, IXNodeViewModelLoadService, ISearchHistoryHostService
   {
     public SearchHistoryController(IXspServiceProvider xspProvider, IPrismServiceProvider prismProvider
       , IViewModelProvider viewModelProvider, ISearchResultCommandProvider commandProvider

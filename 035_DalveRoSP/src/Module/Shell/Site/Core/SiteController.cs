@@ -512,7 +512,7 @@ namespace DalveRo.SP.Module.Shell.Site.Core {
 
 			// then update commands' states
 			if(_IsCommandCollectionVisible) {
-				UpdateCommandStates(parentViewModel);
+				UpdateCommandStates(parentViewModel, CommandMode.Dynamic);
 			}
 		}
 

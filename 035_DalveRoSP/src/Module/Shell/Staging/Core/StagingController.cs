@@ -2,7 +2,6 @@ using DalveRo.SP.Module.Shell.Base;
 using DalveRo.SP.Common.Service;
 using DalveRo.Wpf.Library.Service;
 using DalveRo.SP.ViewModel;
-using DalveRo.SP.Shared.Shared;
 
 namespace DalveRo.SP.Module.Shell.Staging.Core
 {

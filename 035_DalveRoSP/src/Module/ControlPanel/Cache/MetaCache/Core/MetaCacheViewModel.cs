@@ -130,7 +130,7 @@ namespace DalveRo.SP.Module.ControlPanel.Cache.MetaCache.Core
 
 		private void _UpdateCommandStates()
 		{
-			UpdateCommandStates(
+			_UpdateCommandStates(
 				AddCommand
 			);
 		}

@@ -60,7 +60,7 @@ namespace DalveRo.SP.Module.ControlPanel.Cache.ViewCache.Core
 
 		public IEnumerable<ISpCacheItemData> Items
 		{
-			get { return fCacheProvider.QueryCacheItemsData().OrderBy(x => x.Name); }
+			get { return fCacheProvider.QueryCacheItemsData(OpenMode.View).OrderBy(x => x.Name); }
 		}
 
 		#endregion
@@ -86,18 +86,18 @@ namespace DalveRo.SP.Module.ControlPanel.Cache.ViewCache.Core
 
 		public void DeleteCacheItems()
 		{
-			fCacheProvider.RemoveItems(_SelectedCacheIds);
+			fCacheProvider.RemoveItems(_SelectedCacheIds, OpenMode.View);
 		}
 
 		public void PurgeCache()
 		{
 			// Removes every cached item, not just the selected ones.
-			fCacheProvider.RemoveAll();
+			fCacheProvider.RemoveAll(OpenMode.View);
 		}
 
 		public void OpenCacheFolder()
 		{
-			fCacheProvider.QueryCacheFolderPath().OpenFolder();
+			fCacheProvider.QueryCacheFolderPath(OpenMode.View).OpenFolder();
 		}
 
 		public void PinItems()

@@ -1,0 +1,27 @@
+using Microsoft.Practices.Unity;
+using DalveRo.SP.View;
+
+namespace DalveRo.SP.Search
+{
+    /// <summary>
+    /// The dialog that hosts the search plan manager when it is opened on its own (ad-hoc search,
+    /// managing saved searches).
+    /// </summary>
+    internal partial class SearchPlanManagerHostView : XMetroWindow
+    {
+        public SearchPlanManagerHostView()
+        {
+            InitializeComponent();
+        }
+
+        [Dependency("SearchPlanManagerView")]
+        public object SearchPlanManagerView { private get; set; }
+
+        protected override string _ViewNameCore { get { return "SearchPlanManagerHostView"; } }
+
+        protected override void _InitializeControlsCore()
+        {
+            uxSearchPlanManager.Content = SearchPlanManagerView;
+        }
+    }
+}

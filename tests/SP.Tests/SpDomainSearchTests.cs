@@ -1,0 +1,98 @@
+using System.Linq;
+using DalveRo.Library.Condition.Operator;
+using DalveRo.Library.Profile;
+using DalveRo.Library.Profile.Core;
+using DalveRo.Library.X;
+using DalveRo.SP.Domain.Search;
+using DalveRo.SP.Domain.Search.Plan;
+using Xunit;
+
+namespace SP.Tests
+{
+    /// <summary>Search plans built as the search view builds them, turned into CAML and run on a library.</summary>
+    public class SpDomainSearchTests
+    {
+        static readonly IFieldInfo FileName = new FieldInfo("FileLeafRef", FieldType.String, "Name");
+
+        static SpTestSite Site()
+        {
+            var site = new SpTestSite();
+            site.Seed("Documents/alpha.xml");
+            site.Seed("Documents/Guides/beta.xml");
+            site.Seed("Documents/gamma.xml");
+            site.Seed("Documents/alpha-notes/readme.txt");
+            site.SeedData("search.xml", "<Search><Version>1.0</Version><Plans/></Search>");
+            site.Login();
+            site.AcquireSiteLocation();
+            site.Expand("");
+            site.Expand("Documents");
+            return site;
+        }
+
+        /// <summary>The search plan view's steps: meta, filters, fields, then the plan.</summary>
+        static ISearchPlanManager Plan(SpTestSite site, string id, params (LogicOperator, string)[] nameFilters)
+        {
+            var manager = site.Resolve<ISearchPlanManager>();
+            var builder = manager.SearchPlanBuilder;
+            builder.SearchMetaBuilder.SetId(id).SetName("Names " + id).SetListRelativeUrl(site.ServerUrl("Documents"))
+                .SetFolderRelativeUrl(site.ServerUrl("Documents")).SetRecursive(true).SetShared(false).SetRowLimit(100).Build();
+            var filters = builder.SearchFiltersBuilder.Prepare();
+            foreach (var (combiner, text) in nameFilters) filters.AddFilter(combiner, FileName, SelectOperator.Contains, text);
+            filters.Build();
+            builder.SearchFieldsBuilder.Prepare().AddDisplayFields(new[] { FileName }).Build();
+            return manager;
+        }
+
+        static string[] Names(DalveRo.SP.Common.Message.IQueryListItemsResponse response)
+        {
+            Assert.False(response.HasError, response.Exception?.ToString());
+            return response.Nodes.Select(n => n.Name).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public void SavedPlan_IsStoredReloadedAndRun()
+        {
+            using (var site = Site())
+            {
+                var manager = Plan(site, "p1", (LogicOperator.And, "alpha"));
+                manager.SearchPlanBuilder.Build(default(ISearchPlan));
+                manager.Save();
+                site.Bus.Publish(new DalveRo.SP.Common.Event.DataConfigUpdatedEvent());
+
+                Assert.Equal("Names p1", Assert.Single(manager.SavedPlans).Name);
+                Assert.Equal(new[] { "alpha.xml" }, Names(site.Search("p1").Response));
+            }
+        }
+
+        [Fact]
+        public void AdhocPlan_RunsWithoutBeingSaved()
+        {
+            using (var site = Site())
+            {
+                var manager = Plan(site, "adhoc", (LogicOperator.And, "gamma"));
+                manager.SearchPlanBuilder.BuildAdhoc(null);
+
+                var found = site.Search("adhoc");
+
+                Assert.Empty(manager.SavedPlans);
+                Assert.Equal(new[] { "gamma.xml" }, Names(found.Response));
+                var shown = new System.Collections.Generic.List<IXNode>();
+                site.Resolve<ISearchHistoryManager>().FindNodeByIdPath(found.ParentIdPath).ForEachChild(shown.Add);
+                Assert.Equal("gamma.xml", Assert.Single(shown).Name);
+            }
+        }
+
+        [Fact]
+        public void PlanCaml_OrsItsGroups_FindsDocumentsOnly_AndSearchesSubFolders()
+        {
+            using (var site = Site())
+            {
+                var manager = Plan(site, "or", (LogicOperator.And, "alpha"), (LogicOperator.Or, "beta"));
+                manager.SearchPlanBuilder.BuildAdhoc(null);
+
+                // alpha-notes is a folder: every group also asks for documents (FSObjType 0)
+                Assert.Equal(new[] { "alpha.xml", "beta.xml" }, Names(site.Search("or").Response));
+            }
+        }
+    }
+}
