@@ -18,7 +18,7 @@ namespace DalveRo.SPO.View
         public ObjectMenuFactory(IImages images, INls nls)
         {
             fImages = images;
-            fNls = nls.Create("Actions");
+            fNls = (IDictionary<string, object>)nls.Create("Actions");
         }
 
         #region IObjectMenuFactory members

@@ -24,7 +24,7 @@ namespace DalveRo.SPO {
         .As<IXLogger2>()
         .SingleInstance();
 
-      builder.RegisterSingleton<EventAggregator, IEventAggregator>().RegisterSingleton<Images, IImages>();
+      builder.RegisterSingleton<EventAggregator, IEventAggregator>().RegisterSingleton<Common.Images, IImages>();
       builder.Register(c => new Nls(env.NlsDir))
         .As<INls>()
         .SingleInstance();
@@ -44,8 +44,8 @@ namespace DalveRo.SPO {
       .As<ISettings>()
       .SingleInstance();
       // Registered without SingleInstance, so each resolve of IPublisher or IPubSub gets a new
-      // PubSub2 instance.
-      builder.RegisterType<PubSub2>()
+      // PubSub instance.
+      builder.RegisterType<PubSub>()
         .As<IPublisher>()
         .As<IPubSub>();
     }

@@ -12,6 +12,7 @@ namespace DalveRo.SPO {
   using DalveRo.SPO.Domain.Settings;
   using DalveRo.SPO.Domain.Messages;
   using DalveRo.SPO.Domain.UserData;
+  using IConnectable = DalveRo.SPO.Common.IConnectable;
 
 #pragma warning disable 1591
 #pragma warning disable 3003

@@ -110,7 +110,7 @@ namespace DalveRo.SPO.App.View
                   .InstallType<MetadataWindow>()
                   .InstallType<MetadataWindowModel, IMetadataView>()
                   .InstallType<ListSchemesPageModel>()
-                  .InstallType<SchemeWindow>()
+                  .InstallType<SchemesWindow>()
                   .InstallType<SchemesWindowModel, ISchemesView>()
                   .InstallType<MyFilesPageModel>()
                   .InstallType<MyFilesWindow>()

@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Controls;
 using Autofac;
 using DalveRo.Kit;
 using DalveRo.Kit.Extensions;
@@ -34,6 +35,12 @@ namespace DalveRo.SPO.App.View
       var type = fMapper[context];
       var window = fScope.Resolve(type) as Window;
       window.DataContext = context;
+      // The window shows its model's current page (Content) through that page's view.
+      if (window.FindName("uxContent") is ContentControl content)
+      {
+        content.SetBinding(ContentControl.ContentProperty, "Content");
+        content.ContentTemplateSelector = new PageTemplateSelector();
+      }
       return fViewService.ShowDialog(window, null);
     }
     

@@ -208,8 +208,8 @@ namespace DalveRo.SPO.Author
                 return;
             }
             var encoder = fSettings.LinkEncoder;
-            // Links count as internalized for every reference mode except LinkLibrary.
-            var internalized = (fSettings.ReferenceMode != ReferenceMode.LinkLibrary);
+            // Links count as internalized for every reference mode except Url (links to the library).
+            var internalized = (fSettings.ReferenceMode != ReferenceMode.Url);
             // Each package is changed in place, so the same package objects sent to the editor
             // carry the encoded link values.
             e.Packages.ForEach(pkg =>

@@ -30,6 +30,7 @@ using DalveRo.Kit.Extensions;
 using System.IO;
 using System.Reflection;
 using System.Diagnostics;
+using IConnectable = DalveRo.SPO.Common.IConnectable;
 
 namespace DalveRo.SPO.Connector {
     [System.Runtime.InteropServices.ComVisible(true)]
@@ -1012,7 +1013,7 @@ namespace DalveRo.SPO.Connector {
         /// </summary>
         public override string DoAction(string args) {
             try {
-                var jo = args.ToObject<dynamic>();
+                var jo = Json.ToObject<dynamic>(args);
                 return _DoAction(jo);
             }
             catch (Exception ex) {
@@ -1176,11 +1177,11 @@ namespace DalveRo.SPO.Connector {
         /// Only 0 means read. Every other value, including -1, opens for edit.
         /// </summary>
         private static OpenMode _ToOpenMode(long openFor) {
-            return openFor == 0L ? OpenMode.OpenForRead : OpenMode.OpenForEdit;
+            return openFor == 0L ? OpenMode.View : OpenMode.Edit;
         }
 
         private static OpenMode _ToOpenMode(bool openForEdit) {
-            return openForEdit ? OpenMode.OpenForEdit : OpenMode.OpenForRead;
+            return openForEdit ? OpenMode.Edit : OpenMode.View;
         }
         #endregion
 
@@ -1258,7 +1259,7 @@ namespace DalveRo.SPO.Connector {
                 return null;
             }
 
-            var openForEdit = _ToOpenMode(openFor) == OpenMode.OpenForEdit;
+            var openForEdit = _ToOpenMode(openFor) == OpenMode.Edit;
             var path = GetCachedFilePath(resourceId, openForEdit);
 
             if (!path.HasValue() || !File.Exists(path)) {
@@ -1269,7 +1270,7 @@ namespace DalveRo.SPO.Connector {
             // lookup above. A read-only view of the same resource is closed before it is opened
             // for edit.
             fContext.RecordIdPath(rid.Path, path);
-            if (_ToOpenMode(openFor) == OpenMode.OpenForEdit) {
+            if (_ToOpenMode(openFor) == OpenMode.Edit) {
                 fPubSub.Publish(new CloseViewedDoc(CommandId, resourceId));
             }
             return _CreateTotalResourceLocation(resourceId, path);

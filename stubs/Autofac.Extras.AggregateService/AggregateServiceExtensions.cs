@@ -13,8 +13,9 @@ namespace Autofac.Extras.AggregateService
         private static readonly ProxyGenerator Generator = new ProxyGenerator();
 
         /// <summary>
-        /// Each resolve of TInterface gives a proxy on the resolving scope; each call of one of its
-        /// getters or methods resolves the member's type there, method arguments as typed parameters.
+        /// Each resolve of TInterface gives a proxy on the resolving scope. A getter resolves its type
+        /// there once and keeps it, so a holder subscribes and purges on the same service; each call of
+        /// a method with arguments resolves anew, the arguments as typed parameters.
         /// </summary>
         public static IRegistrationBuilder<TInterface, SimpleActivatorData, SingleRegistrationStyle> RegisterAggregateService<TInterface>(this ContainerBuilder builder)
             where TInterface : class
@@ -27,6 +28,8 @@ namespace Autofac.Extras.AggregateService
         private sealed class ResolvingInterceptor : IInterceptor
         {
             private readonly IComponentContext fContext;
+            private readonly System.Collections.Generic.Dictionary<System.Reflection.MethodInfo, object> fKept =
+                new System.Collections.Generic.Dictionary<System.Reflection.MethodInfo, object>();
 
             public ResolvingInterceptor(IComponentContext context)
             {
@@ -38,9 +41,19 @@ namespace Autofac.Extras.AggregateService
                 var method = invocation.Method;
                 if (method.ReturnType == typeof(void))
                     throw new System.InvalidOperationException($"{method.DeclaringType.Name}.{method.Name} returns nothing to resolve.");
-                var parameters = method.GetParameters()
-                    .Select((p, i) => (Parameter)new TypedParameter(p.ParameterType, invocation.Arguments[i]));
-                invocation.ReturnValue = fContext.Resolve(method.ReturnType, parameters);
+                var parameters = method.GetParameters();
+                if (parameters.Length == 0)
+                {
+                    lock (fKept)
+                    {
+                        if (!fKept.TryGetValue(method, out var kept))
+                            fKept[method] = kept = fContext.Resolve(method.ReturnType);
+                        invocation.ReturnValue = kept;
+                    }
+                    return;
+                }
+                invocation.ReturnValue = fContext.Resolve(method.ReturnType,
+                    parameters.Select((p, i) => (Parameter)new TypedParameter(p.ParameterType, invocation.Arguments[i])));
             }
         }
     }

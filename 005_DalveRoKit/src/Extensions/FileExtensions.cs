@@ -176,6 +176,15 @@ public static class FileExtensions
     public static DateTime ModifiedTime(this string filePath) => File.GetLastWriteTime(filePath);
 
     /// <summary>
+    /// The most recently written file of the folder; null when it has none or does not exist.
+    /// </summary>
+    public static FileInfo? LatestFile(this string dirPath)
+    {
+        var info = new DirectoryInfo(dirPath);
+        return info.Exists ? info.GetFiles().OrderByDescending(f => f.LastWriteTimeUtc).FirstOrDefault() : null;
+    }
+
+    /// <summary>
     /// True when the file exists and is unchanged since <paramref name="timestamp"/> (a value of
     /// <see cref="ModifiedTime"/>).
     /// </summary>

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using DalveRo.Kit;
-using DalveRo.Kit.Configuration;
 using DalveRo.Kit.Extensions;
 using DalveRo.SPO.Common;
 

@@ -6,8 +6,6 @@ using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Wpf;
 using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.SPO.Common;
-using DalveRo.SPO.Common.Controls;
-using DalveRo.SPO.Common.Resx;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.View.Docbase.Messages;
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using DalveRo.Kit;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Wpf.Base;
 using DalveRo.Kit.Wpf.Mvvm;
 
 namespace DalveRo.SPO.View.Docbase {

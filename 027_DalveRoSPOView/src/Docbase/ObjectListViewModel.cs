@@ -66,11 +66,11 @@ namespace DalveRo.SPO.View.Docbase
         /// </summary>
         private IEnumerable<Field> FixedFields => new[]
         {
-            new Field { Type = FieldType.Lock, SortPath = "ViewData[Lock]", Resizable = false, HeaderTemplate = "LockIconHeaderTemplate", CellTemplate = "LockIconCellTemplate", CellStyle = "XCellStyle" },
-            new Field { Type = FieldType.Lock, SortPath = "ViewData[Type]", Resizable = false, CellTemplate = "TypeIconCellTemplate", CellStyle = "XCellStyle" },
+            new Field { Type = FieldType.Image, SortPath = "ViewData[Lock]", Resizable = false, HeaderTemplate = "LockIconHeaderTemplate", CellTemplate = "LockIconCellTemplate", CellStyle = "XCellStyle" },
+            new Field { Type = FieldType.Image, SortPath = "ViewData[Type]", Resizable = false, CellTemplate = "TypeIconCellTemplate", CellStyle = "XCellStyle" },
             new Field
             {
-                Type = FieldType.Default,
+                Type = FieldType.Text,
                 Display = Nls.Name,
                 BindingPath = "Name",
                 SortPath = "Name", 
@@ -458,7 +458,7 @@ namespace DalveRo.SPO.View.Docbase
 
             // Collapse has no meaning in a flat list. Menu commands are routed to the string
             // overload of _Handle.
-            fMenu.Remove("Collapse");
+            fMenu.Remove(new[] { "Collapse" });
             fMenu.SetHandler(this._Handle);
 
             Fields.ReplaceRange(FixedFields);
@@ -485,7 +485,7 @@ namespace DalveRo.SPO.View.Docbase
 
             var queries = common.Select(f => new Field
             {
-                Type = FieldType.Default,
+                Type = FieldType.Text,
                 Display = f.DisplayName,
                 BindingPath = $"Data[{f.InternalName}]",
                 SortPath = $"Data[{f.InternalName}]",

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DalveRo.Kit;
 using DalveRo.Kit.Extensions;
-using DalveRo.SPO.Common.Xam;
 
 namespace DalveRo.SPO.View.Docbase {
     internal partial class ObjectTreeAppBar : UserControl {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DalveRo.Kit.Extensions;
-using DalveRo.SPO.Common.Xam;
 using DalveRo.SPO.Domain.Cms;
 
 namespace DalveRo.SPO.View.Docbase {

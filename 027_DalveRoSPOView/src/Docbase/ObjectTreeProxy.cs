@@ -6,7 +6,6 @@ using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Fetch;
 using DalveRo.SPO.Domain.Messages;
 using DalveRo.SPO.View.Docbase.Messages;
-using DalveRo.SPO.View.ImageRepository;
 
 namespace DalveRo.SPO.View.Docbase
 {

@@ -112,7 +112,7 @@ namespace DalveRo.SPO.View.Docbase
             // it never shows partial children.
             if (!container.IsLoaded && container.IsSelected)
             {
-                container.Refresh(forceLoad: true);
+                container.Refresh(forced: true);
                 container.IsExpanded = true;
             }
             else

@@ -76,7 +76,7 @@ namespace DalveRo.SPO.View.Docbase
         public ICommand RecycleCommand { get { return new Kit.Wpf.Commands.DelegateCommand(() => _Delete("Recycle")); } }
         public ICommand DeleteCommand { get { return new Kit.Wpf.Commands.DelegateCommand(() => _Delete("Delete")); } }
         public ICommand DefaultActionCommand { get { return new Kit.Wpf.Commands.DelegateCommand(_ExecuteDefaultAction); } }
-        public ICommand FetchActionsCommand { get { return new Kit.Wpf.Commands.DelegateCommand(_CanFetchActions); } }
+        public ICommand FetchActionsCommand { get { return new Kit.Wpf.Commands.DelegateCommand(() => _CanFetchActions()); } }
 
         public string WorkSetId { get; }
 
@@ -837,7 +837,7 @@ namespace DalveRo.SPO.View.Docbase
         /// </summary>
         private void _RemoveEntry(string entryId)
         {
-            var next = fSelectedItem!.Parent!.FindNextCandidate(fSelectedItem);
+            var next = fSelectedItem!.Parent!.FindNextCandidate(new[] { fSelectedItem });
             PubSub!.Publish(new DeleteEntries(Id, entryId, next?.Id));
         }
 

@@ -18,6 +18,7 @@ using DalveRo.SPO.Domain.Edit;
 using DalveRo.SPO.Domain.Fields;
 using DalveRo.SPO.Domain.Search;
 using DalveRo.SPO.View.Docbase;
+using RowDetailsVisibilityMode = System.Windows.Controls.DataGridRowDetailsVisibilityMode;
 
 namespace DalveRo.SPO.View.Search
 {
@@ -130,7 +131,7 @@ namespace DalveRo.SPO.View.Search
 
     public ICommand DefaultActionCommand => new DelegateCommand(_ExecuteDefaultAction);
 
-    public ICommand FetchActionsCommand => new DelegateCommand(_CanFetchActions);
+    public ICommand FetchActionsCommand => new DelegateCommand(() => _CanFetchActions());
 
     private void _ConnectFilter()
     {
@@ -291,7 +292,7 @@ namespace DalveRo.SPO.View.Search
           "Checkout", "Checkin", "Revert", "Properties", "AddToClipboard" 
         };
         var inter = e.Actions.Intersect(inclusions).ToArray();
-        fMenu.Update(e.BaseType, inter, e.IsBusy);
+        fMenu.Update(e.BaseType, inter, e.IsBusy, e.QueryPlans);
       }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Controls;
 using System.Windows.Data;
+using RowDetailsVisibilityMode = System.Windows.Controls.DataGridRowDetailsVisibilityMode;
 
 namespace DalveRo.SPO.View.Search
 {

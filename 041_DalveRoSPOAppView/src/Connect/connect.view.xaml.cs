@@ -7,7 +7,6 @@ using DalveRo.Asset;
 using DalveRo.Kit;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Wpf.Extensions;
-using DalveRo.Kit.Wpf.Events;
 
 using DalveRo.SPO.Domain;
 

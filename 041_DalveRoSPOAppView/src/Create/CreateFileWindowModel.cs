@@ -67,7 +67,7 @@ namespace DalveRo.SPO.App.View.Create
       fCreatePage.Initialize(pkg, create, setup, close, input);
 
       // Only the close action is passed here; the create action stays with the page.
-      Initialize(null, close);
+      Initialize((Action)null, close);
     }
 
     public void InitializeCreatePage(IEnumerable<IContentType> cts)

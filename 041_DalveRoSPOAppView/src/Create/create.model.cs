@@ -12,7 +12,6 @@ using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Wpf.Commands;
 using DalveRo.Kit.Wpf.Extensions;
-using DalveRo.Kit.Wpf.Events;
 using DalveRo.Kit.Wpf.Models;
 using DalveRo.Kit.Wpf.Mvvm;
 

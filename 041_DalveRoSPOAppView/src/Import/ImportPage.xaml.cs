@@ -3,9 +3,7 @@ namespace DalveRo.SPO.App.View.Import
     using System.Windows.Controls;
 
     using DalveRo.SPO.App;
-    using DalveRo.SPO.Common.Lang.Extensions;
     using DalveRo.SPO.Domain;
-    using DalveRo.SPO.View.Import;
 
     /// <summary>
     /// Interaction logic for ImportPage.xaml

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 
+using DalveRo.Kit;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Models;
 using DalveRo.Kit.Wpf.Mvvm;
@@ -15,6 +16,7 @@ using DalveRo.Kit.Extensions;
 
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Metadata;
+using FieldType = DalveRo.SPO.Domain.Metadata.FieldType;
 using DalveRo.SPO.Domain.ContentType;
 
 namespace DalveRo.SPO.App.View.Metadata
@@ -211,7 +213,7 @@ namespace DalveRo.SPO.App.View.Metadata
       fPropertyItems.ReplaceRange(items);
     }
 
-    private static PropertyItem _Create(IProperty p)
+    internal static PropertyItem _Create(IProperty p)
     {
       switch (p.BaseType)
       {

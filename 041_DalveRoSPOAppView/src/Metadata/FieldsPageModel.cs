@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DalveRo.Kit;
+using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.SPO.Domain.Fields;
 using DalveRo.SPO.Domain.Metadata;

@@ -11,7 +11,6 @@ using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.Kit.Wpf.Models;
 using DalveRo.Kit.Extensions;
 using DalveRo.SPO.Domain.Metadata;
-using DalveRo.SPO.App.Dialog;
 
 namespace DalveRo.SPO.App.View.Metadata
 {

@@ -2,7 +2,6 @@ using DalveRo.Kit;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Wpf.Commands;
 using DalveRo.Kit.Wpf.Mvvm;
-using DalveRo.SPO.App.Dialog;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Metadata;
 

@@ -10,10 +10,10 @@ using System.Windows.Input;
 using DalveRo.Kit;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Wpf.Commands;
+using DalveRo.Kit.Wpf.Models;
 using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.SPO.Common;
 using DalveRo.SPO.Domain.Metadata;
-using DalveRo.SPO.Domain.Metadata.Base;
 
 
 namespace DalveRo.SPO.App.View.Metadata
@@ -133,6 +133,24 @@ namespace DalveRo.SPO.App.View.Metadata
 
     public void Initialize(MetadataInput input) => fInput = input;
 
+    /// <summary>
+    /// Shows the properties of one object; with no edit callback (a folder, or no right to edit)
+    /// CanEdit stays false.
+    /// </summary>
+    public void Initialize(IPropertySet props, IEnumerable<string> viewFieldNames, Action select, Action<IPropertySet> edit, Action close)
+    {
+      ContentTypeName = props.ContentType?.Name;
+      PropertyItems = new ListCollectionViewEx(props.Properties.Select(EditPageModel._Create).ToList()) { Filter = Select };
+      Groupings = new[] { string.Empty, nameof(PropertyItem.Group) };
+      SelectViewPropsCommand = new DelegateCommand(select);
+      EditCommand = edit == null ? null : new DelegateCommand(() => edit(props));
+      CloseCommand = new DelegateCommand(close);
+      fViewFieldNames = viewFieldNames;
+
+      _UpdateGrouping();
+      OnAllPropertiesChanged();
+    }
+
     public void Update(IEnumerable<string> viewFieldNames)
     {
       // An empty name list is ignored, leaving the previous names, sort and filter in place.
@@ -144,7 +162,7 @@ namespace DalveRo.SPO.App.View.Metadata
     {
       // Selected rows are joined with ";" between their text forms; nothing is copied when no row
       // is selected.
-      if(!fSelectedItems.IsEmpty()) Clipboard.SetText(fSelectedItems.Select(item => item.ToString()).ToArray().JoinLines(";"), TextDataFormat.UnicodeText);
+      if(!fSelectedItems.IsEmpty()) System.Windows.Clipboard.SetText(fSelectedItems.Select(item => item.ToString()).ToArray().JoinLines(";"), TextDataFormat.UnicodeText);
     }
 
 

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DalveRo.Kit.Wpf.Controls;
-using DalveRo.Logging;
-using DalveRo.SPO.App.View.Checkout;
-using DalveRo.SPO.Common.Helpers;
 using DalveRo.SPO.Domain;
 
 namespace DalveRo.SPO.App.View.MyFiles

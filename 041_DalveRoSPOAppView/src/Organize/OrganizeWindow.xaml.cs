@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DalveRo.Kit.Wpf.Controls;
-using DalveRo.Logging;
 using DalveRo.SPO.App.View.Metadata;
 
 namespace DalveRo.SPO.App.View.Organize

@@ -4,7 +4,6 @@ using DalveRo.Kit;
 using DalveRo.Kit.Wpf.Controls;
 using DalveRo.SPO.Domain.Copy;
 using DalveRo.SPO.Domain.Move;
-using DalveRo.SPO.App.Log;
 using DalveRo.SPO.App.Organize;
 
 namespace DalveRo.SPO.App.View.Organize

@@ -225,7 +225,23 @@ namespace DalveRo.SPO.App.View.Search
                         return EmptyTemplate;
                     case SelectorValue.DateTimeEqual:
                     case SelectorValue.DateTimeNotEqual:
+                    case SelectorValue.Before:
+                    case SelectorValue.After:
                         return DateTimeTemplate;
+                    case SelectorValue.WithinToday:
+                    case SelectorValue.WithinYesterday:
+                    case SelectorValue.Within7Days:
+                    case SelectorValue.Within30Days:
+                    case SelectorValue.WithinLastWeek:
+                    case SelectorValue.WithinLastMonth:
+                    case SelectorValue.ByMe:
+                    case SelectorValue.ByOthers:
+                    case SelectorValue.ByNobody:
+                    case SelectorValue.ByAnybody:
+                    case SelectorValue.IsTrue:
+                    case SelectorValue.IsFalse:
+                        // These selectors carry their value in their name.
+                        return EmptyTemplate;
                     case SelectorValue.InRange:
                         switch (FieldType)
                         {

@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using DalveRo.SPO.View.Domain;
-using DalveRo.SPO.View.ViewModel;
 
 namespace DalveRo.SPO.App.View.Search
 {

@@ -1,8 +1,5 @@
 using Autofac;
 using System.Windows;
-using DalveRo.SPO.App.Domain;
-using DalveRo.SPO.Common.Resources;
-using DalveRo.SPO.View.ViewModel.Search;
 
 namespace DalveRo.SPO.App.View.Search
 {

@@ -1,17 +1,13 @@
 using Autofac;
 using DalveRo.Kit;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Linq;
 using DalveRo.Kit.Wpf.Commands;
 using DalveRo.Kit.Wpf.Mvvm;
-using DalveRo.SPO.App.Mvvm;
 using DalveRo.SPO.App.Search;
 using DalveRo.SPO.App.View;
-using DalveRo.SPO.Domain.Assist;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.Domain.Search;
-using DalveRo.SPO.Domain.Site;
 using DalveRo.SPO.View.Search;
 using System;
 using System.Windows.Input;
@@ -75,7 +71,8 @@ namespace DalveRo.SPO.App.View.Search
 
     public void Load( ISearchResult result )
     {
-      fResultsView.Initialize( result );
+      // The view is in browser mode: it neither drags nor runs actions, so it needs no session.
+      fResultsView.Initialize( result, null );
       // Nls must be set before Load, and its ResultsStatus text takes the item count as
       // placeholder {0}; for 12 items the count fills that slot.
       ResultsStatus = string.Format( (string)Nls.ResultsStatus, result.HowMany );

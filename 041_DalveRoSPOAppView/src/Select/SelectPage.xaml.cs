@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using DalveRo.SPO.Common;
-using DalveRo.SPO.Common.UI;
 using Button = System.Windows.Controls.Button;
 using UserControl = System.Windows.Controls.UserControl;
 

@@ -1,10 +1,5 @@
 using System.Windows.Controls;
-using DalveRo.SPO.App.Appl.Interface;
-using DalveRo.SPO.View.Strings;
-using DalveRo.SPO.View.View;
-using DalveRo.SPO.Domain.Entity;
 using DalveRo.Kit.Wpf;
-using DalveRo.SPO.App.View.Settings.VM;
 
 namespace DalveRo.SPO.App.View.Settings
 {

@@ -33,7 +33,7 @@ namespace DalveRo.SPO.App.View.Settings
 
 		#region public properties
 
-		public object Nls { get; set; }
+		public dynamic Nls { get; set; }
 
 		#endregion
 

@@ -39,6 +39,12 @@ namespace DalveRo.Kit.Wpf.Mvvm
             set { SetProperty(ref fEnabled, value); }
         }
 
+        public bool IsChecked
+        {
+            get { return fChecked; }
+            set { SetProperty(ref fChecked, value); }
+        }
+
         public ICommand Command { get; }
 
         public object CommandParameter { get; }
@@ -64,5 +70,6 @@ namespace DalveRo.Kit.Wpf.Mvvm
         private string fName = string.Empty;
         private bool fVisible = true;
         private bool fEnabled;
+        private bool fChecked;
     }
 }

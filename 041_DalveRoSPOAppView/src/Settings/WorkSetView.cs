@@ -1,0 +1,13 @@
+namespace DalveRo.SPO.App.View.Settings
+{
+    /// <summary>
+    /// The settings page view of WorkSetViewModel (the model stands in WorkSetView.xaml.cs).
+    /// </summary>
+    internal partial class WorkSetView : System.Windows.Controls.UserControl
+    {
+        public WorkSetView()
+        {
+            InitializeComponent();
+        }
+    }
+}
