@@ -10,7 +10,7 @@ namespace DalveRo.SPO.App {
 
     void Display();
 
-    void UpdateProgress(string msg, TextType type = TextType.Text);
+    void UpdateProgress(string msg, TextType type = TextType.None);
 
     /// <summary>
     /// A close action, when given, is what the view runs when it is dismissed in this state.

@@ -95,8 +95,7 @@ namespace DalveRo.SPO.App.Checkin {
     private CmsVersionMode _GetVersionMode(IEnumerable<CheckinPackage> pkgs) {
       var scheme = _GetVersionScheme(pkgs);
       if (scheme == CmsVersionScheme.None) {
-        // No versioning, no mode (CmsVersionMode.None once Kit declares it).
-        return (CmsVersionMode)(-1);
+        return CmsVersionMode.None;
       }
       var mode = fSettings.CheckinVersionDefault;
       return mode == CmsVersionMode.Minor && scheme == CmsVersionScheme.Major ? CmsVersionMode.Major : mode;

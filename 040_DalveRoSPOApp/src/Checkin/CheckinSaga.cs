@@ -96,7 +96,7 @@ namespace DalveRo.SPO.App.Checkin
 
 		void _StartSilentCheckin()
 		{
-			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Text);
+			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Default);
 			fPackages.ForEach(pkg =>
 			{
 				// Update the mode from settings
@@ -138,7 +138,7 @@ namespace DalveRo.SPO.App.Checkin
 		/// </summary>
 		private void _Handle(CheckinReady e)
 		{
-			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Text);
+			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Default);
 			fPackages.ForEach(pkg =>
 			{
 				// Update the mode from the User's dialog

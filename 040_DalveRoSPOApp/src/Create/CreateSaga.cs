@@ -73,7 +73,7 @@ namespace DalveRo.SPO.App.Create
 				{
 					_CreateFolder(package, session);
 				}, _Close, pkg, fCreateFolderInput);
-				fView.UpdateProgress((string)fNls.FetchContentTypes, TextType.Text);
+				fView.UpdateProgress((string)fNls.FetchContentTypes, TextType.Normal);
 				PubSub.Publish(new FetchContentTypes(cmd, pkg.Object, pkg.FolderType, session));
 				fView.Display();
 			}
@@ -99,7 +99,7 @@ namespace DalveRo.SPO.App.Create
 					_Setup(pkg.WorkSetId, session);
 				}, _Close, pkg, fCreateFileInput);
 				fFileView.InitializeTemplatesPage(_DoneSetup);
-				fView.UpdateProgress((string)fNls.FetchContentTypes, TextType.Text);
+				fView.UpdateProgress((string)fNls.FetchContentTypes, TextType.Normal);
 				PubSub.Publish(new FetchContentTypes(cmd, pkg.Object, CmsType.File, session));
 				fView.Display();
 			}
@@ -130,7 +130,7 @@ namespace DalveRo.SPO.App.Create
 		}
 		private void _Setup(string worksetId, ISession session)
 		{
-			fView.UpdateProgress((string)fNls.LoadRepository, TextType.Text);
+			fView.UpdateProgress((string)fNls.LoadRepository, TextType.Normal);
 			PubSub.Publish(new FetchRootWebEntry(Id, worksetId, session));
 		}
 		private void _DoneSetup()
@@ -161,7 +161,7 @@ namespace DalveRo.SPO.App.Create
 				return;
 			}
 			fFileView.InitializeCreatePage(e.ContentTypes);
-			fView.UpdateProgress((string)fNls.FetchTemplates, TextType.Text);
+			fView.UpdateProgress((string)fNls.FetchTemplates, TextType.Normal);
 			PubSub.Publish(new FetchTemplates(Command, fSite));
 		}
 		private void _Handle(TemplatesFetched e)

@@ -87,7 +87,7 @@ namespace DalveRo.SPO.App.Export
             // Only flags the package; the export process is expected to notice the flag and stop.
             fPackage.IsCancelled = true;
 
-            fView.UpdateProgress( (String) fNls.ExportCancelled, TextType.Text );
+            fView.UpdateProgress( (String) fNls.ExportCancelled, TextType.Default );
             fView.UpdateState( String.Empty );
         }
 
@@ -103,7 +103,7 @@ namespace DalveRo.SPO.App.Export
 
         private void _Handle( Domain.Messages.MessagePosted e )
         {
-            fView.UpdateProgress( e.Message, TextType.Text );
+            fView.UpdateProgress( e.Message, TextType.Default );
         }
 
         private void _Handle( Domain.Export.ExportCancelled e )

@@ -99,7 +99,7 @@ namespace DalveRo.SPO.App.Import
     /// </summary>
     void _Cancel()
     {
-      fView.UpdateProgress((string)fNls.ImportCancelling, TextType.Text);
+      fView.UpdateProgress((string)fNls.ImportCancelling, TextType.Info);
       fPackage.Cancelled = true;
     }
 

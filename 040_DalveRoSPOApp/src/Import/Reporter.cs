@@ -94,7 +94,7 @@ namespace DalveRo.SPO.App.Import
 
         private void _Report(string msg)
         {
-            TextType messageType = TextType.Text;
+            TextType messageType = TextType.Info;
 
             // The type is taken only from the localized prefix, so a change to ErrorPrefix or
             // WarningPrefix changes how messages are classed and whether HasErrors is set.

@@ -129,7 +129,7 @@ namespace DalveRo.SPO.App.Metadata
         private void _View(IPropertySet props, IEnumerable<String> viewFieldNames)
         {
             // A checked lock passes no edit callback, so the view offers no edit action.
-            if (fObject.Lock == Kit.Cms.CmsLock.MyLock)
+            if (fObject.Lock == Kit.Cms.CmsLock.Checked)
             {
                 fView.View(props, viewFieldNames, _Select, null, _Close);
                 return;

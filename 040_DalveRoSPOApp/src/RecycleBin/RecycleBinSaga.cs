@@ -50,7 +50,7 @@ namespace DalveRo.SPO.App.RecycleBin
                 // The session is stored before the fetch because the fetched-items handler reads
                 // its Site.
                 String msg = String.Format(fNls.FetchRecycleBin, fSession.SiteRelativeUrl);
-                fView.UpdateProgress(msg, TextType.Text);
+                fView.UpdateProgress(msg, TextType.Normal);
                 fRecycleBin.Fetch(cmd, fSession);
 
                 fView.Display();

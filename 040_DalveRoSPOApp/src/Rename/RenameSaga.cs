@@ -129,7 +129,7 @@ namespace DalveRo.SPO.App.Rename
         /// <param name="e">Event.</param>
         private void _UpdateCache(RenameDone e)
         {
-            fView.UpdateProgress((String)fNls.UpdateCache, Kit.Models.TextType.Text);
+            fView.UpdateProgress((String)fNls.UpdateCache, Kit.Models.TextType.Info);
             // A folder rename changes the server-relative URL of everything below it, so it is
             // published as a URL change; a file only changes its own name.
             if(e.IsFolder)
@@ -148,7 +148,7 @@ namespace DalveRo.SPO.App.Rename
         /// <param name="e">Event.</param>
         private void _UpdateDepot(RenameDone e)
         {
-            fView.UpdateProgress((String)fNls.UpdateObjects, Kit.Models.TextType.Text);
+            fView.UpdateProgress((String)fNls.UpdateObjects, Kit.Models.TextType.Info);
             // The renamed object is republished as freshly fetched so holders of the old copy
             // replace it.
             PubSub.Publish(new ObjectsFetched(e, new[] { e.Data }, e.User));

@@ -110,7 +110,7 @@ namespace DalveRo.SPO.App.Upload
             if (!e.HasErrors)
             {
                 fView.UpdateProgress((string)string.Format(fNls.UpdateObjects),
-                    TextType.Text);
+                    TextType.Info);
                 if (!e.DataMap.IsEmpty())
                     PubSub.Publish(new SomeChildObjectsFetched(e, e.DataMap, e.User, e.Container));
             }
