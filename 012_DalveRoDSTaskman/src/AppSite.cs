@@ -33,7 +33,7 @@ namespace DalveRo.DS.Taskman
         /// </summary>
         public void Connect(object logger, object eventBus, object images, object nls)
         {
-            _Wire(logger as Kit.Logging.IXLogger, eventBus as IEventAggregator, images as IImages, nls as INls);
+            _Wire(logger as Log.IXLogger, eventBus as IEventAggregator, images as IImages, nls as INls);
             _Initialize();
             _Subscribe();
             _Display();
@@ -52,7 +52,7 @@ namespace DalveRo.DS.Taskman
 
         private void _Handle(Shutdown cmd) => _Shutdown();
 
-        private void _Wire(Kit.Logging.IXLogger logger, IEventAggregator eventBus, IImages images, INls nls)
+        private void _Wire(Log.IXLogger logger, IEventAggregator eventBus, IImages images, INls nls)
         {
             var containerBuilder = new ContainerBuilder();
 
@@ -61,7 +61,7 @@ namespace DalveRo.DS.Taskman
             // ExternallyOwned keeps the container from disposing the host-supplied objects when
             // fContainer is disposed.
             containerBuilder.RegisterInstance(logger)
-                .As<Kit.Logging.IXLogger>()
+                .As<Log.IXLogger>()
                 .ExternallyOwned();
             containerBuilder.RegisterInstance(eventBus)
                 .As<IEventAggregator>()

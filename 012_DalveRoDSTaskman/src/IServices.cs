@@ -1,6 +1,6 @@
 using DalveRo.DS.Common;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Taskman
 {

@@ -17,7 +17,6 @@ using DalveRo.Kit;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Models;
-using DalveRo.Kit.Utility;
 using DalveRo.Kit.Wpf.Commands;
 using DalveRo.Kit.Wpf.Mvvm;
 
@@ -227,7 +226,7 @@ namespace DalveRo.DS.Taskman
         s.Add("ViewVdmRemote");
       }
 
-      fMenu.Update(CmsType.Document, s);
+      fMenu.Update(CmsType.Document, s, false);
     }
 
     public bool CanDrag(object data)

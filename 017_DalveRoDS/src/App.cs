@@ -7,7 +7,7 @@ using System.Windows;
 
 using DalveRo.Kit;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Wpf;
 using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.Kit.Wpf.Commands;

@@ -4,7 +4,7 @@ using DalveRo.Kit.Events;
 using DalveRo.Kit.Wpf.Service;
 using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.Kit.Wpf.Commands;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.DS.Common;
 using DalveRo.DS.Connect;
 using DalveRo.DS.Export;

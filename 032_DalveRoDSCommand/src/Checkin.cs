@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Wpf.Extensions;
 using DalveRo.DS.Common;
 using DalveRo.DS.Common.Cms;

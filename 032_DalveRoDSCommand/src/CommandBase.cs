@@ -7,7 +7,7 @@ using Renrilio.Garredex.FS.DataModel.Core.Properties;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Wpf.Extensions;
 
 using DalveRo.DS.Common;
@@ -16,7 +16,6 @@ using DalveRo.DS.Common.Events;
 using DalveRo.DS.Dfs;
 using DalveRo.DS.Common.Models;
 using DalveRo.DS.Common.Packages;
-using Exc = DalveRo.DS.Common.DsException;
 
 namespace DalveRo.DS.Command
 {

@@ -6,7 +6,7 @@ namespace DalveRo.DS.Command
     using DalveRo.DS.Common;
     using DalveRo.DS.Dfs;
     using DalveRo.Kit.Events;
-    using DalveRo.Kit.Logging;
+    using DalveRo.Log;
     using DalveRo.Kit.Async;
     using DalveRo.Kit.Extensions;
     using DalveRo.Kit.Wpf.Extensions;
@@ -15,9 +15,7 @@ namespace DalveRo.DS.Command
     using DalveRo.DS.Common.Packages;
     using Renrilio.Garredex.FS.DataModel.Core;
     using Renrilio.Garredex.FS.DataModel.Core.Properties;
-    using Renrilio.Garredex.FS.DataModel.Core.QueryDefinition;
     using Renrilio.Garredex.FS.DataModel.Core.Profiles;
-    using Renrilio.Garredex.FS.DataModel.Core.Search;
 
     using PS = Renrilio.Garredex.FS.DataModel.Core.Properties.PropertySet;
     using RSL = Renrilio.Garredex.FS.DataModel.Core.ReferenceRelationship;

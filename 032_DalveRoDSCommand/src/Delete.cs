@@ -5,7 +5,7 @@ namespace DalveRo.DS.Command
     using DalveRo.DS.Common;
     using DalveRo.DS.Dfs;
     using DalveRo.Kit.Events;
-    using DalveRo.Kit.Logging;
+    using DalveRo.Log;
     using DalveRo.Kit.Async;
     using DalveRo.Kit.Extensions;
     using DalveRo.Kit.Wpf.Extensions;
@@ -14,9 +14,7 @@ namespace DalveRo.DS.Command
     using DalveRo.DS.Common.Packages;
     using Renrilio.Garredex.FS.DataModel.Core;
     using Renrilio.Garredex.FS.DataModel.Core.Properties;
-    using Renrilio.Garredex.FS.DataModel.Core.QueryDefinition;
     using Renrilio.Garredex.FS.DataModel.Core.Profiles;
-    using Renrilio.Garredex.FS.DataModel.Core.Search;
 
     /// <summary>
     /// Deletes one repository item off the main thread and publishes DeleteDone or OperationFailed

@@ -9,7 +9,7 @@ using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Wpf.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 using DalveRo.DS.Common;
 using DalveRo.DS.Common.Cms;

@@ -12,7 +12,7 @@ using DalveRo.DS.Dfs;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Wpf.Extensions;
 
 namespace DalveRo.DS.Command

@@ -9,7 +9,7 @@ using Renrilio.Garredex.FS.DataModel.Core.Profiles;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Models;
 using DalveRo.Kit.Wpf.Extensions;
 

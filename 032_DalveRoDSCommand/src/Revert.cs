@@ -8,7 +8,7 @@ using Renrilio.Garredex.FS.DataModel.Core;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Wpf.Extensions;
 
 using DalveRo.DS.Common;
@@ -17,7 +17,6 @@ using DalveRo.DS.Common.Packages;
 using DalveRo.DS.Common.Events;
 using DalveRo.DS.Dfs;
 
-using Exc = DalveRo.DS.Common.DsException;
 
 namespace DalveRo.DS.Command
 {

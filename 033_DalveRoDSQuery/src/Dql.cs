@@ -11,6 +11,7 @@ using Renrilio.Garredex.FS.Services.Core;
 
 using DalveRo.DS.Common;
 using DalveRo.DS.Common.Events;
+using DalveRo.DS.Query.Cache;
 using DalveRo.DS.Query.Depot;
 using DalveRo.DS.Query.User;
 

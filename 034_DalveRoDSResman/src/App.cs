@@ -1,4 +1,3 @@
-using DalveRo.DS.Common.Sessions;
 using DalveRo.Kit.Events;
 
 namespace DalveRo.DS.Resman

@@ -10,7 +10,7 @@ using DalveRo.DS.Common;
 using DalveRo.DS.Common.Commands;
 using DalveRo.Kit;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Wpf;
 using System.Windows.Forms;
 using DalveRo.DS.Resman.Shell;

@@ -1,5 +1,4 @@
 using Autofac;
-using DalveRo.DS.Common.Sessions;
 using DalveRo.Kit.Events;
 
 namespace DalveRo.DS.Resman

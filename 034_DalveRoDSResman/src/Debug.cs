@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using DalveRo.Kit;
-using DalveRo.Kit.Text;
 
 namespace DalveRo.DS.Resman
 {

@@ -37,6 +37,7 @@ namespace Renrilio.Garredex.FS.Server
             {
                 CheckLockedBy(doc, user);
                 Unlock(doc);
+                doc.Set("i_vstamp", (int.Parse(doc.Get("i_vstamp") ?? "0", CultureInfo.InvariantCulture) + 1).ToString(CultureInfo.InvariantCulture));
                 Save();
             }
         }
@@ -146,7 +147,7 @@ namespace Renrilio.Garredex.FS.Server
                 var copy = source.Clone();
                 objects.Add(copy);
                 string now = Now();
-                copy.Set("r_object_id", NewId(source.Type)).Set("i_folder_id", target.Id).Set("r_version_label", "1.0", Current)
+                copy.Set("r_object_id", NewId(source.Type)).Set("i_folder_id", target.Id).Set("i_cabinet_id", target.Get("i_cabinet_id")).Set("r_version_label", "1.0", Current)
                     .Set("owner_name", user).Set("r_creator_name", user).Set("r_creation_date", now).Set("i_vstamp", "0")
                     .Set("i_antecedent_id", new string[0]).Set("object_name", name);
                 copy.Set("i_chronicle_id", copy.Id);
@@ -194,7 +195,7 @@ namespace Renrilio.Garredex.FS.Server
                         links.Clear();
                     }
                     links.Add(to.Id);
-                    version.Set("i_folder_id", links.Distinct().ToArray());
+                    version.Set("i_folder_id", links.Distinct().ToArray()).Set("i_cabinet_id", to.Get("i_cabinet_id"));
                 }
                 if (IsFolder(o))
                 {

@@ -4,12 +4,14 @@
 // maximum count.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 using Renrilio.Garredex.FS.DataModel.Core;
 using Renrilio.Garredex.FS.DataModel.Core.Profiles;
+using Renrilio.Garredex.FS.DataModel.Core.Properties;
 using Renrilio.Garredex.FS.DataModel.Core.Query;
 using Renrilio.Garredex.FS.DataModel.Core.Schema;
 using Renrilio.Garredex.FS.Services.Core;
@@ -90,6 +92,7 @@ namespace Renrilio.Garredex.FS.Server
             List<RepoObject> rows;
             List<string> columns = null;
             string type = null;
+            StructuredSearch search = null;
             switch (query)
             {
                 case PassthroughQuery passthrough:
@@ -99,7 +102,8 @@ namespace Renrilio.Garredex.FS.Server
                     type = dql.Type;
                     break;
                 case StructuredQuery structured:
-                    rows = new StructuredSearch(repository, structured).Run().ToList();
+                    search = new StructuredSearch(repository, structured);
+                    rows = search.Run().ToList();
                     break;
                 default:
                     throw new RepositoryException("DM_QUERY_E_NO_QUERY: no query given");
@@ -109,7 +113,8 @@ namespace Renrilio.Garredex.FS.Server
             int count = limits.Count == 0 ? rows.Count - start : Math.Min(limits.Min(), rows.Count - start);
             var page = rows.Skip(start).Take(count)
                 .Select(o => Convert.ToDataObject(repository, o, Profile<PropertyProfile>(options), columns,
-                    type: type != null && repository.IsA(o.Type, type) ? type : null)).ToList();
+                    type: type != null && repository.IsA(o.Type, type) ? type : null))
+                .Select((dob, i) => { if (search != null) dob.Properties.Set(new StringProperty("score", search.Score(rows[start + i]))); return dob; }).ToList();
             bool more = start + count < rows.Count;
             var result = new QueryResult(execution?.QueryId ?? Guid.NewGuid().ToString("N"), Package(page))
             {
@@ -183,6 +188,24 @@ namespace Renrilio.Garredex.FS.Server
                     default:
                         return true;
                 }
+            }
+
+            /// <summary>
+            /// A search hit's relevance (0..1, invariant culture): the share of the searched words
+            /// found in its name or title, each word counting half when only its content holds it.
+            /// </summary>
+            public string Score(RepoObject o)
+            {
+                var words = Texts(query.RootExpressionSet).SelectMany(t => t.Split(new[] { ' ', '"' }, StringSplitOptions.RemoveEmptyEntries)).ToList();
+                var label = o.Name + "\n" + o.Get("title");
+                double score = words.Count == 0 ? 1 : words.Sum(w => label.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0 ? 1 : 0.5) / words.Count;
+                return score.ToString(CultureInfo.InvariantCulture);
+            }
+
+            private static IEnumerable<string> Texts(Expression expression)
+            {
+                return expression is FullTextExpression text ? new[] { text.Value ?? "" }
+                    : expression is ExpressionSet set ? set.Expressions.SelectMany(Texts) : Enumerable.Empty<string>();
             }
 
             /// <summary>

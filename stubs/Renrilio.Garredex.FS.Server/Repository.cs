@@ -115,14 +115,14 @@ namespace Renrilio.Garredex.FS.Server
                 T("r_creation_date", DataType.DATE), S("r_creator_name"), T("r_modify_date", DataType.DATE), S("r_modifier"),
                 S("owner_name"), S("r_lock_owner"), T("r_lock_date", DataType.DATE), S("r_lock_machine"),
                 T("i_chronicle_id", DataType.OBJECT_ID), T("i_antecedent_id", DataType.OBJECT_ID), T("i_vstamp", DataType.INTEGER),
-                R("r_version_label"), R("i_folder_id", DataType.OBJECT_ID), T("i_has_folder", DataType.BOOLEAN),
+                T("i_cabinet_id", DataType.OBJECT_ID), R("r_version_label"), R("i_folder_id", DataType.OBJECT_ID), T("i_has_folder", DataType.BOOLEAN),
                 T("a_is_hidden", DataType.BOOLEAN), T("r_is_virtual_doc", DataType.INTEGER), T("r_link_cnt", DataType.INTEGER),
                 S("log_entry"), S("a_category"), S("a_compound_architecture")
             });
             yield return new TypeDef("dm_folder", "dm_sysobject", new[] { R("r_folder_path") });
             yield return new TypeDef("dm_cabinet", "dm_folder", new[] { T("is_private", DataType.BOOLEAN) });
             yield return new TypeDef("dm_document", "dm_sysobject", new AttrDef[0]);
-            yield return new TypeDef("dm_smart_list", "dm_sysobject", new AttrDef[0]);
+            yield return new TypeDef("dm_smart_list", "dm_sysobject", new[] { S("query_type") });
             yield return new TypeDef("dm_xml_config", "dm_sysobject", new AttrDef[0]);
             yield return new TypeDef("dm_user", null, new[]
             {
@@ -135,7 +135,7 @@ namespace Renrilio.Garredex.FS.Server
             });
             yield return new TypeDef("dm_type", null, new[]
             {
-                T("r_object_id", DataType.OBJECT_ID), S("name"), S("super_name"), T("attr_count", DataType.INTEGER),
+                T("r_object_id", DataType.OBJECT_ID), S("name"), S("super_name"), S("type_name"), S("label_text"), T("attr_count", DataType.INTEGER),
                 R("attr_name"), R("attr_type", DataType.INTEGER), R("attr_repeating", DataType.BOOLEAN)
             });
             yield return new TypeDef("dmr_containment", null, new[]
@@ -268,7 +268,8 @@ namespace Renrilio.Garredex.FS.Server
              .Set("r_creation_date", now).Set("r_modify_date", now).Set("i_chronicle_id", o.Id).Set("i_vstamp", "0")
              .Set("r_version_label", "1.0", Current).Set("i_has_folder", "true").Set("a_is_hidden", "false")
              .Set("r_lock_owner", "").Set("r_is_virtual_doc", "0")
-             .Set("i_folder_id", parent == null ? new string[0] : new[] { parent.Id });
+             .Set("i_folder_id", parent == null ? new string[0] : new[] { parent.Id })
+             .Set("i_cabinet_id", parent == null ? o.Id : parent.Get("i_cabinet_id"));
             if (IsFolder(o))
             {
                 o.Set("r_folder_path", (parent == null ? "" : FolderPath(parent)) + "/" + name);

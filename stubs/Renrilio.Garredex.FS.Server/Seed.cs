@@ -129,13 +129,15 @@ namespace Renrilio.Garredex.FS.Server
         }
 
         /// <summary>
-        /// Stores a saved search (its query and, if given, its results) in a folder.
+        /// Stores a saved search (its query and, if given, its results) in a folder; its query_type
+        /// names the kind of query it holds.
         /// </summary>
         public RepoObject AddSavedSearch(string folderPath, string name, SavedQuery query, string owner = null)
         {
             var content = new MemoryStream();
             new XmlSerializer(typeof(SavedQuery)).Serialize(content, query);
-            return AddDocument(folderPath, name, content.ToArray(), "xml", "dm_smart_list", owner);
+            return AddDocument(folderPath, name, content.ToArray(), "xml", "dm_smart_list", owner,
+                new Dictionary<string, string> { ["query_type"] = query.RichQuery?.Query?.GetType().Name ?? "" });
         }
 
         private string DefaultOwner()

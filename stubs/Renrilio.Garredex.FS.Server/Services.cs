@@ -13,7 +13,7 @@ using Renrilio.Garredex.FS.Services.Core;
 
 namespace Renrilio.Garredex.FS.Server
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
     public sealed partial class FsServices
     {
         private readonly Repository repository;

@@ -1,5 +1,6 @@
-// Part of the document-server stand-in: the rows dm_type queries see, and virtual documents
-// (a dmr_containment row links a parent version to the current version of a child).
+// Part of the document-server stand-in: the rows dm_type queries see (a type's label is its
+// name), and virtual documents (a dmr_containment row links a parent version to the current
+// version of a child).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,7 +23,7 @@ namespace Renrilio.Garredex.FS.Server
                 var attrs = Attributes(type.Name).ToList();
                 yield return new RepoObject()
                     .Set("r_object_id", "030000010000" + (index++).ToString("x4")).Set("r_object_type", "dm_type")
-                    .Set("name", type.Name).Set("super_name", type.Super ?? "")
+                    .Set("name", type.Name).Set("super_name", type.Super ?? "").Set("type_name", type.Name).Set("label_text", type.Name)
                     .Set("attr_count", attrs.Count.ToString(CultureInfo.InvariantCulture))
                     .Set("attr_name", attrs.Select(a => a.Name).ToArray())
                     .Set("attr_type", attrs.Select(a => TypeCode(a.Type).ToString(CultureInfo.InvariantCulture)).ToArray())

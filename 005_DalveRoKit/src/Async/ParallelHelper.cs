@@ -14,7 +14,7 @@ namespace DalveRo.Kit.Async
         /// LongRunning hints the scheduler to use a dedicated thread rather than the pool.
         /// </summary>
         public static Task StartLongTask( this Action action ) =>
-            Task.Factory.StartNew( action, TaskCreationOptions.LongRunning );
+            Task.Factory.StartNew( action, CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default );
 
         public static void StartChildTask( this Action action ) =>
             Task.Factory.StartNew( action, TaskCreationOptions.AttachedToParent );
@@ -47,7 +47,7 @@ namespace DalveRo.Kit.Async
         }
 
         public static Task<TResult> StartLongTask<TResult>( this Func<TResult> action ) =>
-            Task<TResult>.Factory.StartNew( action, TaskCreationOptions.LongRunning );
+            Task<TResult>.Factory.StartNew( action, CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default );
 
         /// <summary>
         /// Call a task and marshal its results to the main application thread. Use this for background tasks and

@@ -5,7 +5,7 @@ using DalveRo.DS.Common.Events;
 using DalveRo.DS.Command;
 using DalveRo.DS.Pages;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Wpf.Service;
 
 namespace DalveRo.DS.CancelCheckout

@@ -16,6 +16,7 @@ using DalveRo.Kit.Events;
 using DalveRo.Kit.Models;
 using DalveRo.Kit.Wpf.Commands;
 using DalveRo.Kit.Wpf.Mvvm;
+using DalveRo.Kit.Extensions;
 
 using static DalveRo.Kit.Extensions.CollectionExtensions;
 using static DalveRo.Kit.Extensions.StringExtensions;

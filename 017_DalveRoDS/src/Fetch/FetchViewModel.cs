@@ -4,7 +4,6 @@ using DalveRo.DS.Common;
 using DalveRo.DS.Common.Packages;
 using DalveRo.Kit;
 using DalveRo.Kit.Wpf.Mvvm;
-using DalveRo.DS.Common.Vm;
 using DalveRo.DS.Pages;
 
 namespace DalveRo.DS.Fetch

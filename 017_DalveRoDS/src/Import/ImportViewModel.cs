@@ -3,7 +3,6 @@ using DalveRo.DS.Common;
 using DalveRo.DS.Common.Packages;
 using DalveRo.Kit;
 using DalveRo.Kit.Wpf.Mvvm;
-using DalveRo.DS.Common.Vm;
 using DalveRo.DS.Pages;
 
 namespace DalveRo.DS.Import

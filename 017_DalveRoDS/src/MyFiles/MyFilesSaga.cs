@@ -126,7 +126,7 @@ namespace DalveRo.DS.MyFiles
         
         private void _ConfigureCheckin(ICheckinAddin addin, IEnumerable<CheckinPackage> pkgs)
         {
-            var req = new Checkin.ConfigureCheckinRequest()
+            var req = new DS.Checkin.ConfigureCheckinRequest()
             {
                 ObjectItems = _ExportData(pkgs)
             };
@@ -157,7 +157,7 @@ namespace DalveRo.DS.MyFiles
         
         private void _ValidateCheckin(ICheckinAddin addin, IEnumerable<CheckinPackage> pkgs)
         {
-            var req = new Checkin.ValidateCheckinRequest()
+            var req = new DS.Checkin.ValidateCheckinRequest()
             {
                 ObjectItems = _ExportData(pkgs)
             };
@@ -345,8 +345,8 @@ namespace DalveRo.DS.MyFiles
 
         // alias
         private MyFilesPageModel _MyFilesPageModel { get { return fViewModel.MyFilesPageModel; } }
-        private Checkin.CheckinPageModel _CheckinPageModel { get { return fViewModel.CheckinPageModel; } }
-        private CancelCheckout.WarningPageModel _WarningPageModel { get { return fViewModel.WarningPageModel; } }
+        private DS.Checkin.CheckinPageModel _CheckinPageModel { get { return fViewModel.CheckinPageModel; } }
+        private DS.CancelCheckout.WarningPageModel _WarningPageModel { get { return fViewModel.WarningPageModel; } }
         private Pages.ProgressPageModel _ProgressPageModel { get { return fViewModel.ProgressPageModel; } }
         private Pages.ErrorPageModel _ErrorPageModel { get { return fViewModel.ErrorPageModel; } }
 

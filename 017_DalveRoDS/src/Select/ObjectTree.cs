@@ -5,7 +5,7 @@ using DalveRo.Kit;
 using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.Kit.Wpf.Commands;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Extensions;
 using DalveRo.DS.Common;
 using DalveRo.DS.Common.Cms;

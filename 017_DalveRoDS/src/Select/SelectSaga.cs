@@ -113,7 +113,7 @@ namespace DalveRo.DS.Select
     }
 
     // Расширенный поиск
-    private void _Handle(RequestAdvSearch e)
+    private void _Handle(Commands.RequestAdvSearch e)
     {
       _SearchPageModel.Handle(e);
       fViewModel.ShowSearchPage();
@@ -257,7 +257,7 @@ namespace DalveRo.DS.Select
     {
       _PubSub
       .Subscribe<FastSearch>(_Handle)
-      .Subscribe<RequestAdvSearch>(_Handle)
+      .Subscribe<Commands.RequestAdvSearch>(_Handle)
       .Subscribe<AddFolder>(_Handle)
       //
       .Subscribe<RunSearch>(_Handle)

@@ -9,7 +9,7 @@ namespace DalveRo.DS.Common.Events {
     public sealed class QueryExecuted {
         public string Trigger { get; set; }
 
-        public object Data { get; set; }
+        public dynamic Data { get; set; }
 
         public FetchStatus Status { get; set; }
 

@@ -25,6 +25,11 @@ namespace DalveRo.DS.Query.Cache
         #region Constructor
 
         /// <summary>
+        /// An empty bag that Add fills (Dql builds one per query result row).
+        /// </summary>
+        public CmsData() { }
+
+        /// <summary>
         /// An edited copy is locked by its own user, so r_lock_owner repeats the line's User.
         /// </summary>
         public CmsData(EditCacheLine ln)
@@ -100,9 +105,15 @@ namespace DalveRo.DS.Query.Cache
             get { return fStorage.ToDictionary(kv => kv.Key, kv => (object)kv.Value); }
         }
 
+        /// <summary>
+        /// A new bag with the datum's values, then the values of this one it lacks.
+        /// </summary>
         public ICmsData Merge(ICmsData datum)
         {
-            return default(ICmsData);
+            var ret = new CmsData();
+            foreach (var kv in datum.Value) { ret.Add(kv.Key, kv.Value as string); }
+            fStorage.ForEach(kv => ret.Add(kv.Key, kv.Value));
+            return ret;
         }
 
         #endregion
@@ -130,9 +141,9 @@ namespace DalveRo.DS.Query.Cache
         {
             if (!label.HasValue()) { return label; }
 
-            // Joins the "; "-separated labels with plain commas, e.g. "1.0; CURRENT" becomes
-            // "1.0,CURRENT".
-            var parts = label.SplitWith("; ");
+            // Joins the "; "-separated labels with plain commas, e.g. "1.0; CURRENT" (or
+            // "; 1.0; CURRENT", as an array property gives it) becomes "1.0,CURRENT".
+            var parts = label.SplitWith("; ").Where(part => part.HasValue());
             var xform = string.Join(",", parts);
             return xform;
         }

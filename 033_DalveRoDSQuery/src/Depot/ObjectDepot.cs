@@ -11,7 +11,7 @@ using DalveRo.DS.Query.Events;
 using DalveRo.Kit;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Query.Depot
 {

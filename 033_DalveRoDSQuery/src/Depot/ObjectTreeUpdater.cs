@@ -81,7 +81,7 @@ namespace DalveRo.DS.Query.Depot
         return;
       }
 
-      // The Select is lazy, so the new child list is built each time Children is enumerated.
+      // The Children setter takes the Select at once, while the old children can still be found.
       // Existing child nodes are kept, and new nodes are created only for unseen ids.
       container.Children = children.Select(obj => _SyncChild(obj, container));
     }

@@ -3,7 +3,7 @@ using System.Linq;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
 using DalveRo.DS.Common.Cms;
-using Logger = DalveRo.Kit.Logging;
+using Logger = DalveRo.Log;
 using DalveRo.Kit.Extensions;
 using DalveRo.DS.Dfs;
 using DalveRo.DS.Common.Events;
@@ -142,6 +142,7 @@ namespace DalveRo.DS.Query.Docbase
 			{
 				var data = result.Value.LoginData;
 				var user = result.Value.User;
+				DfSession.User = user;
 
 				// RepositoryConnected is published before CabinetsFetched, so listeners see the
 				// session before its folders.

@@ -13,7 +13,7 @@ using DalveRo.DS.Query.Events;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.Kit.Models;
 using DalveRo.Kit.Wpf.Extensions;
 using XD = Renrilio.Garredex.FS.DataModel.Core;

@@ -2,7 +2,7 @@ using System;
 using DalveRo.DS.Common.Events;
 using DalveRo.DS.Query.Depot;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Query.Providers
 {

@@ -12,7 +12,7 @@ using DalveRo.DS.Common.Queries;
 using DalveRo.DS.Dfs;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Query.Providers
 {

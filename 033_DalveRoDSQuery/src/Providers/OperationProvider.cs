@@ -11,7 +11,7 @@ using DalveRo.DS.Query.Cache;
 using DalveRo.DS.Query.Depot;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Query.Providers
 {

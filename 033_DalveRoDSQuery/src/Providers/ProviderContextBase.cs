@@ -5,7 +5,7 @@ using Renrilio.Garredex.FS.DataModel.Core;
 using DalveRo.DS.Common.Cms;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Query.Providers
 {

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using Renrilio.Garredex.FS.DataModel.Core;
 using Renrilio.Garredex.FS.DataModel.Core.Query;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Query.Providers
 {

@@ -12,7 +12,7 @@ using DalveRo.DS.Query.Depot;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Query.Providers
 {

@@ -14,7 +14,7 @@ using DalveRo.Kit;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 
 namespace DalveRo.DS.Query.Providers
 {

@@ -3,7 +3,7 @@ using DalveRo.DS.Common.Events;
 using DalveRo.DS.Dfs;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using System;
 using System.Linq;
 using Renrilio.Garredex.FS.DataModel.Core;

@@ -13,6 +13,7 @@ using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
 using static DalveRo.Kit.Extensions.CollectionExtensions;
 using static DalveRo.Kit.Extensions.FileExtensions;
+using Json = DalveRo.DS.Common.Json;
 
 namespace DalveRo.DS.Query.Schema
 {

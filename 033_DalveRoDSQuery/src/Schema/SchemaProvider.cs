@@ -10,7 +10,7 @@ using DalveRo.Kit;
 using DalveRo.Kit.Async;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using static Renrilio.Garredex.FS.DataModel.Core.Schema.PropertyInfoFilter;
 using Renrilio.Garredex.FS.DataModel.Core.Schema;
 using Renrilio.Garredex.FS.DataModel.Core.Profiles;

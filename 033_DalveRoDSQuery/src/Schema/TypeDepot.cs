@@ -8,6 +8,7 @@ using DalveRo.DS.Common.Events;
 using DalveRo.DS.Query.Events;
 using DalveRo.Kit.Events;
 using DalveRo.Kit.Extensions;
+using Json = DalveRo.DS.Common.Json;
 
 namespace DalveRo.DS.Query.Schema
 {

@@ -15,7 +15,7 @@ using DalveRo.Kit.Events;
 using Renrilio.Garredex.FS.DataModel.Core.Query;
 using Renrilio.Garredex.FS.DataModel.Core;
 using Renrilio.Garredex.FS.DataModel.Core.Profiles;
-using DalveRo.Kit.Logging;
+using DalveRo.Log;
 using DalveRo.DS.Common.Packages;
 
 namespace DalveRo.DS.Query.Search

@@ -9,7 +9,6 @@ using DalveRo.DS.Common.Queries;
 using DalveRo.DS.Resman.Docbase;
 using DalveRo.Kit;
 using DalveRo.Kit.Events;
-using DalveRo.Kit.Text;
 using DalveRo.Kit.Wpf.Mvvm;
 
 namespace DalveRo.DS.Resman.Shell

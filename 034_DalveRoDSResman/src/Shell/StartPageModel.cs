@@ -3,8 +3,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using DalveRo.DS.Common.Commands;
 using DalveRo.DS.Common.Events;
-using DalveRo.DS.Common.Images;
-using DalveRo.DS.Common.Sessions;
 using DalveRo.DS.Common;
 using DalveRo.Kit;
 using DalveRo.Kit.Events;

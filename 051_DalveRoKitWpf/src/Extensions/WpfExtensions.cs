@@ -154,6 +154,18 @@ namespace DalveRo.Kit.Wpf.Extensions
         }
 
         /// <summary>
+        /// Puts the keyboard focus on the grid's current row, selecting the first row when none is.
+        /// </summary>
+        public static void InitializeFocus(this DataGrid grid)
+        {
+            if (grid.SelectedIndex < 0 && grid.Items.Count > 0)
+            {
+                grid.SelectedIndex = 0;
+            }
+            grid.Focus();
+        }
+
+        /// <summary>
         /// Drops the grid's sort and rebuilds its view from the source.
         /// </summary>
         public static void Reload(this DataGrid grid)

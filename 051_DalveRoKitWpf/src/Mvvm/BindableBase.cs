@@ -29,6 +29,20 @@ namespace DalveRo.Kit.Wpf.Mvvm
             return true;
         }
 
+        /// <summary>
+        /// As above, naming the property by a member expression, e.g. () => Status.
+        /// </summary>
+        protected bool SetProperty<T>(ref T storage, T value, Expression<Func<T>> propertyExpression)
+        {
+            if (EqualityComparer<T>.Default.Equals(storage, value))
+            {
+                return false;
+            }
+            storage = value;
+            OnPropertyChanged(propertyExpression);
+            return true;
+        }
+
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

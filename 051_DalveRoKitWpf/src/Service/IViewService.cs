@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 
 namespace DalveRo.Kit.Wpf.Service
 {
@@ -10,8 +9,9 @@ namespace DalveRo.Kit.Wpf.Service
     {
         /// <summary>
         /// Shows the view (a Window, or an IView that is one) modally; closed, when given, runs
-        /// after the window has closed. Returns the dialog result.
+        /// after the window has closed. Returns the dialog result. No WPF type shows in the
+        /// signature, so callers load without WPF.
         /// </summary>
-        bool ShowDialog(object view, Action<Window> closed = null);
+        bool ShowDialog<TView>(TView view, Action<TView> closed = null);
     }
 }

@@ -14,9 +14,9 @@ namespace DalveRo.Kit.Wpf.Service
             fOwnerHwnd = ownerHwnd;
         }
 
-        public bool ShowDialog(object view, Action<Window> closed = null)
+        public bool ShowDialog<TView>(TView view, Action<TView> closed = null)
         {
-            var window = view as Window
+            var window = (object)view as Window
                 ?? throw new ArgumentException("The view is not a window: " + view?.GetType(), nameof(view));
 
             if (window.Owner == null && fOwnerHwnd != IntPtr.Zero)
@@ -25,7 +25,7 @@ namespace DalveRo.Kit.Wpf.Service
             }
 
             var r = window.ShowDialog();
-            closed?.Invoke(window);
+            closed?.Invoke(view);
             return r == true;
         }
 

@@ -40,12 +40,7 @@ namespace DalveRo.Wpf.Library.Service
         /// </summary>
         public bool ShowDialog<TWindow>(TWindow view, Action<TWindow> closed = null)
         {
-            Action<Window> onClosed = null;
-            if (closed != null)
-            {
-                onClosed = w => closed(view);
-            }
-            return new Kit.Wpf.Service.ViewService(fOwnerHwnd).ShowDialog(view, onClosed);
+            return new Kit.Wpf.Service.ViewService(fOwnerHwnd).ShowDialog(view, closed);
         }
     }
 }

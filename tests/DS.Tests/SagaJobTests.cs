@@ -1,0 +1,237 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using Autofac;
+using DalveRo.DS.Common.Cms;
+using DalveRo.DS.Common.Commands;
+using DalveRo.DS.Common.Events;
+using DalveRo.DS.Common.Packages;
+using DalveRo.DS.Connect;
+using DalveRo.DS.Create;
+using DalveRo.DS.Delete;
+using DalveRo.DS.Import;
+using Xunit;
+using static DS.Tests.AppParts;
+
+namespace DS.Tests
+{
+    /// <summary>
+    /// 017's jobs as the program drives them: the command on the bus, App's Router and the job's
+    /// saga, its dialog answered as the user would, the operation against the stand-in, the
+    /// *Done event that closes the dialog.
+    /// </summary>
+    [Collection(QueryParts.Collection)]
+    public class SagaJobTests
+    {
+        /// <summary>
+        /// 017 Bootstrap.Wire's registrations of these jobs, with stand-in views.
+        /// </summary>
+        private static void Jobs(ContainerBuilder b)
+        {
+            b.RegisterType<ConnectSaga>();
+            b.RegisterType<DalveRo.DS.Connect.ViewFactory>();
+            View<ConnectViewModel>(b);
+            View<ConnectPageModel>(b);
+            View<LoginPageModel>(b);
+            b.RegisterType<DalveRo.DS.Checkout.CheckoutSaga>();
+            b.RegisterType<DalveRo.DS.Checkout.ViewFactory>();
+            View<DalveRo.DS.Checkout.CheckoutViewModel>(b);
+            View<DalveRo.DS.Checkout.OneDocPageModel>(b);
+            View<DalveRo.DS.Checkout.MultiDocsPageModel>(b);
+            b.RegisterType<CreateSaga>();
+            b.RegisterType<DalveRo.DS.Create.ViewFactory>();
+            View<CreateViewModel>(b);
+            View<CreatePageModel>(b);
+            b.RegisterType<DeleteSaga>();
+            b.RegisterType<DalveRo.DS.Delete.ViewFactory>();
+            View<DeleteViewModel>(b);
+            View<DeletePageModel>(b);
+            b.RegisterType<ImportSaga>();
+            b.RegisterType<DalveRo.DS.Import.ViewFactory>();
+            View<ImportViewModel>(b);
+            View<ImportPageModel>(b);
+            b.RegisterType<DalveRo.DS.Export.ExportSaga>();
+            b.RegisterType<DalveRo.DS.Export.ViewFactory>();
+            View<DalveRo.DS.Export.ExportViewModel>(b);
+            b.RegisterType<DalveRo.DS.Fetch.FetchSaga>();
+            b.RegisterType<DalveRo.DS.Fetch.ViewFactory>();
+            View<DalveRo.DS.Fetch.FetchViewModel>(b);
+        }
+
+        private static StandIn Seed() => StandIn.Start(r =>
+        {
+            r.AddDocument("/Docs", "intro.xml", "<topic>v1</topic>");
+            r.AddDocument("/Templates", "topic.xml", "<topic>template</topic>");
+        });
+
+        private static string Text(StandIn s, string path) => Encoding.UTF8.GetString(s.Repository.ReadContent(s.Repository.ByPath(path)));
+
+        [Fact]
+        public void ConnectAsksForTheServerThenLogsIn()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn, Jobs))
+            {
+                RepositoryConnected connected = null;
+                app.Parts.Bus.Subscribe<RepositoryConnected>(e => connected = e);
+                app.Dialogs.User = page =>
+                {
+                    if (page is ConnectPageModel connect)
+                    {
+                        connect.Location = standIn.Location;
+                        connect.ConnectCommand.Execute(null);
+                        return true;
+                    }
+                    if (page is LoginPageModel login && login.RepoName == StandIn.RepositoryName)
+                    {
+                        login.UserName = StandIn.User;
+                        login.Password = StandIn.Password;
+                        login.LoginCommand.Execute(null);
+                        return true;
+                    }
+                    return !(page is LoginPageModel);
+                };
+
+                app.Parts.Bus.Publish(new Connect());
+
+                Assert.Equal(StandIn.User, connected.UserName);
+                Assert.True(connected.User.Match(StandIn.User));
+            }
+        }
+
+        [Fact]
+        public void CheckoutBringsTheContentIntoTheLocalCache()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn, Jobs))
+            {
+                var doc = app.Browse(app.Login("Docs"), "intro.xml");
+                CheckoutDone done = null;
+                app.Parts.Bus.Subscribe<IPendingEvent>(e => done = done ?? e as CheckoutDone);
+
+                app.Parts.Bus.Publish(new Checkout(new[] { new CheckoutPackage(doc) }));
+
+                var file = done.Docs.Single().FilePath;
+                Assert.Equal("<topic>v1</topic>", File.ReadAllText(file));
+                Assert.Equal(StandIn.User, standIn.Repository.ByPath("/Docs/intro.xml").Get("r_lock_owner"));
+            }
+        }
+
+        [Fact]
+        public void CreateMakesAFolderAndADocumentFromATemplate()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn, Jobs))
+            {
+                var docs = app.Login("Docs");
+                var name = "";
+                app.Dialogs.User = page =>
+                {
+                    var create = page as CreatePageModel;
+                    if (create == null) return true;
+                    // The schema the login started may still be arriving: wait for the type of this kind.
+                    if (create.Type?.Value != (create.AsDocument ? "dm_document" : "dm_folder") || (create.AsDocument && create.Template == null)) return false;
+                    create.Name = name;
+                    create.CreateCommand.Execute(null);
+                    return true;
+                };
+
+                name = "Drafts";
+                app.Parts.Bus.Publish(new Create(new CreatePackage(docs, false)));
+                name = "new.xml";
+                app.Parts.Bus.Publish(new Create(new CreatePackage(docs, true)));
+
+                Assert.True(standIn.Repository.IsFolder(standIn.Repository.ByPath("/Docs/Drafts")));
+                Assert.Equal("<topic>template</topic>", Text(standIn, "/Docs/new.xml"));
+            }
+        }
+
+        [Fact]
+        public void DeleteRemovesTheDocumentTheUserConfirms()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn, Jobs))
+            {
+                var docs = app.Login("Docs");
+                var doc = app.Browse(docs, "intro.xml");
+                app.Dialogs.User = page =>
+                {
+                    (page as DeletePageModel)?.DeleteCommand.Execute(null);
+                    return true;
+                };
+
+                app.Parts.Bus.Publish(new Delete(new DeletePackage(doc, docs.Id)));
+
+                Assert.Null(standIn.Repository.ByPath("/Docs/intro.xml"));
+            }
+        }
+
+        [Fact]
+        public void ImportCreatesTheChosenFilesInTheFolder()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn, Jobs))
+            {
+                var docs = app.Login("Docs");
+                var file = Path.Combine(app.Parts.Work, "guide.xml");
+                File.WriteAllText(file, "<topic>guide</topic>");
+                app.Shell.Files = new[] { file };
+                app.Dialogs.User = page =>
+                {
+                    var import = page as ImportPageModel;
+                    if (import == null) return true;
+                    if (!import.IsReady) return false;
+                    import.AddCommand.Execute(null);
+                    import.ImportCommand.Execute(null);
+                    return true;
+                };
+                ImportDone done = null;
+                app.Parts.Bus.Subscribe<ImportDone>(e => done = e);
+
+                app.Parts.Bus.Publish(new Import(new ImportPackage(docs)));
+
+                var created = standIn.Repository.ByPath("/Docs/guide.xml");
+                Assert.Equal("<topic>guide</topic>", Text(standIn, "/Docs/guide.xml"));
+                Assert.Equal("xml", created.Get("a_content_type"));
+                Assert.Equal(created.Id, done.IdToSelect.ObjectId);
+            }
+        }
+
+        [Fact]
+        public void ExportWritesTheContentIntoTheChosenFolder()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn, Jobs))
+            {
+                var doc = app.Browse(app.Login("Docs"), "intro.xml");
+                var folder = Directory.CreateDirectory(Path.Combine(app.Parts.Work, "export")).FullName;
+
+                app.Parts.Bus.Publish(new Export(new[] { new ExportPackage(doc) }) { Folder = folder });
+
+                Assert.Equal("<topic>v1</topic>", File.ReadAllText(Path.Combine(folder, "intro.xml")));
+            }
+        }
+
+        [Fact]
+        public void FetchBringsTheObjectOnceTheDialogIsUp()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn, Jobs))
+            {
+                var doc = app.Browse(app.Login("Docs"), "intro.xml");
+                app.Dialogs.User = model =>
+                {
+                    // The fetch view starts the fetch once it is loaded.
+                    (model as DalveRo.DS.Fetch.FetchViewModel)?.StartFetch();
+                    return true;
+                };
+                FetchDone done = null;
+                app.Parts.Bus.Subscribe<FetchDone>(e => done = e);
+
+                app.Parts.Bus.Publish(new Fetch(new[] { new FetchPackage(doc.Id.ObjectId, true) }));
+
+                Assert.Equal("intro.xml", done.Object.Name);
+            }
+        }
+    }
+}
