@@ -66,6 +66,11 @@ namespace DS.Tests
         public QueryParts Parts { get; }
 
         /// <summary>
+        /// What 017 registers, as its Router resolves it.
+        /// </summary>
+        public T Resolve<T>() => fScope.Resolve<T>();
+
+        /// <summary>
         /// Logs in and hands back the cabinet of that name.
         /// </summary>
         public ICmsObject Login(string cabinet) => Parts.Login().SyncResult.UpdatedChildren.Single(o => o.Name == cabinet);

@@ -147,6 +147,31 @@ namespace DS.Tests
         }
 
         [Fact]
+        public void TheSelectSearchPageSearchesTheTypeItLoadedWithItsConditions()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn, b => b.RegisterType<DalveRo.DS.Select.SearchPageModel>()))
+            {
+                app.Login("Docs");
+                var page = app.Resolve<DalveRo.DS.Select.SearchPageModel>();
+
+                // The saga hands the page the request; the page loads the types, then the chosen
+                // type's info, which gives its first condition.
+                app.Parts.Await<SchemaReady>(() => page.Handle(new DalveRo.DS.Select.Commands.RequestAdvSearch { Text = "v1", Where = "/Docs" }),
+                    e => e.TypeInfo != null);
+                var condition = page.Conditions.Single();
+                Assert.Equal("object_name", condition.SelectedProperty.Name);
+
+                DalveRo.DS.Select.Commands.AdvSearch sent = null;
+                app.Parts.Bus.Subscribe<DalveRo.DS.Select.Commands.AdvSearch>(e => sent = e);
+                page.AdvSearchCommand.Execute(null);
+
+                Assert.Equal("dm_document", sent.ObjectType);
+                Assert.Equal("v1", sent.Text);
+            }
+        }
+
+        [Fact]
         public void DeleteRemovesTheDocumentTheUserConfirms()
         {
             using (var standIn = Seed())

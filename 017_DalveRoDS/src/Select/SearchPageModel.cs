@@ -460,12 +460,12 @@ namespace DalveRo.DS.Select
 
             fItemData = new
                         {
-                            glues = bools,
-                            types = _DataTypes(t),
-                            ops = operations,
-                            dateOps = _DateOperations(operations),
-                            boolOps = _BooleanOperations(operations),
-                            numOps = _NumberOperations(operations)
+                            Nls = bools,
+                            DataTypes = _DataTypes(t),
+                            Operations = operations,
+                            DateOperations = _DateOperations(operations),
+                            BooleanOperations = _BooleanOperations(operations),
+                            NumberOperations = _NumberOperations(operations)
                         }.ToDynamic();
         }
 
@@ -584,7 +584,7 @@ namespace DalveRo.DS.Select
 
         private void _LoadTypes()
         {
-            Progress = Nls.LoadObjectTypes;
+            Progress = Nls.lblTypePrompt;
 
             fSchema.FetchObjectTypes();
         }
@@ -606,7 +606,7 @@ namespace DalveRo.DS.Select
             // info arrives.
             Conditions.Clear();
 
-            Progress = String.Format(Nls.LoadTypeInfo, LatestType);
+            Progress = String.Format(Nls.lblTypeInfoPrompt, LatestType);
 
             // The result comes back later as a SchemaReady carrying TypeInfo, which _SetTypeInfo
             // handles.
