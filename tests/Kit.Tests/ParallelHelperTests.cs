@@ -3,9 +3,6 @@ using System.Threading.Tasks;
 using DalveRo.Kit.Async;
 using Xunit;
 
-// One test at a time: run side by side, the Mono test host once crashed in its string collation.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Kit.Tests
 {
     public class ParallelHelperTests
