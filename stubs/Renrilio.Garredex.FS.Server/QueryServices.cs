@@ -111,10 +111,13 @@ namespace Renrilio.Garredex.FS.Server
             int start = (int)Math.Min(Math.Max(execution?.StartingIndex ?? 0, 0), rows.Count);
             var limits = new[] { execution?.MaxResultCount ?? 0, execution?.MaxResultPerSource ?? 0 }.Where(n => n > 0).ToList();
             int count = limits.Count == 0 ? rows.Count - start : Math.Min(limits.Min(), rows.Count - start);
-            var page = rows.Skip(start).Take(count)
-                .Select(o => Convert.ToDataObject(repository, o, Profile<PropertyProfile>(options), columns,
-                    type: type != null && repository.IsA(o.Type, type) ? type : null))
-                .Select((dob, i) => { if (search != null) dob.Properties.Set(new StringProperty("score", search.Score(rows[start + i]))); return dob; }).ToList();
+            var page = rows.Skip(start).Take(count).Select(o =>
+            {
+                var dob = Convert.ToDataObject(repository, o, Profile<PropertyProfile>(options), columns,
+                    type: type != null && repository.IsA(o.Type, type) ? type : null);
+                if (search != null) dob.Properties.Set(new StringProperty("score", search.Score(o)));
+                return dob;
+            }).ToList();
             bool more = start + count < rows.Count;
             var result = new QueryResult(execution?.QueryId ?? Guid.NewGuid().ToString("N"), Package(page))
             {
@@ -196,7 +199,7 @@ namespace Renrilio.Garredex.FS.Server
             /// </summary>
             public string Score(RepoObject o)
             {
-                var words = Texts(query.RootExpressionSet).SelectMany(t => t.Split(new[] { ' ', '"' }, StringSplitOptions.RemoveEmptyEntries)).ToList();
+                var words = Texts(query.RootExpressionSet).SelectMany(Words).ToList();
                 var label = o.Name + "\n" + o.Get("title");
                 double score = words.Count == 0 ? 1 : words.Sum(w => label.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0 ? 1 : 0.5) / words.Count;
                 return score.ToString(CultureInfo.InvariantCulture);
@@ -204,7 +207,7 @@ namespace Renrilio.Garredex.FS.Server
 
             private static IEnumerable<string> Texts(Expression expression)
             {
-                return expression is FullTextExpression text ? new[] { text.Value ?? "" }
+                return expression is FullTextExpression text ? new[] { text.Value }
                     : expression is ExpressionSet set ? set.Expressions.SelectMany(Texts) : Enumerable.Empty<string>();
             }
 
@@ -215,9 +218,10 @@ namespace Renrilio.Garredex.FS.Server
             {
                 var content = o.ContentFile == null ? "" : Encoding.UTF8.GetString(repository.ReadContent(o));
                 var haystack = string.Join("\n", o.Name, o.Get("title"), content);
-                return (text ?? "").Split(new[] { ' ', '"' }, StringSplitOptions.RemoveEmptyEntries)
-                    .All(word => haystack.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0);
+                return Words(text).All(word => haystack.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0);
             }
+
+            private static string[] Words(string text) => (text ?? "").Split(new[] { ' ', '"' }, StringSplitOptions.RemoveEmptyEntries);
 
             private bool Test(PropertyExpression e, RepoObject o)
             {
