@@ -23,6 +23,12 @@ namespace DalveRo.SPO.App.View.Connect {
 			// Unhook so the initial focus is set only on the first load, not each time the control
 			// is reloaded.
 			Loaded -= _Loaded;
+
+			// A PasswordBox cannot bind its Password, so a password the session already holds is
+			// put in the box here and every edit is handed to the model in PasswordChanged.
+			if (DataContext is ConnectPageModel model && model.Password.HasValue()) {
+				pwdPassword.Password = model.Password;
+			}
 			
 			// Setup initial focus
 			if (!txtWebUrl.Text.HasValue()) {
@@ -34,6 +40,13 @@ namespace DalveRo.SPO.App.View.Connect {
 				txtUserName.BeginFocus();
 			} else if (!pwdPassword.Password.HasValue()) {
 				pwdPassword.BeginFocus();
+			}
+		}
+		
+		
+		void pwdPassword_PasswordChanged(object sender, RoutedEventArgs e) {
+			if (DataContext is ConnectPageModel model) {
+				model.Password = pwdPassword.Password;
 			}
 		}
 		

@@ -53,6 +53,18 @@ namespace DalveRo.SPO.App.View.Metadata
 			}
 		}
 
+		/// <summary>
+		/// The grid's multi-selection cannot be bound, so it is handed to the model, whose Revert
+		/// resets the selected rows.
+		/// </summary>
+		private void uxProps_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			if (DataContext is EditPageModel model)
+			{
+				model.SelectedItems = uxProps.SelectedItems;
+			}
+		}
+
 		private double? _QueryState()
 		{
 			var viewer = _FindScrollViewer(uxProps);

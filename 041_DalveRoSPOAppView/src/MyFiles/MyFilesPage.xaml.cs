@@ -19,5 +19,17 @@ namespace DalveRo.SPO.App.View.MyFiles
             // markup loads.
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The grid's multi-selection cannot be bound, so it is handed to the page model, whose
+        /// check-in, revert and delete act on the selected files.
+        /// </summary>
+        private void uxItems_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (DataContext is MyFilesPageModel model)
+            {
+                model.SelectedItems = uxItems.SelectedItems;
+            }
+        }
     }
 }

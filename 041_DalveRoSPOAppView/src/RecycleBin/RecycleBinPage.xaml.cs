@@ -11,5 +11,17 @@ namespace DalveRo.SPO.App.View.RecycleBin
             // buttons.
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The grid's multi-selection cannot be bound, so it is handed to the page model, whose
+        /// restore and delete act on the selected items.
+        /// </summary>
+        private void uxItems_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            if (DataContext is RecycleBinPageModel model)
+            {
+                model.SelectedItems = uxItems.SelectedItems;
+            }
+        }
     }
 }
