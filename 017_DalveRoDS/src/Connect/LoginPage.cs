@@ -56,6 +56,12 @@ namespace DalveRo.DS.Connect
             base.OnKeyUp(e);
         }
 
+        private void pwdPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (ViewModel != null)
+                ViewModel.Password = pwdPassword.Password;
+        }
+
         /// <summary>
         /// Set the focus to the proper control.
         /// </summary>
@@ -68,6 +74,10 @@ namespace DalveRo.DS.Connect
             // password, and with both filled Enter logs in.
             if (this.IsVisible)
             {
+                // A PasswordBox cannot bind its Password: a stored password is put in the box here,
+                // and each edit goes to the model in PasswordChanged.
+                if (ViewModel != null && ViewModel.Password.HasValue())
+                    pwdPassword.Password = ViewModel.Password;
                 //find the first control that doesn't
                 //have a value and allow the user to immediately 
                 //start typing
