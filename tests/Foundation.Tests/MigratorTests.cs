@@ -83,5 +83,16 @@ namespace Foundation.Tests
                 Assert.Empty(map.Descendants().Attributes().Where(a => a.Name == "title" || a.Name == "navtitle"));
             }
         }
+
+        /// <summary>App.xaml's StartupUri="MainWindow.xaml" opens the page compiled at the assembly's root.</summary>
+        [Fact]
+        public void StartupUri_FindsTheMainWindowPage()
+        {
+            var asm = typeof(Migrator).Assembly;
+            using (var reader = new System.Resources.ResourceReader(asm.GetManifestResourceStream("DitamapMigrator.g.resources")))
+            {
+                Assert.Contains("mainwindow.baml", reader.Cast<System.Collections.DictionaryEntry>().Select(e => (string)e.Key));
+            }
+        }
     }
 }
