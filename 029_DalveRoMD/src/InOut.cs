@@ -114,10 +114,14 @@ namespace DalveRo.MD
         /// <param name="markdown">The Markdown text.</param>
         /// <param name="docPath">The source path of the Markdown text.</param>
         /// <param name="filepath">The path of the Pdf document.</param>
-        /// <returns>Always null.</returns>
+        /// <returns>The bytes of the Pdf document.</returns>
         public static byte[] ToPdf(string markdown, string docPath, string filepath)
         {
-            return null;
+            // The converter reads the HTML from its input, so local links become file URLs that it
+            // can resolve; the PDF comes back on its output.
+            var html = Rebase.FixUrls(_ToHtml(markdown), docPath, filepath, true);
+            var si = Pandoc.ProcessStartInfo(InOutSetting.PdfToolPath, "--quiet --encoding utf-8 --enable-local-file-access - -", true);
+            return Pandoc.BytesFromExecuteProcess(html, si);
         }
 
         /// <summary>

@@ -92,6 +92,37 @@ namespace DalveRo.MD
          }
       }
 
+      /// <summary>
+      /// Like ResultFromExecuteProcess, for a program that writes binary output.
+      /// </summary>
+      public static byte[] BytesFromExecuteProcess(string text, ProcessStartInfo startInfo)
+      {
+         using (var proc = Process.Start(startInfo))
+         {
+            if (proc == null)
+            {
+               Notify.Alert(Nls.Error_Pandoc_Start, null);
+               return null;
+            }
+
+            var writer = new StreamWriter(proc.StandardInput.BaseStream, Encoding.UTF8);
+            writer.Write(text);
+            writer.Close();
+
+            var res = new MemoryStream();
+            proc.StandardOutput.BaseStream.CopyTo(res);
+            proc.WaitForExit();
+
+            if (proc.ExitCode != 0)
+            {
+               var err = proc.StandardError.ReadToEnd();
+               throw new Exception(err.HasValue() ? err : Nls.Error_Pandoc_Run);
+            }
+
+            return res.ToArray();
+         }
+      }
+
       // Fields //
 
       private string fText;
