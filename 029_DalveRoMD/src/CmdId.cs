@@ -58,7 +58,6 @@ namespace DalveRo.MD {
         /// </summary>
         public const string FindPrevious = "FindNextReverse";
 
-        public const string InsertSymbol = "InsertSymbol";
         public const string InsertSpecialChar = "InsertSpecialChar";
 
     }

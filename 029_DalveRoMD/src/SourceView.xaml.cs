@@ -1020,15 +1020,22 @@ namespace DalveRo.MD
                 viewModel.UpdateAll(fSpellCheckSetting);
                 fSpellChecker.OnSettingChanged(fSpellCheckSetting);
 
-                _OnConfigChanged();
+                _OnConfigChanged(viewModel);
 
                 var showPreview = new { viewModel.ShowPreview };
                 fHub.Notify("UpdateUserData", showPreview);
             }
         }
 
-        private void _OnConfigChanged()
+        /// <summary>
+        /// Applies the editor settings of the dialog as Setup does; word wrap and line numbers
+        /// are kept in the theme.
+        /// </summary>
+        private void _OnConfigChanged(SettingViewModel viewModel)
         {
+            uxEditor.WordWrap = fTheme.EditorWordWrap = viewModel.WordWrap;
+            uxEditor.ShowLineNumbers = fTheme.EditorShowLineNumbers = viewModel.LineNumber;
+            ShowPreview = viewModel.ShowPreview;
         }
 
         public ICommand ExportCommand { get; private set; }
@@ -1130,7 +1137,7 @@ namespace DalveRo.MD
                 case "FindNextReverse":
                     return true;
 
-                case "InsertSymbol":
+                case "InsertSpecialChar":
                     return true;
             }
 

@@ -329,7 +329,7 @@ namespace DalveRo.MD {
          var start = lineOffset + pos + word.IndexOf(target);
          var result = fService.Check(target);
          if (result == false) {
-            collect(new TextSegment { StartOffset = start, Length = word.Length });
+            collect(new TextSegment { StartOffset = start, Length = target.Length });
          }
          return result;
       }

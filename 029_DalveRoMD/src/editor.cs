@@ -28,6 +28,8 @@ namespace DalveRo.MD
 
     public Editor()
     {
+      // The commands exist before the XAML binds its buttons to them.
+      _InitializeCommands();
       InitializeComponent();
       _Initialize();
       _Subscribe();
@@ -35,7 +37,6 @@ namespace DalveRo.MD
 
     private void _Initialize()
     {
-      _InitializeCommands();
       uxSourceView.Setup(this);
       uxWebView.Setup(this);
       uxSearch.DataContext = uxSourceView.SearchViewModel;
@@ -89,6 +90,7 @@ namespace DalveRo.MD
       _SetupListMarker(args);
       _SetupInOut(args);
       _SetupSnippet(args);
+      _SetupWatcher(args);
     }
     
     private void _SetupUI(dynamic args)
