@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using DalveRo.MD;
 using DalveRo.MD.Dita;
 using Xunit;
@@ -7,32 +8,57 @@ namespace MD.Tests
 {
     public class ExportTests
     {
-        /// <summary>What _SaveAsDita does: parse with the editor's pipeline and render.</summary>
+        private static readonly string Bin = System.AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>What _SaveAsDita does, with the shipped texts and stylesheet: parse with the editor's pipeline and render.</summary>
         [Fact]
         public void DitaExport_WritesTopicWithTitleBodyAndPrologFromFrontMatter()
         {
-            using (var tmp = new TempDir())
+            Nls.Initialize(Path.Combine(Bin, "nls", "MD.txt"));
+            var options = new RenderOptions { BaseUri = Bin, Html2DitaXsl = Path.Combine(Bin, "xsl", "html2dita.xsl") };
+            options.Normalize();
+            var md = "---\nauthor: Ann\n---\n# My Title\n\nSome **bold** text.\n\n<table><tr><td>x</td></tr></table>\n";
+
+            var dita = Dita.Render(Markdig.Markdown.Parse(md, MarkdigDoc.Pipeline), options);
+
+            // The save dialog's filter index picks the format: HTML, full HTML, DOCX, DITA, PDF.
+            Assert.Equal(new[] { "*.html", "*.html", "*.docx", "*.dita", "*.pdf" }, Nls.ExportFilter.Split('|').Where((_, i) => i % 2 == 1));
+            Assert.Equal("topic", dita.DocumentType.Name);
+            var topic = dita.DocumentElement;
+            Assert.Equal("topic", topic.Name);
+            Assert.Equal("my_title", topic.GetAttribute("id"));
+            Assert.Equal("My Title", topic.SelectSingleNode("title").InnerText);
+            Assert.Equal("Ann", topic.SelectSingleNode("prolog/author").InnerText);
+            Assert.Equal("Some bold text.", topic.SelectSingleNode("body/p").InnerText);
+            Assert.NotNull(topic.SelectSingleNode("body/foreign[@outputclass='html-embed']"));
+
+            // Text without a heading is wrapped in the shipped topic template.
+            var wrapped = Dita.Render(Markdig.Markdown.Parse("Just text.\n", MarkdigDoc.Pipeline), options).DocumentElement;
+            Assert.StartsWith("topic_", wrapped.GetAttribute("id"));
+            Assert.Equal("Just text.", wrapped.SelectSingleNode("body/p").InnerText);
+        }
+
+        /// <summary>With html2dita on, the shipped stylesheet turns HTML blocks and inline tags into DITA elements.</summary>
+        [Fact]
+        public void Html2Dita_TurnsHtmlIntoDitaElements()
+        {
+            Nls.Initialize(Path.Combine(Bin, "nls", "MD.txt"));
+            var options = new RenderOptions
             {
-                Nls.Initialize(tmp.Write("nls.txt", "Dita_DocType_topic=\nDita_topic={0}<topic id=\"t{1}\">{2}</topic>\n"));
-                var options = new RenderOptions
-                {
-                    BaseUri = tmp.Path,
-                    Html2DitaXsl = tmp.Write("html2dita.xsl",
-                        "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'>" +
-                        "<xsl:template match='/'><xsl:copy-of select='.'/></xsl:template></xsl:stylesheet>")
-                };
-                options.Normalize();
-                var md = "---\nauthor: Ann\n---\n# My Title\n\nSome **bold** text.\n";
+                BaseUri = Bin,
+                Html2DitaXsl = Path.Combine(Bin, "xsl", "html2dita.xsl"),
+                UseHtml2Dita = true,
+                EmbedHtmlDita = true
+            };
+            options.Normalize();
+            var md = "# T\n\n<table><tr><th>H</th></tr><tr><td><b>x</b></td></tr></table>\n\n<ul><li><a href=\"a.md\">A</a></li></ul>\n\nSay <i>hi</i> now.\n";
 
-                var dita = Dita.Render(Markdig.Markdown.Parse(md, MarkdigDoc.Pipeline), options);
+            var body = Dita.Render(Markdig.Markdown.Parse(md, MarkdigDoc.Pipeline), options).DocumentElement.SelectSingleNode("body");
 
-                var topic = dita.DocumentElement;
-                Assert.Equal("topic", topic.Name);
-                Assert.Equal("my_title", topic.GetAttribute("id"));
-                Assert.Equal("My Title", topic.SelectSingleNode("title").InnerText);
-                Assert.Equal("Ann", topic.SelectSingleNode("prolog/author").InnerText);
-                Assert.Equal("Some bold text.", topic.SelectSingleNode("body/p").InnerText);
-            }
+            Assert.Equal("H", body.SelectSingleNode("simpletable/sthead/stentry").InnerText);
+            Assert.Equal("x", body.SelectSingleNode("simpletable/strow/stentry/b").InnerText);
+            Assert.Equal("a.md", body.SelectSingleNode("ul/li/xref/@href").Value);
+            Assert.Equal("hi", body.SelectSingleNode("p/i").InnerText);
         }
 
         /// <summary>The converter is a program the settings name; cat passes the text through.</summary>
@@ -50,6 +76,21 @@ namespace MD.Tests
                 Assert.DoesNotContain("title: x", html);
                 Assert.Contains("src=\"../src/img/a.png\"", html);
                 Assert.Contains("href=\"http://example.org/\"", html);
+            }
+        }
+
+        /// <summary>What _SaveAsPdf does: the HTML export goes through the wkhtmltopdf the settings name.</summary>
+        [Fact]
+        public void PdfExport_RunsWkhtmltopdfOverTheHtml()
+        {
+            using (var tmp = new TempDir())
+            {
+                InOutSetting.PandocPath = "/bin/cat";
+                InOutSetting.PdfToolPath = "/usr/bin/wkhtmltopdf";
+
+                var pdf = InOut.ToPdf("<h1>Report</h1>\n", Path.Combine(tmp.Path, "doc.md"), Path.Combine(tmp.Path, "doc.pdf"));
+
+                Assert.Equal("%PDF-", System.Text.Encoding.ASCII.GetString(pdf, 0, 5));
             }
         }
     }

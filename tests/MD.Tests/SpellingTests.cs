@@ -42,5 +42,21 @@ namespace MD.Tests
                 Assert.False(_Service(tmp).Check("blarg"));
             }
         }
+
+        [Fact]
+        public void Thesaurus_GivesTheWordsSynonyms_AndSuggestionsForAWordItLacks()
+        {
+            using (var tmp = new TempDir())
+            {
+                tmp.Write("en_TEST.aff", "SET UTF-8\nTRY esianrtolcdugmphbyfvkwz\n");
+                tmp.Write("en_TEST.dic", "1\nhello\n");
+                File.Copy("/usr/share/mythes/th_en_US_v2.dat", Path.Combine(tmp.Path, "th_en_TEST.dat"));
+                var service = _Service(tmp);
+
+                Assert.True(service.HasThesaurus);
+                Assert.Contains("howdy", service.Synonyms("Hello"));
+                Assert.Equal(new[] { "hello" }, service.Synonyms("helo"));
+            }
+        }
     }
 }
