@@ -31,6 +31,11 @@ namespace DalveRo.SP.Display {
 
     ICommand HelpCommand { get; }
 
+    /// <summary>
+    /// Takes the view's selected items as a non-generic list.
+    /// </summary>
+    ICommand SelectionChangedCommand { get; }
+
     ICommand ShowAllCommand { get; }
 
     ICommand SearchCommand { get; }

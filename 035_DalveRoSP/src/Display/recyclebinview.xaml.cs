@@ -135,6 +135,21 @@ namespace DalveRo.SP.Display
 		}
 
 		/// <summary>
+		/// Called when the grid's selection changes; the model takes the selected items and
+		/// enables Restore and Delete from them.
+		/// </summary>
+		/// <param name="sender">The source of the event.</param>
+		/// <param name="e">Event arguments.</param>
+		private void _OnRecycleBinSelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			var model = DataContext as IRecycleBinViewModel;
+			if (model != null)
+			{
+				model.SelectionChangedCommand.Execute(uxRecycleBin.SelectedItems);
+			}
+		}
+
+		/// <summary>
 		/// Called when the data grid sorts.
 		/// </summary>
 		/// <param name="sender">The source of the event.</param>
