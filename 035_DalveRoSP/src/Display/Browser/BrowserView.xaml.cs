@@ -82,6 +82,19 @@ namespace DalveRo.SP.Display.Browser
             }
         }
 
+        /// <summary>
+        /// The selected container goes to the parent list, which shows its items in the child
+        /// list.
+        /// </summary>
+        private void _OnParentListSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            var browser = DataContext as IBrowserViewModel;
+            if (browser != null)
+            {
+                browser.ParentCollection.SelectionChangedCommand.Execute(e.NewValue);
+            }
+        }
+
         private void OnChildListGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             // Force row selection if we get focus by pressing the TAB key
@@ -108,6 +121,11 @@ namespace DalveRo.SP.Display.Browser
         {
             // Raised on every selection change, even when the value stays the same.
             HasSelectedItems = (uxChildList.SelectedItem != null);
+            var browser = DataContext as IBrowserViewModel;
+            if (browser != null)
+            {
+                browser.ChildCollection.SelectionChangedCommand.Execute(uxChildList.SelectedItems);
+            }
         }
 
         private void OnChildListSorting(object sender, DataGridSortingEventArgs e)

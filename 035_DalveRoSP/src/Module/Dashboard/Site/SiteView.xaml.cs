@@ -64,6 +64,15 @@ namespace DalveRo.SP.Module.Dashboard.Site {
             uxNodeList.SelectedItem = evt.Node;
         }
 
+        /// <summary>
+        /// The inline panels take this view's services, as the action window hands them on; they
+        /// are not resolved through the container themselves.
+        /// </summary>
+        private void OnSiteViewLoaded(object sender, RoutedEventArgs e) {
+            uxSiteInlineView.L10NService = L10NService;
+            uxSiteInlineView.PubSub = fPubSub;
+        }
+
         private void OnSiteViewMouseUp(object sender, MouseButtonEventArgs e) {
             uxCreateFolder.Cancel();
         }

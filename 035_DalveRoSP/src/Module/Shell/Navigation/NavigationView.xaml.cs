@@ -43,6 +43,19 @@ namespace DalveRo.SP.Module.Shell.Navigation
         }
 
         /// <summary>
+        /// The selected node goes to the view model, which finds the controller for its commands
+        /// and actions.
+        /// </summary>
+        private void _OnNavigationTreeSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            var navigation = DataContext as INavigationViewModel;
+            if (navigation != null)
+            {
+                navigation.SelectionChangedCommand.Execute(e.NewValue);
+            }
+        }
+
+        /// <summary>
         /// The visibility handler is shut down only once; its null check stops a second Unloaded
         /// from repeating it. The menu source stays alive.
         /// </summary>
