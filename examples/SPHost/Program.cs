@@ -17,6 +17,10 @@ namespace SPHost
             var root = Path.GetFullPath(args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "SPHost"));
             var site = args.Length > 1 ? args[1] : "http://sp.example/sites/docs";
             Directory.CreateDirectory(Path.Combine(root, "res"));
+            // The texts folder (env.spL10NDir), holding the texts the client ships (036's nls).
+            var nls = Directory.CreateDirectory(Path.Combine(root, "nls")).FullName;
+            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "nls")))
+                File.Copy(file, Path.Combine(nls, Path.GetFileName(file)), true);
             var configFile = Path.Combine(root, "sharepoint.xml");
             if (!File.Exists(configFile))
                 File.WriteAllText(configFile, "<CRCLConfiguration><AdapterInstance><Location>" + site + "</Location></AdapterInstance></CRCLConfiguration>");
