@@ -60,6 +60,9 @@ namespace DalveRo.SP.Shared.Site
           _AcceptAndStartProgress(evt, NlsKey.InlineMessageWaitForClipboard);
           break;
         case ActionKey.Paste:
+        case ActionKey.PasteAsNewFolder:
+        case ActionKey.MoveHere:
+        case ActionKey.MoveHereAsNewFolder:
           _AcceptAndStartProgress(evt, NlsKey.InlineMessageWaitForPaste);
           break;
         case ActionKey.CancelCheckout:
@@ -105,12 +108,12 @@ namespace DalveRo.SP.Shared.Site
           _AcceptAndStartProgress(evt, NlsKey.InlineMessageWaitForExportContentRoot);
           break;
         case ActionKey.ExportFromDocument:
-          _AcceptAndStartProgress(evt, NlsKey.InlineMessageWaitForExportDocument);
+          _StartInlineView(ExportInfoViewModel, evt, NlsKey.ExportViewLabel, NlsKey.InlineMessageWaitForExportDocument);
           break;
         case ActionKey.ExportFromFolder:
-          // Export from a folder is accepted without a progress message. When it completes, it
-          // publishes CommandDoneEvent instead of hiding views.
-          _AcceptCommand(evt);
+          // Export from a folder asks for the target folder and runs without a progress message.
+          // When it completes, it publishes CommandDoneEvent instead of hiding views.
+          _StartInlineView(ExportInfoViewModel, evt, NlsKey.ExportViewLabel, NlsKey.None);
           break;
         case ActionKey.Import:
           // Only import and metadata export or import turn on cancellation. The flag is cleared
