@@ -240,11 +240,14 @@ namespace DalveRo.SP.Common.Model
         {
             var doc = XmlExtensions.LoadXml(ConfigFilePath);
 
+            var previousSiteLocation = SiteLocation;
             _LoadSiteLocation(doc);
             if (string.IsNullOrEmpty(SiteLocation))
             {
                 // SiteLocation is mandatory setting
                 // Please make sure if configuration is correct.
+                // A refused file leaves the values loaded before it in place.
+                SiteLocation = previousSiteLocation;
                 return false;
             }
 
