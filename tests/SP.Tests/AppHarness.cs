@@ -40,7 +40,7 @@ namespace SP.Tests
         public string spDir() => fRoot;
         public string dotnetDir() => fRoot;
         public string spImageDir() => fRoot;
-        public string spL10NDir() => fRoot;
+        public string spL10NDir() => Path.Combine(fRoot, "nls");
         public string spHelpFile() => Path.Combine(fRoot, "help.chm");
         public string spHelpMapFile() => Path.Combine(fRoot, "help.map");
         public int ownerHwnd() => 0;
@@ -111,6 +111,10 @@ namespace SP.Tests
             Directory.CreateDirectory(Path.Combine(Root, "res"));
             foreach (var file in data) File.WriteAllText(Path.Combine(Root, "res", file.Item1), file.Item2);
             Directory.CreateDirectory(Path.Combine(Root, "log"));
+            // the texts folder the editor fills with the texts the client ships (036's nls)
+            Directory.CreateDirectory(Path.Combine(Root, "nls"));
+            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "nls")))
+                File.Copy(file, Path.Combine(Root, "nls", Path.GetFileName(file)));
             File.WriteAllText(Path.Combine(Root, "help.map"), string.Empty);
             Url = "http://app" + Interlocked.Increment(ref sCount) + ".test/sites/docs";
             var sites = Environment.GetEnvironmentVariable("SPSTANDIN_SITES");
@@ -239,6 +243,10 @@ namespace SP.Tests
             }
             return node;
         }
+
+        /// <summary>A node of the loaded tree by its site path (its folder browsed first).</summary>
+        public IXNode Node(string sitePath) =>
+            Resolve<ISiteManager>().FindNodeByIdPath(fRootWeb.CreateIdPath()).FindBy(n => n.MatchByPath(new Uri(Id(sitePath)).AbsolutePath));
 
         /// <summary>Who holds a file's check-out on the server (null: nobody).</summary>
         public string CheckedOutTo(string sitePath)

@@ -1,11 +1,16 @@
 using System;
 using System.IO;
+using System.Linq;
 using DalveRo.Library.Model;
 using DalveRo.SP.Common.Event;
 using DalveRo.SP.Common.Service;
 using DalveRo.SP.Display;
+using DalveRo.SP.Event;
+using DalveRo.SP.Shared.Site;
+using DalveRo.SP.View;
 using Microsoft.SharePoint.Client;
 using Xunit;
+using File = System.IO.File;
 
 namespace SP.Tests
 {
@@ -53,6 +58,110 @@ namespace SP.Tests
                     Assert.Equal(0, bin.Count);
                 }
                 GC.KeepAlive(inline);
+            }
+        }
+
+        [Fact]
+        public void MoveHere_MovesTheCutDocumentIntoTheFolder()
+        {
+            using (var app = new AppHarness())
+            {
+                app.Seed("Documents/a.xml");
+                app.Seed("Documents/Guides/intro.xml");
+                app.Login();
+                var guides = app.Browse("Documents/Guides");
+                var inline = app.Resolve<IInlineViewManager>();
+                var site = app.Resolve<ISiteService>();
+                site.AddToClipboard(ActionKey.Cut, new[] { app.Node("Documents/a.xml").CreateIdPath() });
+                // the folder offers "move here" and sends what SiteService.PasteIntoContainer sends
+                Assert.True(site.CanMoveHere(guides.CreateIdPath().AnchorId.Path));
+                var clipboard = app.Resolve<IClipboardService>();
+                app.Await<CommandCompletedEvent>(() => app.Bus.Publish(new CommandRequestedEvent
+                {
+                    IdPaths = clipboard.IdPaths, ActionKey = ActionKey.MoveHere, FromLocation = clipboard.FromLocation,
+                    ToLocation = guides.CreateIdPath().AnchorId.Path, ParentIdPath = guides.CreateIdPath()
+                }));
+
+                Assert.True(File.Exists(app.SiteFile("Documents/Guides/a.xml")));
+                Assert.False(File.Exists(app.SiteFile("Documents/a.xml")));
+                GC.KeepAlive(inline);
+            }
+        }
+
+        [Fact]
+        public void ExportFolder_WritesItIntoTheFolderTheExportFormNames()
+        {
+            using (var app = new AppHarness())
+            {
+                app.Seed("Documents/Guides/intro.xml");
+                app.Login();
+                var guides = app.Browse("Documents/Guides");
+                var inline = app.Resolve<IInlineViewManager>();
+                var target = Directory.CreateDirectory(Path.Combine(app.Root, "out")).FullName;
+
+                app.OnMain(() => { app.Resolve<ISiteService>().ExportFromContainer(guides.CreateIdPath()); return 0; });
+                var form = (ExportInfoViewModel)inline.ExportInfoViewModel;
+                Assert.True(form.IsVisible);
+                form.LocalFolder = target;
+                app.Await<CommandCompletedEvent>(() => form.AcceptCommand.Execute(null));
+
+                Assert.Equal("<topic/>", File.ReadAllText(Path.Combine(target, "Guides", "intro.xml")));
+            }
+        }
+
+        [Fact]
+        public void ExportDocuments_WritesThemIntoTheFolderTheExportFormNames()
+        {
+            using (var app = new AppHarness())
+            {
+                app.Seed("Documents/a.xml");
+                app.Login();
+                app.Browse("Documents");
+                var inline = app.Resolve<IInlineViewManager>();
+                var target = Directory.CreateDirectory(Path.Combine(app.Root, "out")).FullName;
+
+                // what the document list sends for its selection
+                app.OnMain(() =>
+                {
+                    app.Bus.Publish(new CommandRequestedEvent { IdPaths = new[] { app.Node("Documents/a.xml").CreateIdPath() }, ActionKey = ActionKey.ExportFromDocument });
+                    return 0;
+                });
+                var form = (ExportInfoViewModel)inline.ExportInfoViewModel;
+                Assert.True(form.IsVisible);
+                form.LocalFolder = target;
+                app.Await<CommandCompletedEvent>(() => form.AcceptCommand.Execute(null));
+
+                Assert.Equal("<topic/>", File.ReadAllText(Path.Combine(target, "a.xml")));
+            }
+        }
+
+        [Fact]
+        public void ShippedTexts_AnswerTheTextsOfTheSitePanelsAndWindows()
+        {
+            using (var app = new AppHarness())
+            {
+                app.Seed("Documents/Guides/intro.xml");
+                app.Login();
+                var guides = app.Browse("Documents/Guides");
+                var inline = app.Resolve<IInlineViewManager>();
+                var l10n = app.Resolve<IL10NService>();
+
+                app.OnMain(() => { app.Resolve<ISiteService>().DeleteFolder(guides.CreateIdPath()); return 0; });
+                Assert.Contains(guides.CreateIdPath().AnchorId.Path, ((RecycleViewModel)inline.RecycleViewModel).Message);
+                var panels = new object[]
+                {
+                    inline.CheckinViewModel, inline.PublishViewModel, inline.ConfirmationViewModel, inline.ExportInfoViewModel,
+                    inline.ImportInfoViewModel, inline.MetaDataViewModel, inline.RecycleViewModel, inline.RecycleBinViewModel,
+                    inline.ProgressViewModel, inline.ErrorInfoViewModel
+                };
+                var texts = from panel in panels
+                            from property in panel.GetType().GetProperties()
+                            where property.PropertyType == typeof(string) && property.GetIndexParameters().Length == 0
+                            select property.Name + "=" + property.GetValue(panel);
+                // the windows' button tooltips (XMetroWindow) and the site tree's lock hints
+                var keys = Enum.GetNames(typeof(AppButtonNames)).Select(name => "AppButtonTooltip_" + name)
+                    .Concat(new[] { "LockedFile", "LockedByAnotherFile", "CheckedInNewFile" });
+                Assert.Empty(texts.Concat(keys.Select(key => key + "=" + l10n[key])).Where(text => text.Contains("=__")));
             }
         }
     }

@@ -61,5 +61,18 @@ namespace SP.Tests
             Assert.True(config.RemoteLockWarningEnabled);
             Assert.Equal(200, config.ListBatchSize);
         }
+
+        [Fact]
+        public void ReloadedSettingsWithoutASite_AreRefusedAndTheLoadedOnesKept()
+        {
+            var path = Write("v2", "http://localhost/sites/docs", "listBatchSize=100");
+            var config = new SpConfig(fAppData, path);
+
+            Write("v2", "", "listBatchSize=200");
+            config.Reload();
+
+            Assert.Equal("http://localhost/sites/docs", config.SiteLocation);
+            Assert.Equal(100, config.ListBatchSize);
+        }
     }
 }
