@@ -13,12 +13,23 @@ namespace DalveRo.SPO.View.Docbase
     internal partial class ObjectListAppBar : System.Windows.Controls.UserControl
     {
         /// <summary>
-        /// The toolbar buttons and menus have no handlers here; their behaviour must be attached
-        /// from outside.
+        /// The toolbar buttons and menus bind to the app bar model; a menu button also opens its
+        /// menu when clicked.
         /// </summary>
         public ObjectListAppBar()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Runs before the button's command, which then fills the open menu.
+        /// </summary>
+        private void _OpenMenu(object sender, RoutedEventArgs e)
+        {
+            var menu = ((FrameworkElement)sender).ContextMenu;
+            menu.DataContext = DataContext;
+            menu.PlacementTarget = (UIElement)sender;
+            menu.IsOpen = true;
         }
     }
 }

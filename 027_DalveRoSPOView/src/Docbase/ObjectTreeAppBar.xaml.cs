@@ -6,10 +6,20 @@ using DalveRo.Kit.Extensions;
 namespace DalveRo.SPO.View.Docbase {
     internal partial class ObjectTreeAppBar : UserControl {
         /// <summary>
-        /// Code-behind only loads the XAML; buttons bind to the app bar model.
+        /// Buttons bind to the app bar model; a menu button also opens its menu when clicked.
         /// </summary>
         public ObjectTreeAppBar() {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Runs before the button's command, which then fills the open menu.
+        /// </summary>
+        private void _OpenMenu(object sender, RoutedEventArgs e) {
+            var menu = ((FrameworkElement)sender).ContextMenu;
+            menu.DataContext = DataContext;
+            menu.PlacementTarget = (UIElement)sender;
+            menu.IsOpen = true;
         }
     }
 }
