@@ -9,8 +9,8 @@ namespace DalveRo.SPO.App.View.Settings
 	internal partial class CheckinView : UserControl
 	{
 		/// <summary>
-		/// Builds the check-in settings panel. The version list and silent check-in box start empty
-		/// and unbound, so they must be filled from outside.
+		/// Builds the check-in settings panel; the version list and silent check-in box bind to
+		/// CheckinViewModel.
 		/// </summary>
 		public CheckinView()
 		{
