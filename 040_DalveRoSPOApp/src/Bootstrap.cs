@@ -292,8 +292,9 @@ namespace DalveRo.SPO.App
                 // The cast to dynamic picks the StartWith overload at run time from the command's
                 // actual type, so each saga needs an overload for every command routed to it. Any
                 // failure, including a missing overload, is logged and never reaches the
-                // publisher.
-                try { scope.Resolve<TSaga>().StartWith((dynamic)cmd); } catch (Exception eh) { Logger.Error(eh, ""); }
+                // publisher. The saga is disposed here, while its scope can still resolve what its
+                // purges reach for; the scope's own disposal then finds it disposed.
+                try { using (var saga = scope.Resolve<TSaga>()) saga.StartWith((dynamic)cmd); } catch (Exception eh) { Logger.Error(eh, ""); }
             });
         void _StartSaga(string scopeName, Action<ILifetimeScope> action)
         {

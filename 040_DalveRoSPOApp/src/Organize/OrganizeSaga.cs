@@ -50,7 +50,7 @@ namespace DalveRo.SPO.App.Organize
     {
       this.fClipboardView?.Purge();
       this.fOrganizeView?.Purge();
-      this.fMove?.Purge();
+      this.fCopy?.Purge();
       this.fMove?.Purge();
       base._Dispose(disposing);
     }
