@@ -25,16 +25,25 @@ namespace DalveRo.SPO.App.Scheme {
 
     /// <summary>
     /// The view opens only when the requested session is connected; a null or disconnected session
-    /// shows nothing.
+    /// shows nothing. It lists the site's list schemes and refreshes them from that session.
     /// </summary>
     public void StartWith(ManageSchemes cmd) {
-      if (_RequestSession(cmd.Session, cmd)?.IsConnected == true) {
+      var session = _RequestSession(cmd.Session, cmd);
+      if (session?.IsConnected == true) {
+        Command = cmd;
+        fView.InitializeListCache(cmd.Package, () => _RefreshLists(session), _Close);
         fView.Display();
       }
     }
 
+    /// <summary>
+    /// The scheme provider reads the site's webs and lists again; SchemeDataUpdated tells when it
+    /// is done.
+    /// </summary>
     private void _RefreshLists(ISession session)
     {
+      fView.InitializeOutput(string.Format((string)((dynamic)fNls).UpdateSchemes, session.SiteUrl), _Close);
+      PubSub.Publish(new UpdateSchemeData(Command, session));
     }
 
     private void _Close() {
@@ -52,7 +61,8 @@ namespace DalveRo.SPO.App.Scheme {
     }
 
     private void _Handle(SchemeDataUpdated e) {
-
+      // Only the refresh this dialog asked for closes it.
+      if (_FromCommand(e)) _Close();
     }
 
     private ISchemesView    fView;

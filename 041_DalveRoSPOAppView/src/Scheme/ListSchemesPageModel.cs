@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Input;
 using DalveRo.Kit;
 using DalveRo.Kit.Extensions;
@@ -36,6 +37,10 @@ namespace DalveRo.SPO.App.View.Scheme
         #region Public properties
 
         public object Nls { get; set; }
+        /// <summary>
+        /// The site's lists whose schemes are cached, as the package holds them.
+        /// </summary>
+        public IEnumerable<object> Lists => fPackage?.ListSchemesData;
         public ICommand UpdateCommand { get; private set; }
         public ICommand CancelCommand { get; private set; }
 

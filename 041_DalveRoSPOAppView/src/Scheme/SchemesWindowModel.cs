@@ -33,11 +33,11 @@ namespace DalveRo.SPO.App.View.Scheme
         #region ISchemesView members
 
         /// <summary>
-        /// Only switches the content to the list page; the package and the actions are not passed
-        /// on here.
+        /// Hands the package and the actions to the list page and shows it.
         /// </summary>
         public void InitializeListCache(ManageSchemesPackage pkg, Action update, Action close)
         {
+            fListCachePage.Initialize(pkg, update, close);
             _ShowContent(fListCachePage);
         }
 

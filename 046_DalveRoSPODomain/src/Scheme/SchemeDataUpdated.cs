@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using DalveRo.SPO.Domain.Connect;
 
 namespace DalveRo.SPO.Domain.Scheme {
-    public sealed class SchemeDataUpdated : Message { }
+    public sealed class SchemeDataUpdated : Message {
+        public SchemeDataUpdated(Message src) : base(src) { }
+    }
 
     /// <summary>
     /// Request to manage schemes through the given session, carrying one package.
@@ -16,7 +18,13 @@ namespace DalveRo.SPO.Domain.Scheme {
         public ISession Session { get; }
     }
 
-    public sealed class UpdateSchemeData : Message { }
+    /// <summary>
+    /// Request to read the schemes of the session's site from the server again.
+    /// </summary>
+    public sealed class UpdateSchemeData : Message {
+        public UpdateSchemeData(Message src, ISession session) : base(src) => Session = session;
+        public ISession Session { get; }
+    }
 
     /// <summary>
     /// Holds the scheme data per list as untyped objects, stored as given.

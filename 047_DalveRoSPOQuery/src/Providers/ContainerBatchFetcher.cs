@@ -35,7 +35,8 @@ namespace DalveRo.SPO.Query.Providers {
 				Context = _CreateContext(session),
 				User = session.User,
 				ListId = container["Id"], 
-				FolderUrl = container["RootFolder.ServerRelativeUrl"]
+				FolderUrl = container["RootFolder.ServerRelativeUrl"],
+				SiteUrl = session.SiteUrl
 			};
 
 			// start fetch
@@ -70,7 +71,8 @@ namespace DalveRo.SPO.Query.Providers {
 				spCtx.ExecuteQuery();
 
 				// create corresponding data object
-				ctx.ContainerData = Factory.Create(list);
+				// The library's data is list data: with its site, as the list schemes keep it.
+				ctx.ContainerData = Factory.Create(list, ctx.SiteUrl);
 				ctx.ItemsData = Factory.Create(list, items, SP.FSObjFieldNames);
 			}
 		}

@@ -14,7 +14,9 @@ using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.Domain.ContentType;
+using DalveRo.SPO.Domain.Scheme;
 using DalveRo.SPO.Domain.Settings;
+using DalveRo.Kit.Wpf.Extensions;
 using DalveRo.SPO.Query.Messages;
 using DalveRo.SPO.Query.Scheme;
 
@@ -55,7 +57,8 @@ namespace DalveRo.SPO.Query.Providers
 		{
 			PubSub
 				.Subscribe<FetchWebScheme>(_Handle)
-				.Subscribe<FetchContentTypes>(_Handle);
+				.Subscribe<FetchContentTypes>(_Handle)
+				.Subscribe<UpdateSchemeData>(_Handle);
 		}
 
 		#endregion
@@ -70,6 +73,14 @@ namespace DalveRo.SPO.Query.Providers
 			// same URL publish nothing.
 			if (!_HasFetched(siteUrl))
 				_FetchWebs(session, siteUrl, e);
+		}
+
+		/// <summary>
+		/// A refresh reads the site's webs and lists again, even when they were read before.
+		/// </summary>
+		private void _Handle(UpdateSchemeData e)
+		{
+			_FetchWebs(e.Session, e.Session.SiteUrl, e);
 		}
 
 		#endregion
@@ -188,7 +199,7 @@ namespace DalveRo.SPO.Query.Providers
 				PubSub.Publish(new WebSchemeFetched(src, siteUrl, webItems));
 
 				ParallelHelper.OnError(
-					Task.Run(() => { _FetchAllListSchemaAsync(siteUrl, listIds, session); }),
+					Task.Run(() => { _FetchAllListSchemaAsync(siteUrl, listIds, session, src); }),
 					_FetchAllFieldsFailed
 				);
 			}
@@ -201,18 +212,18 @@ namespace DalveRo.SPO.Query.Providers
 			Logger.Error(error);
 		}
 
-		private void _FetchAllListSchemaAsync(string siteUrl, [NotNull] IList<ListId> listIds, ISession session)
+		private void _FetchAllListSchemaAsync(string siteUrl, [NotNull] IList<ListId> listIds, ISession session, Message src)
 		{
 			Logger.Info("_FetchAllListSchemaAsync - " + listIds.Count);
 
-			_FetchAllListSchema(siteUrl, listIds, session);
+			_FetchAllListSchema(siteUrl, listIds, session, src);
 		}
 
 		/// <summary>
 		/// async void: exceptions here never reach the caller's task, so each list task catches and
 		/// logs its own errors.
 		/// </summary>
-		private async void _FetchAllListSchema(string siteUrl, [NotNull] IList<ListId> listIds, ISession session)
+		private async void _FetchAllListSchema(string siteUrl, [NotNull] IList<ListId> listIds, ISession session, Message src)
 		{
 			var tasks = listIds.Select(
 				listId => Task.Run(() => { _FetchListSchema(siteUrl, listId, session); }))
@@ -231,6 +242,7 @@ namespace DalveRo.SPO.Query.Providers
 			fFetchedWebs = new ConcurrentBag<string>();
 
 			Logger.Info("_FetchAllListSchema - Done");
+			new Action(() => PubSub.Publish(new SchemeDataUpdated(src))).InvokeOnMain();
 		}
 
 		private void _FetchListSchema(string siteUrl, ListId listId, ISession session)
