@@ -8,17 +8,28 @@ using System.Threading;
 using Autofac;
 using Autofac.Extras.AggregateService;
 using DalveRo.Kit;
+using DalveRo.Kit.Cms;
+using DalveRo.Kit.Events;
 using DalveRo.Kit.Models;
+using DalveRo.Kit.Wpf.Models;
+using DalveRo.SPO.App.Checkin;
 using DalveRo.SPO.App.Fetch;
 using DalveRo.SPO.App.Rename;
 using DalveRo.SPO.App.Revert;
+using DalveRo.SPO.App.Scheme;
+using DalveRo.SPO.App.Select;
+using DalveRo.SPO.App.Upload;
 using DalveRo.SPO.Common;
 using DalveRo.SPO.Connector;
 using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Action;
+using DalveRo.SPO.Domain.Checkin;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Fetch;
 using DalveRo.SPO.Domain.Rename;
+using DalveRo.SPO.Domain.Scheme;
+using DalveRo.SPO.Domain.Upload;
+using DalveRo.SPO.Domain.WorkSet;
 using Microsoft.SharePoint.Client;
 using Xunit;
 
@@ -96,36 +107,177 @@ namespace SPO.Tests
                 Assert.NotNull(app.File("b.xml"));
             }
         }
+
+        [Fact]
+        public void Router_ASagaThatEndsWithoutItsOperation_IsDisposedQuietly_AndLeavesTheBus()
+        {
+            using (var app = new AppStandIn())
+            {
+                var docs = app.Children(app.Library);
+
+                // Cancelled: the rename operation is never used, and the saga still ends cleanly.
+                app.View.Cancels = true;
+                app.Run(new ExecuteAction("test", "Rename", app.Entry, docs["a.xml"].Id));
+                Assert.NotNull(app.File("a.xml"));
+
+                // The cancelled saga is off the bus: the next rename's dialog gets each line once.
+                (app.View.Cancels, app.View.Input) = (false, "renamed.xml");
+                app.Run(new ExecuteAction("test", "Rename", app.Entry, docs["a.xml"].Id));
+                Assert.NotNull(app.File("renamed.xml"));
+                Assert.NotEmpty(app.View.Progress);
+                Assert.Equal(app.View.Progress.Distinct(), app.View.Progress);
+            }
+        }
+
+        [Fact]
+        public void Adapter_DoCheckIn_AsksTheCheckinDialog_AndChecksInWithItsAnswer()
+        {
+            using (var app = new AppStandIn(port: false))
+            {
+                var uid = app.Children(app.Library)["a.xml"].ChronicleId;
+                Assert.Equal(uid, app.Adapter.DoFetch(uid, true, false));
+                Assert.Equal(uid, app.Adapter.DoCheckOut(uid, true));
+                System.IO.File.WriteAllText(app.Adapter.GetCachedFilePath(uid, true), "<topic>edited</topic>");
+                app.View.Input = "from the dialog";
+
+                string id = null;
+                app.Sp.OnMain(() => id = app.Adapter.DoCheckIn(uid, false));
+
+                Assert.Equal(uid, id);
+                Assert.Equal("Check in a.xml", app.View.Title);
+                var a = app.File("a.xml");
+                Assert.Equal(CheckOutType.None, a.CheckOutType);
+                Assert.Equal("from the dialog", a.CheckInComment);
+                Assert.EndsWith(".0", (string)a.ListItemAllFields["_UIVersionString"]);
+                Assert.Equal("<topic>edited</topic>", System.IO.File.ReadAllText(Path.Combine(app.Sp.SiteDir, "Docs", "a.xml")));
+            }
+        }
+
+        [Fact]
+        public void Adapter_Chooser_OpensTheSelectAndUploadDialogsUnderTheirTitles()
+        {
+            using (var app = new AppStandIn())
+            {
+                var uid = app.Children(app.Library)["a.xml"].ChronicleId;
+                Assert.Equal(uid, app.Adapter.DoFetch(uid, true, false));
+                var chosen = new List<string>();
+                app.Adapter.SetCoreInstance(_Core(chosen));
+
+                app.Adapter.ShowChooserWithContextEx(3, null, null, false, uid, null, null);
+                Assert.Equal("Select a file", app.View.Title);
+
+                dynamic locator = new ExpandoObject();
+                locator.resourceID = Path.Combine(app.Dir, "Reusable Component Template.xml");
+                app.Adapter.ShowChooserWithContextEx(2, null, null, false, uid, null, (object)locator);
+                Assert.Equal("Create a reusable component", app.View.Title);
+                // No work-set pane answers here, so neither dialog is shown and nothing is chosen.
+                Assert.Empty(chosen);
+            }
+        }
+
+        [Fact]
+        public void ManageSchemes_ShowsTheSiteLists_AndUpdateReadsTheirSchemesAgain()
+        {
+            using (var app = new AppStandIn())
+            {
+                app.Children(app.Library);
+                var fields = Directory.CreateDirectory(Path.Combine(app.Dir, "listfields")).FullName;
+                foreach (var file in Directory.GetFiles(fields)) System.IO.File.Delete(file);
+
+                app.Sp.Bus.Publish(new ExecuteSiteAction("test", "ManageSchemes", app.Entry, null));
+
+                var lists = app.View.Lists.Select(o => (string)o.GetType().GetProperty("RootFolderPath").GetValue(o));
+                Assert.Contains("/sites/s/Docs", lists);
+                Assert.Contains(app.View.Progress, line => line.Contains(app.SiteUrl));
+                Assert.NotEmpty(Directory.GetFiles(fields));
+            }
+        }
+
+        /// <summary>The editor's core as the chooser uses it: string lists and a selection result of one.</summary>
+        static object _Core(List<string> chosen)
+        {
+            IDictionary<string, object> core = new ExpandoObject();
+            core["createListOfStrings"] = (Func<object>)(() =>
+            {
+                IDictionary<string, object> list = new ExpandoObject();
+                list["add"] = (Action<string>)chosen.Add;
+                return list;
+            });
+            core["createSelectionBasicResult"] = (Func<object, object, object>)((roles, list) => list);
+            return core;
+        }
     }
 
     /// <summary>
-    /// A dialog that the user answers at once: Display confirms with <see cref="Input"/> and then,
-    /// like a modal dialog, waits until the saga closes it or shows its final state.
+    /// A dialog that the user answers at once: Display confirms with <see cref="Input"/> (and
+    /// <see cref="Pick"/>, the object picked in a browser), or backs out when <see cref="Cancels"/>,
+    /// as the dialog's page model does, and then, like a modal dialog, waits until the saga closes
+    /// it or shows its final state. On the editor's thread it runs what is posted there meanwhile.
     /// </summary>
-    sealed class TestView : IFetchView, IRevertView, IRenameView
+    sealed class TestView : IFetchView, IRevertView, IRenameView, ICheckinView, ISelectView, IUploadView, ISchemesView
     {
         readonly ManualResetEventSlim fDone = new ManualResetEventSlim();
-        Action fConfirm;
+        Action fConfirm, fCancel;
 
         public int Shown { get; private set; }
         public string Input { get; set; }
+        public CmsId Pick { get; set; }
+        public bool Cancels { get; set; }
+        /// <summary>The bus the page models publish on.</summary>
+        public IPubSub Bus { get; set; }
+        public string Title { get; private set; }
         public string Prompt { get; private set; }
         public string State { get; private set; }
+        public IEnumerable<object> Lists { get; private set; }
         public ConcurrentQueue<string> Progress { get; } = new ConcurrentQueue<string>();
 
-        public void Initialize(string message, Action cancel) => _Reset(null);
-        public void Initialize(Action revert, Action cancel) => _Reset(revert);
+        public void Initialize(string message, Action cancel) => _Reset(null, cancel);
+        public void Initialize(Action revert, Action cancel) => _Reset(revert, cancel);
         public void Initialize(string name, Action<string> rename, Action cancel)
         {
             Prompt = name;
-            _Reset(() => rename(Input));
+            _Reset(() => rename(Input), cancel);
         }
+
+        /// <summary>As CheckinPageModel's check-in button: a major version with the comment typed.</summary>
+        public void Initialize(CheckinViewData data)
+        {
+            Title = data.Title;
+            _Reset(() => Bus.Publish(new CheckinReady(null) { VersionMode = CmsVersionMode.Major, Comment = Input }), data.Cancel);
+        }
+        public void ShowCheckinPage() { }
+
+        public void Initialize(object nls, SelectionMode mode, bool @readonly, Action<IEnumerable<CmsId>> select)
+        {
+            Title = ((dynamic)nls).Title;
+            _Reset(() => select(new[] { Pick }));
+        }
+        public void Dispatch(object m) { }
+        public void ShowProgressPage(string msg) => Progress.Enqueue(msg);
+        public void ShowBrowserPage() { }
+
+        /// <summary>As UploadPageModel: the picked folder and the typed name go into the package.</summary>
+        public void InitializeUpload(UploadPackage pkg, Action upload, Action cancel)
+        {
+            Title = pkg.Title;
+            _Reset(() => { pkg.ContainerId = Pick; pkg.FileName = Input; upload(); }, cancel);
+        }
+        public void ShowUploadPage(WorkSetFetched m) { }
+
+        /// <summary>As ListSchemesPageModel: the lists are shown and Update runs the update action.</summary>
+        public void InitializeListCache(ManageSchemesPackage pkg, Action update, Action close)
+        {
+            Lists = pkg.ListSchemesData;
+            _Reset(update, close);
+        }
+        public void InitializeOutput(string msg, Action cancel) => Progress.Enqueue(msg);
 
         public void Display()
         {
             Shown++;
-            fConfirm?.Invoke();
-            if (!fDone.Wait(TimeSpan.FromSeconds(20))) throw new TimeoutException("The dialog was never closed");
+            (Cancels ? fCancel : fConfirm)?.Invoke();
+            if (SynchronizationContext.Current is MainThread main) main.RunUntil(() => fDone.IsSet);
+            else if (!fDone.Wait(TimeSpan.FromSeconds(20))) throw new TimeoutException("The dialog was never closed");
         }
 
         public void UpdateProgress(string msg, TextType type = TextType.Text) => Progress.Enqueue(msg);
@@ -137,9 +289,9 @@ namespace SPO.Tests
         public void Close() => fDone.Set();
         public void Purge() { }
 
-        void _Reset(Action confirm)
+        void _Reset(Action confirm, Action cancel = null)
         {
-            (fConfirm, State) = (confirm, null);
+            (fConfirm, fCancel, State) = (confirm, cancel, null);
             fDone.Reset();
         }
     }
@@ -148,10 +300,13 @@ namespace SPO.Tests
     /// The read and write sides of <see cref="CommandStandIn"/>, with the App, Command, Author and
     /// Connector Bootstraps wired and resolved as Runner does, and an Adapter connected to a child
     /// scope as Runner.Connect does. The author object records the calls the port makes on it.
+    /// The port's check-in preview shows a WPF message box, which cannot load under Mono: a
+    /// check-in leaves the port out, as it answers when every document is saved and the editor's
+    /// check-in API finds nothing (it answers neither message then).
     /// </summary>
     sealed class AppStandIn : IDisposable
     {
-        public AppStandIn()
+        public AppStandIn(bool port = true)
         {
             fCommand = new CommandStandIn();
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
@@ -161,21 +316,23 @@ namespace SPO.Tests
                 b.RegisterAggregateService<IServices>();
                 b.Register(c => new Nls(env.NlsDir)).As<INls>().SingleInstance();
                 DalveRo.SPO.App.Bootstrap.Wire(b, env);
-                DalveRo.SPO.Author.Bootstrap.Wire(b, env);
+                if (port) DalveRo.SPO.Author.Bootstrap.Wire(b, env);
                 DalveRo.SPO.Command.Bootstrap.Wire(b, env);
                 DalveRo.SPO.Connector.Bootstrap.Wire(b, env);
-                b.RegisterInstance(View).As<IFetchView>().As<IRevertView>().As<IRenameView>();
+                b.RegisterInstance(View).As<IFetchView>().As<IRevertView>().As<IRenameView>()
+                    .As<ICheckinView>().As<ISelectView>().As<IUploadView>().As<ISchemesView>();
             });
             DalveRo.SPO.App.Bootstrap.Resolve(Scope, env);
-            DalveRo.SPO.Author.Bootstrap.Resolve(Scope, env);
+            if (port) DalveRo.SPO.Author.Bootstrap.Resolve(Scope, env);
             DalveRo.SPO.Connector.Bootstrap.Resolve(Scope, env);
             DalveRo.SPO.Command.Bootstrap.Resolve(Scope);
             Adapter = new Adapter();
             Adapter.Connect(Scope.BeginLifetimeScope(), null);
+            View.Bus = Sp.Bus;
         }
 
         readonly CommandStandIn fCommand;
-        QueryStandIn Sp => fCommand.Sp;
+        public QueryStandIn Sp => fCommand.Sp;
         public ILifetimeScope Scope { get; }
         public Adapter Adapter { get; }
         public TestView View { get; } = new TestView();

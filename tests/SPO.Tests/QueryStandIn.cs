@@ -166,6 +166,17 @@ namespace SPO.Tests
             if (error != null) throw new InvalidOperationException("On the main thread: " + error.Message, error);
         }
 
+        /// <summary>On this thread: runs what is posted until done holds, as a modal dialog's loop does.</summary>
+        public void RunUntil(Func<bool> done)
+        {
+            var end = DateTime.Now.AddSeconds(20);
+            while (!done())
+            {
+                if (DateTime.Now > end) throw new TimeoutException("The dialog was never closed");
+                if (fQueue.TryTake(out var work, 50)) work();
+            }
+        }
+
         public void Dispose() => fQueue.CompleteAdding();
     }
 }
