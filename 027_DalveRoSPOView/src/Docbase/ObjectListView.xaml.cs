@@ -1,8 +1,11 @@
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DalveRo.Kit.Wpf.Commands;
 using DalveRo.Kit.Wpf.Extensions;
+using DalveRo.Kit.Wpf.Mvvm;
+using DalveRo.Kit.Wpf.Utility;
 
 namespace DalveRo.SPO.View.Docbase
 {
@@ -18,6 +21,7 @@ namespace DalveRo.SPO.View.Docbase
         {
             InitializeComponent();
             _Subscribe();
+            DataContextChanged += (s, e) => _Attach(e.OldValue as ObjectListViewModel, e.NewValue as ObjectListViewModel);
         }
         public static DependencyProperty ContainerOnlyProperty = DependencyProperty.Register(
             "ContainerOnly", typeof(bool), typeof(ObjectListView),
@@ -83,11 +87,51 @@ namespace DalveRo.SPO.View.Docbase
             Unloaded -= _Unloaded;
             Filter?.Purge();
             Filter = null;
+            fDnDHandler?.ShutDown();
+            fDnDHandler = null;
         }
         private void _Initialize()
         {
             string[] names = { "Title", "FileLeafRef" };
             Filter.SetUp(uxObjectList, names);
+            // Rows are dragged to the editor through the model's drag source.
+            fDnDHandler = new ItemsControlDnDHandler<object, DataGridRow>(uxObjectList)
+            {
+                CanDrag = item => (DataContext as IDragSource)?.CanDrag(item) ?? false,
+                StartDrag = item => (DataContext as IDragSource)?.StartDrag(item),
+                EndDrag = () => (DataContext as IDragSource)?.EndDrag()
+            };
+        }
+        private ItemsControlDnDHandler<object, DataGridRow> fDnDHandler;
+        /// <summary>
+        /// The columns follow the model's Fields, built as the results grid builds them.
+        /// </summary>
+        private void _Attach(ObjectListViewModel old, ObjectListViewModel model)
+        {
+            if (old?.Fields != null) { old.Fields.CollectionChanged -= _FieldsChanged; }
+            if (model == null) { return; }
+            model.Fields.CollectionChanged += _FieldsChanged;
+            _FieldsChanged(model.Fields, null);
+        }
+        private void _FieldsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            FieldColumns.Build(uxObjectList, (FieldCollection)sender);
+        }
+        /// <summary>
+        /// The grid's multi-selection cannot be bound, so it is handed to the model, whose actions
+        /// and delete act on the selected entries.
+        /// </summary>
+        private void uxObjectList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (DataContext is ObjectListViewModel vm) { vm.SelectedItems = uxObjectList.SelectedItems; }
+        }
+        /// <summary>
+        /// The menu asks the model for the actions of the entry it opens on; on the empty area there
+        /// is no context entry and the actions are those of the container.
+        /// </summary>
+        private void uxObjectList_ContextMenuOpening(object sender, ContextMenuEventArgs e)
+        {
+            if (DataContext is ObjectListViewModel vm) { vm.ContextItem = e.OriginalSource.FindDataGridRow()?.Item as IObjectItem; vm.FetchActionsCommand.Execute(null); }
         }
     }
 }

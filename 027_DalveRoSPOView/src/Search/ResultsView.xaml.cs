@@ -1,9 +1,5 @@
 using System.Collections.Specialized;
-using System.Linq;
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
-using DalveRo.Kit.Models;
 
 namespace DalveRo.SPO.View.Search
 {
@@ -31,25 +27,7 @@ namespace DalveRo.SPO.View.Search
 
         private void _FieldsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            uxResults.Columns.Clear();
-            foreach (var field in ((FieldCollection)sender).ToArray())
-            {
-                DataGridColumn column;
-                if (field.Type == FieldType.Image)
-                {
-                    column = new DataGridTemplateColumn { CellTemplate = field.CellTemplate != null ? (DataTemplate)FindResource(field.CellTemplate) : null };
-                }
-                else
-                {
-                    column = new DataGridTextColumn { Binding = new Binding(field.BindingPath) { Mode = BindingMode.OneWay } };
-                }
-                column.Header = field.Display?.Split('|')[0];
-                column.SortMemberPath = field.SortPath;
-                column.CanUserSort = field.SortPath != null;
-                column.CanUserResize = field.Resizable;
-                column.CanUserReorder = field.Movable;
-                uxResults.Columns.Add(column);
-            }
+            FieldColumns.Build(uxResults, (FieldCollection)sender);
         }
     }
 }
