@@ -152,6 +152,41 @@ namespace DalveRo.SP.Search
     }
     #endregion
 
+    #region Methods used to select display and sort fields
+    /// <summary>
+    /// The list's selected fields go to its manager, which deletes those on its Delete command and
+    /// waits, while it deletes, for this selection to shrink as the list does.
+    /// </summary>
+    private void OnDisplayFieldsSelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+      var fields = uxDisplayFields.DataContext as ISearchFieldsViewModel;
+      if (fields != null){
+        fields.DisplayFieldsManager.SelectionChangedCommand.Execute(uxDisplayFields.SelectedItems);
+      }
+    }
+
+    private void OnOrderFieldsSelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+      var fields = uxOrderFields.DataContext as ISearchFieldsViewModel;
+      if (fields != null){
+        fields.OrderByFieldsManager.SelectionChangedCommand.Execute(uxOrderFields.SelectedItems);
+      }
+    }
+
+    /// <summary>
+    /// The plan no longer shown keeps no selected fields, so a later Delete on its lists never
+    /// waits for a field they do not show.
+    /// </summary>
+    private void OnSearchFieldHostDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+    {
+      var fields = e.OldValue as ISearchFieldsViewModel;
+      if (fields != null){
+        fields.DisplayFieldsManager.SelectionChangedCommand.Execute(new object[0]);
+        fields.OrderByFieldsManager.SelectionChangedCommand.Execute(new object[0]);
+      }
+    }
+    #endregion
+
     private void OnSearchPlanManagerViewUnloaded(object sender, RoutedEventArgs e)
     {
       if (fPubSub != null){
