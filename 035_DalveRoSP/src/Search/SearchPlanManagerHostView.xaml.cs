@@ -19,6 +19,9 @@ namespace DalveRo.SP.Search
 
         protected override string _ViewNameCore { get { return "SearchPlanManagerHostView"; } }
 
+        // The texts the hosted search plan manager binds, as the dashboard preloads them.
+        protected override string[] _UxNamesToPreloadCore { get { return SearchPlanManagerViewResources.UxNamesToPreload; } }
+
         protected override void _InitializeControlsCore()
         {
             uxSearchPlanManager.Content = SearchPlanManagerView;
