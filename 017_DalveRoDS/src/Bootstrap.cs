@@ -37,6 +37,7 @@ namespace DalveRo.DS {
             // ISagaServices must be resolvable from this container, or using that member fails.
             builder.RegisterAggregateService<IServices>();
             builder.RegisterAggregateService<ISagaServices>();
+            builder.RegisterAggregateService<DalveRo.DS.Checkin.ISagaServices>();
             // Single instance, so every publisher and subscriber shares one aggregator.
             builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
             // No lifetime is given, so Autofac creates a new PubSub for each resolve. App keeps
