@@ -42,8 +42,9 @@ namespace DalveRo.DS {
         /// <summary>
         /// Order matters. DPI awareness is set before any WPF object exists. Style dictionaries are
         /// merged before views can be resolved. The container must be built before _Resolve.
-        /// _Subscribe needs fPubSub, which _Resolve assigns. WPF allows one Application per
-        /// AppDomain, so a second call throws in _StartWpfApp.
+        /// _Resolve subscribes as soon as it has fPubSub, before the other parts subscribe, so the
+        /// logger is set up from ConnectorConfigured before they log. WPF allows one Application
+        /// per AppDomain, so a second call throws in _StartWpfApp.
         /// </summary>
         public void Initialize(dynamic data) {
             var d = new AppData(data);
@@ -51,7 +52,6 @@ namespace DalveRo.DS {
             _StartWpfApp(d);
             _Wire(d);
             _Resolve(d);
-            _Subscribe();
         }
 
         public void Connect(IConnectable target) {
@@ -154,6 +154,7 @@ namespace DalveRo.DS {
             var logger = fContainer.Resolve<IXLogger>();
             logger.FilePath = data.LogPath;
             fPubSub = fContainer.Resolve<IPubSub>();
+            _Subscribe();
             fRouter = fContainer.Resolve<Router>();
             // The result is discarded. Resolving it here creates the singleton ViewService up
             // front.
