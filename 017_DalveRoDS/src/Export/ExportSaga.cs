@@ -16,11 +16,12 @@ namespace DalveRo.DS.Export
     /// </summary>
     internal sealed class ExportSaga: IDisposable
     {
-        public ExportSaga(ISagaServices services, ViewFactory factory, IExport export)
+        public ExportSaga(ISagaServices services, ViewFactory factory, IExport export, IShellService shell)
         {
             fServices= services;
             fFactory= factory;
             fExport = export;
+            fShell = shell;
 
             _Subscribe();
         }
@@ -41,10 +42,16 @@ namespace DalveRo.DS.Export
 
             fFactory = null;
             fExport = null;
+            fShell = null;
         }
 
         public void StartWith(DalveRo.DS.Common.Commands.Export cmd)
         {
+            // Without a folder in the command the user picks one; a cancelled pick ends the saga.
+            var folder = string.IsNullOrEmpty(cmd.Folder) ? fShell.SelectFolder() : cmd.Folder;
+            if (string.IsNullOrEmpty(folder))
+                return;
+
             IView<ExportViewModel> impView = fFactory.Create(cmd.Packages, _Export);
             fViewModel = impView.ViewModel;
             // The error page is set up first, so a synchronous failure during the export can show
@@ -52,7 +59,7 @@ namespace DalveRo.DS.Export
             _Initialize();
 
             // The folder must be set before _SetupStartPage, which calls _Export.
-            fExportFolder = cmd.Folder;
+            fExportFolder = folder;
 
             _SetupStartPage(cmd);
 
@@ -100,6 +107,7 @@ namespace DalveRo.DS.Export
         private ISagaServices fServices;
         private ViewFactory fFactory;
         IExport fExport;
+        IShellService fShell;
 
         private string fExportFolder;
         /// <summary>
