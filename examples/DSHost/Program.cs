@@ -1,7 +1,9 @@
 // Does the editor's part for the document-server client, and no more: lays out the folders the
 // client reads and writes, creates the COM classes App, Connector and the two panes (Taskman and
-// Resman AppSite), and calls them in the editor's order: Initialize, Connect for each, Configure,
-// ConfigureAdapter, SetAdapterInstanceId, Activate, then Deactivate, ShutDown and Shutdown.
+// Resman AppSite), and calls them in the editor's order: Initialize, Connect for each (the panes
+// too, as an editor that shows its panes first: they build their models at Connect and take the
+// settings from ConfigureAdapter), Configure, ConfigureAdapter, SetAdapterInstanceId, Activate,
+// then Deactivate, ShutDown and Shutdown.
 // Usage: DSHost [folder] [server location, e.g. http://127.0.0.1:8080/services]
 using System;
 using System.Dynamic;
@@ -45,14 +47,14 @@ namespace DSHost
             app.Initialize(data);
             var connector = new Connector();
             app.Connect(connector.AsConnectable());
-            connector.Configure(root, config, string.Empty);
-            Console.WriteLine("ConfigureAdapter: " + connector.ConfigureAdapter(config));
-            connector.SetAdapterInstanceId(1);
-            Console.WriteLine("Activate: " + connector.Activate());
             var taskman = new DalveRo.DS.Taskman.AppSite();
             app.Connect(taskman.AsConnectable());
             var resman = new DalveRo.DS.Resman.AppSite();
             app.Connect(resman.AsConnectable());
+            connector.Configure(root, config, string.Empty);
+            Console.WriteLine("ConfigureAdapter: " + connector.ConfigureAdapter(config));
+            connector.SetAdapterInstanceId(1);
+            Console.WriteLine("Activate: " + connector.Activate());
 
             connector.Deactivate();
             connector.ShutDown();
