@@ -178,13 +178,14 @@ namespace DalveRo.DS.Select
 		/// The title, not the id, is the key for the remembered tree state, so dialogs with the
 		/// same title share one expansion state. The state may be null on first use.
 		/// </summary>
-		public void Initialize(string id, string title, IEnumerable<Field> fields, Action<Selection> select)
+		public void Initialize(string id, string title, IEnumerable<Field> fields, Action<Selection> select,
+			Action<Selection> edit = null, Action<Selection> view = null)
 		{
 			fStateKey = title;
 			var state = _FindState();
 
 			_TreePageModel.Initialize(id, state);
-			_ListPageModel.Initialize(id, fields, select);
+			_ListPageModel.Initialize(id, fields, select, edit, view);
 		}
 
 		/// <summary>

@@ -13,20 +13,24 @@ namespace DalveRo.DS.Select
 {
     /// <summary>
     /// Wraps the browser's object list for binding and owns it. The list takes the tree's id, so
-    /// it shows the container selected in the tree; choosing an item hands the list's selection
-    /// to the caller.
+    /// it shows the container selected in the tree; choosing an item (or Edit or View) hands the
+    /// list's selection to the caller.
     /// </summary>
     internal sealed class ListPageModel : BindableBase, IPurgeable, IContextAware
     {
         private IPubSub fPubSub;
         private ObjectList fList;
         private Action<Selection> fSelect;
+        private Action<Selection> fEdit;
+        private Action<Selection> fView;
 
         public ListPageModel(IPubSub pubsub, ObjectList list)
         {
             fPubSub = pubsub;
             fList = list;
             SelectCommand = new DelegateCommand(_Select);
+            EditCommand = new DelegateCommand(() => _Act(fEdit));
+            ViewCommand = new DelegateCommand(() => _Act(fView));
             fPubSub.Subscribe<SelectItem>(e => _Select());
         }
 
@@ -43,11 +47,17 @@ namespace DalveRo.DS.Select
                 fList = null;
             }
             fSelect = null;
+            fEdit = null;
+            fView = null;
         }
 
         public object ObjectList => fList;
 
         public ICommand SelectCommand { get; }
+
+        public ICommand EditCommand { get; }
+
+        public ICommand ViewCommand { get; }
 
         public bool SelectFolder
         {
@@ -60,11 +70,14 @@ namespace DalveRo.DS.Select
             fList.PreviewContext(context);
         }
 
-        public void Initialize(string id, IEnumerable<Field> fields, Action<Selection> select)
+        public void Initialize(string id, IEnumerable<Field> fields, Action<Selection> select,
+            Action<Selection> edit = null, Action<Selection> view = null)
         {
             fList.Id = id;
             fList.Set(fields);
             fSelect = select;
+            fEdit = edit;
+            fView = view;
         }
 
         /// <summary>
@@ -73,6 +86,16 @@ namespace DalveRo.DS.Select
         private void _Select()
         {
             fSelect?.Invoke(fList.Selection);
+            fPubSub.Publish(new ActionDone());
+        }
+
+        /// <summary>
+        /// Edit and View end the dialog as Select does; the folder dialog has neither.
+        /// </summary>
+        private void _Act(Action<Selection> act)
+        {
+            if (act == null) return;
+            act(fList.Selection);
             fPubSub.Publish(new ActionDone());
         }
     }

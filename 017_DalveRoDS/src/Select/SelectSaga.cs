@@ -80,7 +80,7 @@ namespace DalveRo.DS.Select
     public void StartWith(SelectDocument cmd)
     {
       // многостраничный выбор объектов
-      var view = fFactory.Create(fId, cmd, _SelectDocument);
+      var view = fFactory.Create(fId, cmd, _SelectDocument, _Edit, _View);
       fViewModel = view.ViewModel;
 
       // Only the document dialog sets up the progress page's cancel button; the folder dialog

@@ -23,13 +23,13 @@ namespace DalveRo.DS.Select
     }
 
     //
-    public IView<SelectViewModel> Create(string id, SelectDocument cmd, Action<Selection> select)
+    public IView<SelectViewModel> Create(string id, SelectDocument cmd, Action<Selection> select, Action<Selection> edit, Action<Selection> show)
     {
       var view = fScope.Resolve<IView<SelectViewModel>>();
       var vm = view.ViewModel;
 
       vm.Title = cmd.Title;
-      vm.BrowserPageModel.Initialize(id, cmd.Title, cmd.Fields, select);
+      vm.BrowserPageModel.Initialize(id, cmd.Title, cmd.Fields, select, edit, show);
       // The folder dialog sets up no results page, so results can only be shown in document mode.
       vm.ResultsPageModel.Initialize(select);
 
