@@ -1,7 +1,9 @@
 // Part of the Renrilio.Garredex.FS runtime stand-in: content transfer. There is no UCF agent here:
 // local files go to the server inline (base64) and content coming back is written to local files
 // when the transfer mode is UCF (into the profile's destination directory, else a temp folder),
-// so callers find it as UcfContent.LocalFilePath just as with the agent.
+// so callers find it as UcfContent.LocalFilePath just as with the agent. As the agent does, it
+// notes a get's files as view files and a checkout's as working files in the cache file, and
+// drops the working file's note at checkin (unless the lock is kept) and cancelCheckout.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +21,7 @@ using Renrilio.Garredex.FS.DataModel.Core.Profiles;
 using Renrilio.Garredex.FS.DataModel.Core.Properties;
 using Renrilio.Garredex.FS.DataModel.Core.Utils;
 using Renrilio.Garredex.FS.Runtime.Context;
+using Renrilio.Garredex.FS.Runtime.Ucf;
 
 namespace Renrilio.Garredex.FS.Runtime.Impl.Common
 {
@@ -33,7 +36,7 @@ namespace Renrilio.Garredex.FS.Runtime.Impl.Common
 
         public void ApplyClientBehavior(OperationDescription operationDescription, ClientOperation clientOperation)
         {
-            clientOperation.Formatter = new Formatter(clientOperation.Formatter, context);
+            clientOperation.Formatter = new Formatter(clientOperation.Formatter, context, operationDescription.Name);
         }
 
         public void AddBindingParameters(OperationDescription operationDescription, BindingParameterCollection bindingParameters)
@@ -57,18 +60,29 @@ namespace Renrilio.Garredex.FS.Runtime.Impl.Common
             [ThreadStatic]
             private static ContentTransferProfile callProfile;
 
+            /// <summary>
+            /// The objects a checkin or cancelCheckout names, whose working files it ends.
+            /// </summary>
+            [ThreadStatic]
+            private static List<string> callEnds;
+
             private readonly IClientMessageFormatter inner;
             private readonly IServiceContext context;
+            private readonly string operation;
 
-            public Formatter(IClientMessageFormatter inner, IServiceContext context)
+            public Formatter(IClientMessageFormatter inner, IServiceContext context, string operation)
             {
                 this.inner = inner;
                 this.context = context;
+                this.operation = operation;
             }
 
             public Message SerializeRequest(MessageVersion messageVersion, object[] parameters)
             {
                 callProfile = TransferProfile(parameters);
+                var retain = parameters.Select(p => p?.GetType().GetField("isRetainLock")?.GetValue(p)).OfType<bool>().FirstOrDefault();
+                callEnds = (operation == "checkin" && !retain) || operation == "cancelCheckout"
+                    ? Reachable(parameters).OfType<ObjectIdentity>().Select(i => i.GetValueAsString()).ToList() : null;
                 DataObjects(parameters).ForEach(ToInline);
                 return inner.SerializeRequest(messageVersion, parameters);
             }
@@ -79,7 +93,11 @@ namespace Renrilio.Garredex.FS.Runtime.Impl.Common
                 var profile = callProfile;
                 if (profile != null && profile.TransferMode == ContentTransferMode.UCF)
                 {
-                    DataObjects(reply).ForEach(dob => ToLocalFiles(dob, profile.DestinationDirectory));
+                    DataObjects(reply).ForEach(dob => ToLocalFiles(dob, profile.DestinationDirectory, operation));
+                }
+                if (callEnds != null)
+                {
+                    CacheFile.RemoveWorking(callEnds);
                 }
                 return reply;
             }
@@ -108,7 +126,7 @@ namespace Renrilio.Garredex.FS.Runtime.Impl.Common
             }
         }
 
-        private static void ToLocalFiles(DataObject dob, string destination)
+        private static void ToLocalFiles(DataObject dob, string destination, string operation)
         {
             for (int i = 0; i < dob.Contents.Count; i++)
             {
@@ -124,6 +142,10 @@ namespace Renrilio.Garredex.FS.Runtime.Impl.Common
                 var file = ContentFactory.Instance.ToContentFile(content, folder, FileName(dob, id, content.Format), false);
                 dob.Contents[i] = new UcfContent(file.FullName, content.Format, content.PageNumber,
                     content.PageModifier, content.RenditionType) { ContentTransferMode = ContentTransferMode.UCF };
+                if (i == 0 && (operation == "get" || operation == "checkout"))
+                {
+                    CacheFile.Record(dob, file.FullName, operation == "checkout");
+                }
             }
         }
 
