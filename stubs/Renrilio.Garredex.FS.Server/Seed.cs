@@ -12,13 +12,18 @@ namespace Renrilio.Garredex.FS.Server
 {
     public sealed partial class Repository
     {
+        /// <summary>
+        /// A user's default folder is one the repository serves: made if missing, and without one
+        /// given, a home cabinet named after the user.
+        /// </summary>
         public RepoObject AddUser(string name, string password, string defaultFolder = null)
         {
             lock (sync)
             {
+                defaultFolder = defaultFolder ?? "/" + name;
                 var user = NewObject("dm_user").Set("user_name", name).Set("user_os_name", name)
-                    .Set("user_login_name", name).Set("user_password", password).Set("default_folder", defaultFolder ?? "");
-                Save();
+                    .Set("user_login_name", name).Set("user_password", password).Set("default_folder", defaultFolder);
+                AddFolder(defaultFolder, owner: name);
                 return user;
             }
         }
