@@ -1,19 +1,35 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Autofac;
 using Autofac.Extras.AggregateService;
 using Castle.DynamicProxy;
 using DalveRo.DS;
+using DalveRo.DS.CancelCheckout;
+using DalveRo.DS.Checkin;
+using DalveRo.DS.Checkout;
 using DalveRo.DS.Common;
 using DalveRo.DS.Common.Cms;
 using DalveRo.DS.Common.Events;
 using DalveRo.DS.Common.Queries;
-using DalveRo.DS.Common.Models;
+using DalveRo.DS.Connect;
+using DalveRo.DS.Create;
+using DalveRo.DS.Delete;
+using DalveRo.DS.Explore;
+using DalveRo.DS.Export;
+using DalveRo.DS.Fetch;
+using DalveRo.DS.Import;
+using DalveRo.DS.MyFiles;
+using DalveRo.DS.Organize;
 using DalveRo.DS.Pages;
+using DalveRo.DS.Property;
+using DalveRo.DS.Select;
+using DalveRo.Kit.Events;
 using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.Kit.Wpf.Service;
+using DalveRo.Log;
 
 namespace DS.Tests
 {
@@ -33,42 +49,170 @@ namespace DS.Tests
     }
 
     /// <summary>
-    /// 017's jobs joined as App joins them, less their WPF: the parts of QueryParts (021, 032,
-    /// 033 and the connector on the stand-in) and, in a child scope, 017's registrations of the
-    /// sagas, their view factories and view models (Bootstrap.Wire) with stand-in views. App's
-    /// Router sends each command the bus carries to its saga. A dialog is "shown" by Dialogs,
-    /// which acts as the user and runs the main thread until the dialog asks to close.
+    /// App.Initialize (017) as the tests start it: App._Wire's Bootstraps into one builder in its
+    /// order, less what can't load under Mono: the WPF application start, 022's Images and the
+    /// WPF views. 017's Bootstrap.Wire names its views beside their models, so it is written out
+    /// here line for line with each view a TestView of its model, the view service a Dialogs and
+    /// the shell's pickers ShellAnswers. Then App's own _Resolve runs on App with that container.
+    /// </summary>
+    internal static class AppStart
+    {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        public static IContainer Initialize(App app, AppData data, Dialogs dialogs, ShellAnswers shell)
+        {
+            var builder = new ContainerBuilder();
+            Wire(builder, dialogs, shell);
+            // Common.Bootstrap.Wire less its icon lookup.
+            builder.RegisterType<DalveRo.DS.Common.Log4NetLogger>().As<IXLogger>().SingleInstance();
+            builder.RegisterType<Nls>().As<INls>().WithParameter("path", data.NlsPath).SingleInstance();
+            DalveRo.DS.Author.Bootstrap.Wire(builder, data);
+            DalveRo.DS.Host.Bootstrap.Wire(builder, data);
+            DalveRo.DS.Command.Bootstrap.Wire(builder, data);
+            DalveRo.DS.Query.Bootstrap.Wire(builder, data);
+            DalveRo.DS.Dfs.Bootstrap.Wire(builder, data);
+            var container = builder.Build();
+            typeof(App).GetField("fContainer", Private).SetValue(app, container);
+            Invoke(app, "_Resolve", data);
+            return container;
+        }
+
+        /// <summary>
+        /// App._ShutDown less the WPF application.
+        /// </summary>
+        public static void ShutDown(App app)
+        {
+            ((IPubSub)typeof(App).GetField("fPubSub", Private).GetValue(app)).Purge();
+            ((IDisposable)typeof(App).GetField("fRouter", Private).GetValue(app)).Dispose();
+            ((IContainer)typeof(App).GetField("fContainer", Private).GetValue(app)).Dispose();
+        }
+
+        private static void Invoke(App app, string method, params object[] args)
+        {
+            try
+            {
+                typeof(App).GetMethod(method, Private).Invoke(app, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>
+        /// 017 Bootstrap.Wire.
+        /// </summary>
+        private static void Wire(ContainerBuilder builder, Dialogs dialogs, ShellAnswers shell)
+        {
+            builder.RegisterInstance((IShellService)new ProxyGenerator().CreateInterfaceProxyWithoutTarget(typeof(IShellService), shell));
+            builder.RegisterAggregateService<DalveRo.DS.IServices>();
+            builder.RegisterAggregateService<DalveRo.DS.ISagaServices>();
+            builder.RegisterAggregateService<DalveRo.DS.Checkin.ISagaServices>();
+            builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
+            builder.RegisterType<PubSub>().As<IPublisher>().As<IPubSub>();
+            builder.RegisterInstance((IViewService)new ProxyGenerator().CreateInterfaceProxyWithoutTarget(typeof(IViewService), dialogs));
+            builder.RegisterType<Router>();
+            View<ProgressPageModel>(builder);
+            View<ErrorPageModel>(builder);
+            builder.RegisterType<ConnectSaga>();
+            builder.RegisterType<DalveRo.DS.Connect.ViewFactory>();
+            View<ConnectViewModel>(builder);
+            View<ConnectPageModel>(builder);
+            View<LoginPageModel>(builder);
+            builder.RegisterType<CreateSaga>();
+            builder.RegisterType<DalveRo.DS.Create.ViewFactory>();
+            View<CreateViewModel>(builder);
+            View<CreatePageModel>(builder);
+            builder.RegisterType<ImportSaga>();
+            builder.RegisterType<DalveRo.DS.Import.ViewFactory>();
+            View<ImportViewModel>(builder);
+            View<ImportPageModel>(builder);
+            builder.RegisterType<DeleteSaga>();
+            builder.RegisterType<DalveRo.DS.Delete.ViewFactory>();
+            View<DeleteViewModel>(builder);
+            View<DeletePageModel>(builder);
+            builder.RegisterType<CheckoutSaga>();
+            builder.RegisterType<DalveRo.DS.Checkout.ViewFactory>();
+            View<CheckoutViewModel>(builder);
+            View<DalveRo.DS.Checkout.OneDocPageModel>(builder);
+            View<MultiDocsPageModel>(builder);
+            builder.RegisterType<CheckinSaga>();
+            builder.RegisterType<DalveRo.DS.Checkin.ViewFactory>();
+            View<CheckinViewModel>(builder);
+            View<CheckinPageModel>(builder);
+            builder.RegisterType<CancelCheckoutSaga>();
+            builder.RegisterType<DalveRo.DS.CancelCheckout.ViewFactory>();
+            View<RevertViewModel>(builder);
+            View<DalveRo.DS.CancelCheckout.OneDocPageModel>(builder);
+            View<WarningPageModel>(builder);
+            builder.RegisterType<SelectSaga>();
+            builder.RegisterType<DalveRo.DS.Select.ViewFactory>();
+            View<SelectViewModel>(builder);
+            View<DalveRo.DS.Select.BrowserPageModel>(builder);
+            View<DalveRo.DS.Select.TreePageModel>(builder);
+            View<ListPageModel>(builder);
+            builder.RegisterType<ObjectMenu>();
+            builder.RegisterType<ObjectTree>();
+            builder.RegisterType<ObjectTreeMenu>();
+            builder.RegisterType<ObjectList>();
+            builder.RegisterType<ObjectListMenu>();
+            View<DalveRo.DS.Select.SearchPageModel>(builder);
+            View<ResultsPageModel>(builder);
+            builder.RegisterType<FetchSaga>();
+            builder.RegisterType<DalveRo.DS.Fetch.ViewFactory>();
+            View<FetchViewModel>(builder);
+            builder.RegisterType<PropertySaga>();
+            builder.RegisterType<DalveRo.DS.Property.ViewFactory>();
+            View<PropertyViewModel>(builder);
+            View<PropertyPageModel>(builder);
+            builder.RegisterType<MyFilesSaga>();
+            builder.RegisterType<DalveRo.DS.MyFiles.ViewFactory>();
+            View<MyFilesViewModel>(builder);
+            View<MyFilesPageModel>(builder);
+            builder.RegisterType<OrganizeSaga>();
+            builder.RegisterType<DalveRo.DS.Organize.ViewFactory>();
+            View<OrganizeViewModel>(builder);
+            View<ClipboardPageModel>(builder);
+            View<CopyPageModel>(builder);
+            builder.RegisterType<ExploreSaga>();
+            builder.RegisterType<DalveRo.DS.Explore.ViewFactory>();
+            View<ExploreViewModel>(builder);
+            View<DalveRo.DS.Explore.SearchPageModel>(builder);
+            View<DalveRo.DS.Explore.BrowserPageModel>(builder);
+            View<DalveRo.DS.Explore.TreePageModel>(builder);
+            builder.RegisterType<ExportSaga>();
+            builder.RegisterType<DalveRo.DS.Export.ViewFactory>();
+            View<ExportViewModel>(builder);
+        }
+
+        /// <summary>
+        /// A view model with its stand-in view, as Bootstrap pairs a model with its WPF view.
+        /// </summary>
+        private static void View<T>(ContainerBuilder builder)
+        {
+            builder.RegisterType<T>();
+            builder.Register(c => new TestView<T>(c.Resolve<T>())).As<IView<T>>();
+        }
+    }
+
+    /// <summary>
+    /// 017's jobs as the program drives them, on the parts App starts (QueryParts): App's Router
+    /// sends each command the bus carries to its saga. A dialog is "shown" by Dialogs, which acts
+    /// as the user and runs the main thread until the dialog asks to close.
     /// </summary>
     public sealed class AppParts : IDisposable
     {
-        private readonly ILifetimeScope fScope;
-        private readonly Router fRouter;
-
-        public AppParts(StandIn standIn, Action<ContainerBuilder> register = null)
+        public AppParts(StandIn standIn)
         {
             Parts = new QueryParts(standIn);
-            fScope = Parts.Container.BeginLifetimeScope(builder =>
-            {
-                builder.RegisterAggregateService<IServices>();
-                builder.RegisterAggregateService<ISagaServices>();
-                builder.RegisterInstance((IViewService)new ProxyGenerator().CreateInterfaceProxyWithoutTarget(typeof(IViewService), Dialogs));
-                builder.RegisterInstance((IShellService)new ProxyGenerator().CreateInterfaceProxyWithoutTarget(typeof(IShellService), Shell));
-                builder.RegisterType<Router>();
-                View<ProgressPageModel>(builder);
-                View<ErrorPageModel>(builder);
-                register?.Invoke(builder);
-            });
-            fRouter = fScope.Resolve<Router>();
-            // App sets the router up from ConnectorConfigured; these are the connector's defaults.
-            fRouter.Setup(new UIConfig(Parts.Resolve<INls>()));
         }
 
         public QueryParts Parts { get; }
 
         /// <summary>
-        /// What 017 registers, as its Router resolves it.
+        /// What App's container holds, resolved as its Router resolves it.
         /// </summary>
-        public T Resolve<T>() => fScope.Resolve<T>();
+        public T Resolve<T>() => Parts.Resolve<T>();
 
         /// <summary>
         /// Logs in and hands back the cabinet of that name.
@@ -81,22 +225,11 @@ namespace DS.Tests
         public ICmsObject Browse(ICmsObject folder, string name) => Parts.Await<FolderUpdated>(() =>
             Parts.Bus.Publish(new FetchFolder { FolderId = folder.Id, IsForced = true, Trigger = "browse" }))
             .SyncResult.UpdatedChildren.Single(o => o.Name == name);
-        public Dialogs Dialogs { get; } = new Dialogs();
-        public ShellAnswers Shell { get; } = new ShellAnswers();
-
-        /// <summary>
-        /// A view model with its stand-in view, as Bootstrap pairs a model with its WPF view.
-        /// </summary>
-        internal static void View<T>(ContainerBuilder builder)
-        {
-            builder.RegisterType<T>();
-            builder.Register(c => new TestView<T>(c.Resolve<T>())).As<IView<T>>();
-        }
+        public Dialogs Dialogs => Parts.Dialogs;
+        public ShellAnswers Shell => Parts.Shell;
 
         public void Dispose()
         {
-            fRouter.Dispose();
-            fScope.Dispose();
             Parts.Dispose();
         }
     }
@@ -111,8 +244,14 @@ namespace DS.Tests
     {
         public Func<object, bool> User { get; set; } = _ => true;
 
+        /// <summary>
+        /// How many dialogs were shown.
+        /// </summary>
+        public int Shown { get; private set; }
+
         public void Intercept(IInvocation invocation)
         {
+            Shown++;
             var model = ((ITestView)invocation.Arguments[0]).Model;
             var closable = (IClosable)model;
             var closed = false;
@@ -139,15 +278,18 @@ namespace DS.Tests
     }
 
     /// <summary>
-    /// The shell's pickers as the user answers them: SelectFiles gives Files.
+    /// The shell's pickers as the user answers them: SelectFiles gives Files, SelectFolder gives
+    /// Folder ("" is a cancelled pick).
     /// </summary>
     public sealed class ShellAnswers : IInterceptor
     {
         public string[] Files { get; set; }
+        public string Folder { get; set; } = "";
 
         public void Intercept(IInvocation invocation)
         {
-            invocation.ReturnValue = invocation.Method.Name == nameof(IShellService.SelectFiles) ? Files : null;
+            invocation.ReturnValue = invocation.Method.Name == nameof(IShellService.SelectFiles) ? Files
+                : invocation.Method.Name == nameof(IShellService.SelectFolder) ? Folder : (object)null;
         }
     }
 }

@@ -34,6 +34,7 @@ namespace DS.Tests
     /// 031 Port: the bus messages of the other parts become calls on the editor's author object
     /// that Author.Bootstrap takes from the app data.
     /// </summary>
+    [Collection(QueryParts.Collection)]
     public class AuthorPortTests
     {
         private sealed class Doc : ICmsObject
@@ -60,9 +61,10 @@ namespace DS.Tests
         [Fact]
         public void PortTurnsCommandsAndDoneEventsIntoEditorCalls()
         {
-            var author = new RecordingAuthor();
-            using (var parts = new ClientParts(author))
+            using (var standIn = StandIn.Start())
+            using (var parts = new QueryParts(standIn))
             {
+                var author = parts.Author;
                 var groups = new List<string>();
                 parts.Bus.Subscribe<StartOperationGroup>(e => groups.Add("start")).Subscribe<StopOperationGroup>(e => groups.Add("stop"));
                 parts.Bus.Publish(new AdatperReady { AdapterId = 7 });
@@ -87,9 +89,10 @@ namespace DS.Tests
         [Fact]
         public void EditorAnswersAndFailuresReachTheCaller()
         {
-            var author = new RecordingAuthor();
-            using (var parts = new ClientParts(author))
+            using (var standIn = StandIn.Start())
+            using (var parts = new QueryParts(standIn))
             {
+                var author = parts.Author;
                 dynamic choice = new ExpandoObject();
                 choice.isCancelled = false;
                 choice.openForEdit = true;
@@ -104,7 +107,7 @@ namespace DS.Tests
 
                 // Closing viewed documents only logs what the editor throws.
                 parts.Bus.Publish(new CloseViewedDoc("0900000000000001"));
-                Assert.Contains("window gone", parts.Log.Errors);
+                Assert.Contains("window gone", parts.LogText);
             }
         }
     }

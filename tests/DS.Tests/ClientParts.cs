@@ -1,58 +1,17 @@
 using System;
-using System.Collections.Generic;
-using System.Dynamic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Autofac;
-using DalveRo.DS.Common;
-using DalveRo.DS.Connector;
-using DalveRo.Kit.Events;
-using DalveRo.Log;
 
 namespace DS.Tests
 {
     /// <summary>
-    /// The client's shared parts joined as App.Initialize and App.Connect (017) join them: one
-    /// container from the Bootstraps of 022, 031, 015 and 021 on one event aggregator, and the
-    /// connector (009) connected to that aggregator. The logger records what the parts log.
+    /// The client's files as the build lays them out beside the parts, and the connector's
+    /// settings for a stand-in.
     /// </summary>
-    public sealed class ClientParts : IDisposable
+    public static class ClientParts
     {
         public static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
-
-        public ClientParts(object author = null)
-        {
-            dynamic data = new ExpandoObject();
-            data.nlsPath = Path.Combine(Bin, "nls");
-            data.dqlPath = Path.Combine(Bin, "dql");
-            data.addinPath = Bin;
-            data.author = author;
-            var appData = new AppData(data);
-
-            var builder = new ContainerBuilder();
-            builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
-            builder.RegisterType<PubSub>().As<IPubSub>();
-            // Common.Bootstrap.Wire less its icon lookup (WPF images don't load under Mono).
-            builder.RegisterType<Nls>().As<INls>().WithParameter("path", appData.NlsPath).SingleInstance();
-            builder.RegisterInstance(Log).As<IXLogger>();
-            DalveRo.DS.Author.Bootstrap.Wire(builder, appData);
-            DalveRo.DS.Host.Bootstrap.Wire(builder, appData);
-            DalveRo.DS.Dfs.Bootstrap.Wire(builder, appData);
-            Container = builder.Build();
-            DalveRo.DS.Author.Bootstrap.Resolve(Container);
-            DalveRo.DS.Host.Bootstrap.Resolve(Container);
-            DalveRo.DS.Dfs.Bootstrap.Resolve(Container);
-
-            Bus = Container.Resolve<IPubSub>();
-            Connector = new Connector();
-            Connector.AsConnectable().Connect(Log, Container.Resolve<IEventAggregator>(), null, Container.Resolve<INls>());
-        }
-
-        public IContainer Container { get; }
-        public IPubSub Bus { get; }
-        public Connector Connector { get; }
-        public RecordingLogger Log { get; } = new RecordingLogger();
 
         /// <summary>
         /// The shipped dalvero_dfs.xml, as the build copies it beside the connector.
@@ -74,24 +33,5 @@ namespace DS.Tests
             doc.Save(file);
             return folder;
         }
-
-        public void Dispose()
-        {
-            Bus.Purge();
-            Container.Dispose();
-        }
-    }
-
-    public sealed class RecordingLogger : IXLogger
-    {
-        public List<string> Errors { get; } = new List<string>();
-        public string FilePath { get; set; }
-        public bool IsEnabled { set { } }
-        public bool IsPerSession { set { } }
-        public void Debug(string message) { }
-        public void Warn(string message) { }
-        public void Info(string message) { }
-        public void Error(string message) => Errors.Add(message);
-        public void Error(Exception ex) => Errors.Add(ex.Message);
     }
 }

@@ -14,7 +14,8 @@ namespace DS.Tests
 {
     /// <summary>
     /// 032's write operations as the sagas call them (I*.Process with the packages the menus
-    /// build), against the stand-in; 033's object depot takes in what they change.
+    /// build) or as the menus start them, against the stand-in; 033's object depot takes in what
+    /// they change.
     /// </summary>
     [Collection(QueryParts.Collection)]
     public class CommandJobTests
@@ -74,11 +75,8 @@ namespace DS.Tests
                 parts.Login();
                 var doc = parts.Browse("/Docs").Single(o => o.Name == "intro.xml");
                 var clipboard = parts.Resolve<IClipboard>();
-                // The menu's actions on the selection, and the saga steps (017 Organize) each
-                // command starts: the clipboard keeps the item, copy and move take it.
-                parts.Bus.SubscribeAlive<AddToClipboard>(c => clipboard.Set(c.Id, c.FromId, c.BaseType, c.Display));
-                parts.Bus.SubscribeAlive<CopyHere>(c => parts.Resolve<ICopy>().Process("o", c.Package));
-                parts.Bus.SubscribeAlive<MoveHere>(c => parts.Resolve<IMove>().Process("o", c.Package));
+                // The menu's actions on the selection; App's Router starts 017's Organize saga for
+                // each: the clipboard keeps the item, copy and move take it.
                 ExecuteAction Action(string action, ICmsObject target, CmsId parent) =>
                     new ExecuteAction { Action = action, Ids = new[] { target.Id }, Current = new[] { true }, ParentId = parent };
 

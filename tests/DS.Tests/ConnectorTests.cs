@@ -8,22 +8,36 @@ using Xunit;
 namespace DS.Tests
 {
     /// <summary>
-    /// 009 Connector.ConfigureAdapter: the editor hands over its config folder, the connector reads
-    /// dalvero_dfs.xml there and tells the other parts through ConnectorConfigured.
+    /// The editor's connector core: the locators it makes for the connector.
     /// </summary>
+    public sealed class EditorCore
+    {
+        public object createCRresourceLocator(string resourceId, int instanceId) => new Locator { resourceId = resourceId, instanceId = instanceId };
+        public object createTotalResourceLocation(object locator, object fileLocator, bool flag) => new[] { locator, fileLocator };
+
+        public sealed class Locator { public string resourceId; public int instanceId; }
+    }
+
+    /// <summary>
+    /// 009 Connector as the editor calls it: ConfigureAdapter reads dalvero_dfs.xml in the
+    /// editor's config folder and tells the other parts through ConnectorConfigured; a document
+    /// the editor opens is fetched and found in the cache file the runtime keeps.
+    /// </summary>
+    [Collection(QueryParts.Collection)]
     public class ConnectorTests
     {
         [Fact]
         public void ConfigureAdapterReadsTheShippedSettingsAndPublishesThem()
         {
             using (var standIn = StandIn.Start())
-            using (var parts = new ClientParts())
+            using (var parts = new QueryParts(standIn))
             {
                 ConnectorConfigured configured = null;
                 parts.Bus.Subscribe<ConnectorConfigured>(e => configured = e);
                 var folder = standIn.ConfigFolder(ClientParts.ShippedConfig);
+                var connector = parts.Connect();
 
-                Assert.True(parts.Connector.ConfigureAdapter(folder));
+                Assert.True(connector.ConfigureAdapter(folder));
 
                 Assert.Equal(standIn.Location.ToLowerInvariant(), configured.DocbaseLocation);
                 Assert.Equal(10, configured.Timeout);
@@ -39,6 +53,32 @@ namespace DS.Tests
                 parts.Bus.Publish(new DocbaseFetched { Location = "http://localhost:1/services" });
                 var saved = XElement.Load(Path.Combine(folder, "dalvero_dfs.xml"));
                 Assert.Equal("http://localhost:1/services", saved.XPathSelectElement("//Location").Value);
+            }
+        }
+
+        [Fact]
+        public void TheEditorOpensTheFileItFetched()
+        {
+            using (var standIn = StandIn.Start(r => r.AddDocument("/Docs", "intro.xml", "<topic>v1</topic>")))
+            using (var parts = new QueryParts(standIn))
+            {
+                parts.Login();
+                var id = parts.Browse("/Docs").Single().Id.ObjectId;
+                parts.Connector.SetAdapterInstanceId(1);
+                parts.Connector.SetCoreInstance(new EditorCore());
+                // The fetch dialog starts the fetch once it is loaded.
+                parts.Dialogs.User = model =>
+                {
+                    (model as DalveRo.DS.Fetch.FetchViewModel)?.StartFetch();
+                    return true;
+                };
+
+                var opened = (object[])parts.Connector.PrepareToOpenResource(new EditorCore.Locator { resourceId = id }, true, false, 0);
+
+                var file = ((EditorCore.Locator)opened[1]).resourceId;
+                Assert.Equal(id, ((EditorCore.Locator)opened[0]).resourceId);
+                Assert.Equal("<topic>v1</topic>", File.ReadAllText(file));
+                Assert.Equal(file, parts.Connector.GetCachedFilePath(id, false));
             }
         }
     }

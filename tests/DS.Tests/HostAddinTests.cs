@@ -35,8 +35,10 @@ namespace DS.Tests
 
     /// <summary>
     /// 015 Host: the add-in the connector's settings name is loaded, gets the session once the
-    /// user is connected, and answers the check-in validation the checkin saga asks for.
+    /// user is connected, and answers the check-in validation the checkin saga asks for; one that
+    /// fails to load is logged.
     /// </summary>
+    [Collection(QueryParts.Collection)]
     public class HostAddinTests
     {
         private sealed class Request : IValidateCheckinRequest
@@ -48,13 +50,9 @@ namespace DS.Tests
         public void HostLoadsTheConfiguredAddinWhichValidatesTheCheckin()
         {
             using (var standIn = StandIn.Start())
-            using (var parts = new ClientParts())
+            using (var parts = new QueryParts(standIn, new XElement("AddinLocation", Path.GetFileName(typeof(TitleRequiredAddin).Assembly.Location))))
             {
-                parts.Connector.ConfigureAdapter(ClientParts.ConfigFolder(standIn, "XMDS_Addin",
-                    new XElement("AddinLocation", Path.GetFileName(typeof(TitleRequiredAddin).Assembly.Location))));
-                parts.Bus.Publish(new RepositoryConnected {
-                    RepoName = StandIn.RepositoryName, UserName = StandIn.User, Password = StandIn.Password, Domain = ""
-                });
+                parts.Login();
 
                 var host = parts.Container.Resolve<IHost>();
                 Assert.NotNull(((dynamic)host.Addin).Context);
@@ -68,6 +66,19 @@ namespace DS.Tests
 
                 parts.Bus.Publish(new Shutdown());
                 Assert.Null(host.Addin);
+            }
+        }
+
+        [Fact]
+        public void AnAddinThatFailsToLoadIsLoggedAndTheConnectorStillConfigures()
+        {
+            using (var standIn = StandIn.Start())
+            // The connector is configured as the parts start; a failure escaping it would end here.
+            using (var parts = new QueryParts(standIn, new XElement("AddinLocation", "NoSuchAddin.dll")))
+            {
+                Assert.Null(parts.Container.Resolve<IHost>().Addin);
+                Assert.Contains("NoSuchAddin", parts.LogText);
+                parts.Login();
             }
         }
     }

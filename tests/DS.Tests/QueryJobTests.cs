@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using DalveRo.DS.Command;
 using DalveRo.DS.Common;
 using DalveRo.DS.Common.Cms;
 using DalveRo.DS.Common.Events;
@@ -112,30 +113,41 @@ namespace DS.Tests
         }
 
         [Fact]
-        public void MyFilesAreTheEditorsWorkingFilesOfThisRepository()
+        public void MyFilesAreTheFilesCheckedOutFromThisRepository()
         {
-            using (var standIn = StandIn.Start(r => r.AddDocument("/Docs", "intro.xml", "<topic/>")))
-            using (var parts = new QueryParts(standIn))
+            var cache = Path.Combine(Path.GetTempPath(), "ds-tests-" + System.Guid.NewGuid().ToString("N") + ".ini");
+            try
             {
-                parts.Login();
-                var id = standIn.Repository.ByPath("/Docs/intro.xml").Id;
-                var working = Path.Combine(parts.Work, "intro.xml");
-                File.WriteAllText(working, "<topic>edited</topic>");
-                File.WriteAllLines(parts.CacheFile, new[] {
-                    @"[Garredex\Common\WorkingFiles]",
-                    @"[Garredex\Common\WorkingFiles\" + id + "]",
-                    "ObjName=intro.xml", "Type=dm_document", "FileName=" + working, "DocbaseName=" + StandIn.RepositoryName, "Version=1.0",
-                    @"[Garredex\Common\WorkingFiles\0900000199999999]",
-                    "ObjName=elsewhere.xml", "FileName=" + working, "DocbaseName=other"
-                });
+                // A check-out from another repository, noted in the same cache file.
+                using (var other = StandIn.Start(r => { r.AddDocument("/Docs", "a.xml", "<a/>"); r.AddDocument("/Docs", "elsewhere.xml", "<b/>"); }, "other"))
+                using (var parts = new QueryParts(other, cacheFile: cache))
+                {
+                    parts.Login();
+                    parts.Browse("/Docs");
+                    parts.Done<CheckoutDone>(() => parts.Resolve<ICheckout>().Process("t", new[] { new CheckoutPackage(parts.Object("/Docs/elsewhere.xml")) }));
+                }
+                using (var standIn = StandIn.Start(r => r.AddDocument("/Docs", "intro.xml", "<topic/>")))
+                using (var parts = new QueryParts(standIn, cacheFile: cache))
+                {
+                    parts.Login();
+                    parts.Browse("/Docs");
+                    var file = parts.Done<CheckoutDone>(() => parts.Resolve<ICheckout>().Process("t", new[] { new CheckoutPackage(parts.Object("/Docs/intro.xml")) })).Docs.Single().FilePath;
 
-                var query = new FindMyFiles();
-                parts.Bus.Publish(query);
+                    var query = new FindMyFiles();
+                    parts.Bus.Publish(query);
+                    var item = query.Items.Single();
+                    Assert.Equal("intro.xml", item.Name);
+                    Assert.Equal(file, item.FilePath);
 
-                var item = query.Items.Single();
-                Assert.Equal("intro.xml", item.Name);
-                Assert.Equal(working, item.FilePath);
-                Assert.Equal(working, parts.Resolve<ICacheDepot>().EditingFile(new CmsId(objectId: id)));
+                    // Checked in, it is no longer a working file.
+                    parts.Done<CheckinDone>(() => parts.Resolve<ICheckin>().Process("t", new[] { new CheckinPackage(parts.Object("/Docs/intro.xml"), file) }));
+                    parts.Bus.Publish(query = new FindMyFiles());
+                    Assert.Empty(query.Items);
+                }
+            }
+            finally
+            {
+                File.Delete(cache);
             }
         }
     }

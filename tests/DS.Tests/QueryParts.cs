@@ -20,10 +20,11 @@ using DalveRo.Log;
 namespace DS.Tests
 {
     /// <summary>
-    /// The read side (033) and the write operations (032) joined as App.Initialize joins them:
-    /// one container from the Bootstraps of 021, 033 and 032 on one event aggregator, the
-    /// connector configured for the stand-in, and a main thread whose queue runs what the parts
-    /// hand back to it while a test waits.
+    /// The client as App.Initialize (017) starts it (see AppStart) and App.Connect connects the
+    /// repository connector (009) to it, on a main thread whose queue runs what the parts hand
+    /// back to it while a test waits. The connector is configured for the stand-in, with the
+    /// cache file (XMDS_Garredex_INI) in the client's folder, where the runtime notes its
+    /// transfers (GARREDEX_INI). The editor's author object is a RecordingAuthor.
     /// </summary>
     public sealed class QueryParts : IDisposable
     {
@@ -32,59 +33,79 @@ namespace DS.Tests
         /// </summary>
         public const string Collection = "DS query and command parts";
 
+        private const string CacheSetting = "GARREDEX_INI";
         private readonly MainThread fMain = new MainThread();
         private readonly SynchronizationContext fPrevious = SynchronizationContext.Current;
+        private readonly string fPreviousCache = Environment.GetEnvironmentVariable(CacheSetting);
+        private readonly DalveRo.DS.App fApp = new DalveRo.DS.App();
 
-        public QueryParts(StandIn standIn)
+        /// <summary>
+        /// addin: the XMDS_Addin setting's content; cacheFile: another cache file than the
+        /// client folder's.
+        /// </summary>
+        public QueryParts(StandIn standIn, XElement addin = null, string cacheFile = null)
         {
             StandIn = standIn;
             Work = standIn.Folder + "-client";
             Directory.CreateDirectory(Work);
+            CacheFile = cacheFile ?? Path.Combine(Work, "garredex.ini");
+            Environment.SetEnvironmentVariable(CacheSetting, CacheFile);
             SynchronizationContext.SetSynchronizationContext(fMain);
 
             dynamic data = new ExpandoObject();
             data.nlsPath = Path.Combine(ClientParts.Bin, "nls");
             data.dqlPath = Path.Combine(ClientParts.Bin, "dql");
+            data.imgPath = Work;
             data.cmsPath = Path.Combine(Work, "cms");
             data.idMapPath = Path.Combine(Work, "idmap.json");
             data.debugPath = Work;
-            var appData = new AppData(data);
-
-            var builder = new ContainerBuilder();
-            builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
-            builder.RegisterType<PubSub>().As<IPublisher>().As<IPubSub>();
-            builder.RegisterType<Nls>().As<INls>().WithParameter("path", appData.NlsPath).SingleInstance();
-            builder.RegisterInstance(Log).As<IXLogger>();
-            DalveRo.DS.Command.Bootstrap.Wire(builder, appData);
-            DalveRo.DS.Query.Bootstrap.Wire(builder, appData);
-            DalveRo.DS.Dfs.Bootstrap.Wire(builder, appData);
-            Container = builder.Build();
-            DalveRo.DS.Query.Bootstrap.Resolve(Container);
-            DalveRo.DS.Dfs.Bootstrap.Resolve(Container);
+            data.addinPath = ClientParts.Bin;
+            data.logPath = LogPath;
+            data.author = Author;
+            Container = AppStart.Initialize(fApp, new AppData(data), Dialogs, Shell);
             Bus = Container.Resolve<IPubSub>();
 
-            var connector = new Connector();
-            connector.AsConnectable().Connect(Log, Container.Resolve<IEventAggregator>(), null, Container.Resolve<INls>());
-            var config = ClientParts.ConfigFolder(standIn);
+            Connector = Connect();
+            var config = addin == null ? ClientParts.ConfigFolder(standIn) : ClientParts.ConfigFolder(standIn, "XMDS_Addin", addin);
             var file = Path.Combine(config, "dalvero_dfs.xml");
             var doc = XDocument.Load(file);
             doc.Descendants("Property").Single(p => (string)p.Attribute("name") == "XMDS_Garredex_INI").Value = CacheFile;
             doc.Save(file);
-            connector.ConfigureAdapter(config);
+            Connector.ConfigureAdapter(config);
         }
 
         public StandIn StandIn { get; }
         public string Work { get; }
         public IContainer Container { get; }
         public IPubSub Bus { get; }
-        public RecordingLogger Log { get; } = new RecordingLogger();
+        public Connector Connector { get; }
+        public RecordingAuthor Author { get; } = new RecordingAuthor();
+        public Dialogs Dialogs { get; } = new Dialogs();
+        public ShellAnswers Shell { get; } = new ShellAnswers();
 
         /// <summary>
-        /// The editor's cache file (garredex.ini) the settings name; the test writes it.
+        /// The editor's cache file (garredex.ini) the settings name.
         /// </summary>
-        public string CacheFile => Path.Combine(Work, "garredex.ini");
+        public string CacheFile { get; }
+
+        public string LogPath => Path.Combine(Work, "ds.log");
+
+        /// <summary>
+        /// What the client has logged.
+        /// </summary>
+        public string LogText => File.Exists(LogPath) ? File.ReadAllText(LogPath) : "";
 
         public T Resolve<T>() => Container.Resolve<T>();
+
+        /// <summary>
+        /// A connector connected as App.Connect connects it, less the images.
+        /// </summary>
+        public Connector Connect()
+        {
+            var connector = new Connector();
+            connector.AsConnectable().Connect(Resolve<IXLogger>(), Container.Resolve<IEventAggregator>(), null, Resolve<INls>());
+            return connector;
+        }
 
         /// <summary>
         /// Logs in and returns the cabinets the object depot then holds.
@@ -98,7 +119,7 @@ namespace DS.Tests
         {
             Resolve<IDocbaseProvider>().LoginRepository(new {
                 Location = StandIn.Location, Docbroker = "", HostName = "", UserName = StandIn.User, Password = password,
-                RepoName = StandIn.RepositoryName, Domain = "", AutoLogin = true, RepoNames = new[] { StandIn.RepositoryName }
+                RepoName = StandIn.Repository.Name, Domain = "", AutoLogin = true, RepoNames = new[] { StandIn.Repository.Name }
             }.ToDynamic());
         }
 
@@ -121,7 +142,7 @@ namespace DS.Tests
                 while (found == null && failed == null)
                 {
                     fMain.RunOne(50);
-                    if (DateTime.UtcNow > until) throw new TimeoutException(typeof(T).Name + " did not come. " + string.Join("; ", Log.Errors));
+                    if (DateTime.UtcNow > until) throw new TimeoutException(typeof(T).Name + " did not come. " + LogText);
                 }
                 if (found == null)
                     throw new InvalidOperationException("OperationFailed: " + string.Join("; ", failed.Errors));
@@ -165,7 +186,8 @@ namespace DS.Tests
         public void Dispose()
         {
             Bus.Purge();
-            Container.Dispose();
+            AppStart.ShutDown(fApp);
+            Environment.SetEnvironmentVariable(CacheSetting, fPreviousCache);
             SynchronizationContext.SetSynchronizationContext(fPrevious);
             fMain.Dispose();
             if (Directory.Exists(Work)) Directory.Delete(Work, true);

@@ -32,7 +32,6 @@ namespace DS.Tests
         {
             using (var standIn = StandIn.Start(r =>
             {
-                r.AddCabinet("Home");
                 r.AddDocument("/Docs", "a.xml", "<a/>");
                 r.AddFolder("/Docs/Guides");
             }))

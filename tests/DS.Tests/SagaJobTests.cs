@@ -11,7 +11,6 @@ using DalveRo.DS.Create;
 using DalveRo.DS.Delete;
 using DalveRo.DS.Import;
 using Xunit;
-using static DS.Tests.AppParts;
 
 namespace DS.Tests
 {
@@ -23,41 +22,6 @@ namespace DS.Tests
     [Collection(QueryParts.Collection)]
     public class SagaJobTests
     {
-        /// <summary>
-        /// 017 Bootstrap.Wire's registrations of these jobs, with stand-in views.
-        /// </summary>
-        private static void Jobs(ContainerBuilder b)
-        {
-            b.RegisterType<ConnectSaga>();
-            b.RegisterType<DalveRo.DS.Connect.ViewFactory>();
-            View<ConnectViewModel>(b);
-            View<ConnectPageModel>(b);
-            View<LoginPageModel>(b);
-            b.RegisterType<DalveRo.DS.Checkout.CheckoutSaga>();
-            b.RegisterType<DalveRo.DS.Checkout.ViewFactory>();
-            View<DalveRo.DS.Checkout.CheckoutViewModel>(b);
-            View<DalveRo.DS.Checkout.OneDocPageModel>(b);
-            View<DalveRo.DS.Checkout.MultiDocsPageModel>(b);
-            b.RegisterType<CreateSaga>();
-            b.RegisterType<DalveRo.DS.Create.ViewFactory>();
-            View<CreateViewModel>(b);
-            View<CreatePageModel>(b);
-            b.RegisterType<DeleteSaga>();
-            b.RegisterType<DalveRo.DS.Delete.ViewFactory>();
-            View<DeleteViewModel>(b);
-            View<DeletePageModel>(b);
-            b.RegisterType<ImportSaga>();
-            b.RegisterType<DalveRo.DS.Import.ViewFactory>();
-            View<ImportViewModel>(b);
-            View<ImportPageModel>(b);
-            b.RegisterType<DalveRo.DS.Export.ExportSaga>();
-            b.RegisterType<DalveRo.DS.Export.ViewFactory>();
-            View<DalveRo.DS.Export.ExportViewModel>(b);
-            b.RegisterType<DalveRo.DS.Fetch.FetchSaga>();
-            b.RegisterType<DalveRo.DS.Fetch.ViewFactory>();
-            View<DalveRo.DS.Fetch.FetchViewModel>(b);
-        }
-
         private static StandIn Seed() => StandIn.Start(r =>
         {
             r.AddDocument("/Docs", "intro.xml", "<topic>v1</topic>");
@@ -70,7 +34,7 @@ namespace DS.Tests
         public void ConnectAsksForTheServerThenLogsIn()
         {
             using (var standIn = Seed())
-            using (var app = new AppParts(standIn, Jobs))
+            using (var app = new AppParts(standIn))
             {
                 RepositoryConnected connected = null;
                 app.Parts.Bus.Subscribe<RepositoryConnected>(e => connected = e);
@@ -103,7 +67,7 @@ namespace DS.Tests
         public void CheckoutBringsTheContentIntoTheLocalCache()
         {
             using (var standIn = Seed())
-            using (var app = new AppParts(standIn, Jobs))
+            using (var app = new AppParts(standIn))
             {
                 var doc = app.Browse(app.Login("Docs"), "intro.xml");
                 CheckoutDone done = null;
@@ -121,7 +85,7 @@ namespace DS.Tests
         public void CreateMakesAFolderAndADocumentFromATemplate()
         {
             using (var standIn = Seed())
-            using (var app = new AppParts(standIn, Jobs))
+            using (var app = new AppParts(standIn))
             {
                 var docs = app.Login("Docs");
                 var name = "";
@@ -150,7 +114,7 @@ namespace DS.Tests
         public void TheSelectSearchPageSearchesTheTypeItLoadedWithItsConditions()
         {
             using (var standIn = Seed())
-            using (var app = new AppParts(standIn, b => b.RegisterType<DalveRo.DS.Select.SearchPageModel>()))
+            using (var app = new AppParts(standIn))
             {
                 app.Login("Docs");
                 var page = app.Resolve<DalveRo.DS.Select.SearchPageModel>();
@@ -175,7 +139,7 @@ namespace DS.Tests
         public void DeleteRemovesTheDocumentTheUserConfirms()
         {
             using (var standIn = Seed())
-            using (var app = new AppParts(standIn, Jobs))
+            using (var app = new AppParts(standIn))
             {
                 var docs = app.Login("Docs");
                 var doc = app.Browse(docs, "intro.xml");
@@ -195,7 +159,7 @@ namespace DS.Tests
         public void ImportCreatesTheChosenFilesInTheFolder()
         {
             using (var standIn = Seed())
-            using (var app = new AppParts(standIn, Jobs))
+            using (var app = new AppParts(standIn))
             {
                 var docs = app.Login("Docs");
                 var file = Path.Combine(app.Parts.Work, "guide.xml");
@@ -223,17 +187,50 @@ namespace DS.Tests
         }
 
         [Fact]
-        public void ExportWritesTheContentIntoTheChosenFolder()
+        public void ExportFromThePaneAsksForTheFolderAndWritesThere()
         {
             using (var standIn = Seed())
-            using (var app = new AppParts(standIn, Jobs))
+            using (var app = new AppParts(standIn))
             {
                 var doc = app.Browse(app.Login("Docs"), "intro.xml");
                 var folder = Directory.CreateDirectory(Path.Combine(app.Parts.Work, "export")).FullName;
+                // The pane's menu item on its selection (033 OperationProvider publishes Export).
+                ExecuteAction Export() => new ExecuteAction { Action = "Export", Ids = new[] { doc.Id }, Current = new[] { true } };
 
-                app.Parts.Bus.Publish(new Export(new[] { new ExportPackage(doc) }) { Folder = folder });
+                // A cancelled folder pick ends the job before its dialog.
+                app.Parts.Bus.Publish(Export());
+                Assert.Equal(0, app.Dialogs.Shown);
+
+                app.Shell.Folder = folder;
+                app.Parts.Bus.Publish(Export());
 
                 Assert.Equal("<topic>v1</topic>", File.ReadAllText(Path.Combine(folder, "intro.xml")));
+            }
+        }
+
+        /// <summary>
+        /// Every saga the Router starts, as it starts it: from a new scope of App's container.
+        /// Check-in, My Files, select, cancel check-out and properties cannot show their dialogs
+        /// under Mono (their pages hold WPF images), so this is where a registration they lack
+        /// shows.
+        /// </summary>
+        [Fact]
+        public void TheRouterFindsTheSagaOfEveryCommand()
+        {
+            using (var standIn = StandIn.Start())
+            using (var app = new AppParts(standIn))
+            {
+                foreach (var saga in new[] {
+                    typeof(ConnectSaga), typeof(CreateSaga), typeof(ImportSaga), typeof(DeleteSaga), typeof(DalveRo.DS.Checkout.CheckoutSaga),
+                    typeof(DalveRo.DS.Checkin.CheckinSaga), typeof(DalveRo.DS.CancelCheckout.CancelCheckoutSaga), typeof(DalveRo.DS.Select.SelectSaga),
+                    typeof(DalveRo.DS.Fetch.FetchSaga), typeof(DalveRo.DS.Property.PropertySaga), typeof(DalveRo.DS.MyFiles.MyFilesSaga),
+                    typeof(DalveRo.DS.Organize.OrganizeSaga), typeof(DalveRo.DS.Explore.ExploreSaga), typeof(DalveRo.DS.Export.ExportSaga) })
+                {
+                    using (var scope = app.Parts.Container.BeginLifetimeScope())
+                    {
+                        Assert.NotNull(scope.Resolve(saga));
+                    }
+                }
             }
         }
 
@@ -241,7 +238,7 @@ namespace DS.Tests
         public void FetchBringsTheObjectOnceTheDialogIsUp()
         {
             using (var standIn = Seed())
-            using (var app = new AppParts(standIn, Jobs))
+            using (var app = new AppParts(standIn))
             {
                 var doc = app.Browse(app.Login("Docs"), "intro.xml");
                 app.Dialogs.User = model =>

@@ -8,7 +8,7 @@ namespace DS.Tests
 {
     /// <summary>
     /// A repository folder in temp, seeded by the test, served by the document-server stand-in on
-    /// 127.0.0.1. The repository is "docbase" with the user tester / secret.
+    /// 127.0.0.1. The repository is "docbase" (unless named) with the user tester / secret.
     /// </summary>
     public sealed class StandIn : IDisposable
     {
@@ -16,18 +16,18 @@ namespace DS.Tests
         public const string User = "tester";
         public const string Password = "secret";
 
-        private StandIn(Action<Repository> seed)
+        private StandIn(Action<Repository> seed, string name)
         {
             Folder = Path.Combine(Path.GetTempPath(), "ds-tests-" + Guid.NewGuid().ToString("N"));
-            Repository = Repository.Open(Folder, RepositoryName);
+            Repository = Repository.Open(Folder, name);
             Repository.AddUser(User, Password, "/Home");
             seed?.Invoke(Repository);
             Server = DocumentServer.Start(Repository);
         }
 
-        public static StandIn Start(Action<Repository> seed = null)
+        public static StandIn Start(Action<Repository> seed = null, string name = RepositoryName)
         {
-            return new StandIn(seed);
+            return new StandIn(seed, name);
         }
 
         public string Folder { get; }
