@@ -34,6 +34,8 @@ namespace DalveRo.DS.Select
 
 			fSelectedItems = null;
 			fSelect = null;
+			fEdit = null;
+			fView = null;
 		}
 
 		private DalveRo.Kit.Events.IPubSub _PubSub
@@ -106,6 +108,18 @@ namespace DalveRo.DS.Select
 			private set;
 		}
 
+		public System.Windows.Input.ICommand EditCommand
+		{
+			get;
+			private set;
+		}
+
+		public System.Windows.Input.ICommand ViewCommand
+		{
+			get;
+			private set;
+		}
+
 		public System.Collections.Generic.IList<DalveRo.DS.Common.Models.Field> FixedFields
 		{
 			get
@@ -152,9 +166,12 @@ namespace DalveRo.DS.Select
 		{
 		}
 		
-		public void Initialize(System.Action<DalveRo.DS.Common.Models.Selection> select)
+		public void Initialize(System.Action<DalveRo.DS.Common.Models.Selection> select,
+			System.Action<DalveRo.DS.Common.Models.Selection> edit = null, System.Action<DalveRo.DS.Common.Models.Selection> view = null)
 		{
 			fSelect = select;
+			fEdit = edit;
+			fView = view;
 		}
 
 		/// <summary>
@@ -196,6 +213,16 @@ namespace DalveRo.DS.Select
 			_PubSub.Publish(new DalveRo.DS.Select.Events.ActionDone());
 		}
 
+		/// <summary>
+		/// Edit and View end the dialog as Select does.
+		/// </summary>
+		private void _Act(System.Action<DalveRo.DS.Common.Models.Selection> act)
+		{
+			if (act == null) return;
+			act(_Selection);
+			_PubSub.Publish(new DalveRo.DS.Select.Events.ActionDone());
+		}
+
 		private void _Close()
 		{
 			_PubSub.Publish(new DalveRo.DS.Select.Commands.RequestClose());
@@ -224,6 +251,8 @@ namespace DalveRo.DS.Select
 			GotoSearchCommand = new DalveRo.Kit.Wpf.Commands.DelegateCommand(_GotoSearch);
 			SelectCommand = new DalveRo.Kit.Wpf.Commands.DelegateCommand(_Select);
 			CloseCommand = new DalveRo.Kit.Wpf.Commands.DelegateCommand(_Close);
+			EditCommand = new DalveRo.Kit.Wpf.Commands.DelegateCommand(() => _Act(fEdit));
+			ViewCommand = new DalveRo.Kit.Wpf.Commands.DelegateCommand(() => _Act(fView));
 		}
 
 		private void _InitializeNls()
@@ -299,5 +328,7 @@ namespace DalveRo.DS.Select
 		private System.Collections.ObjectModel.ObservableCollection<ResultItem> fItems = new System.Collections.ObjectModel.ObservableCollection<ResultItem>();
 		private System.Collections.Generic.List<ResultItem> fSelectedItems = new System.Collections.Generic.List<ResultItem>();
 		private System.Action<DalveRo.DS.Common.Models.Selection> fSelect;
+		private System.Action<DalveRo.DS.Common.Models.Selection> fEdit;
+		private System.Action<DalveRo.DS.Common.Models.Selection> fView;
 	}
 }

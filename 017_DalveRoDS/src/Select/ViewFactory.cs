@@ -31,7 +31,7 @@ namespace DalveRo.DS.Select
       vm.Title = cmd.Title;
       vm.BrowserPageModel.Initialize(id, cmd.Title, cmd.Fields, select, edit, show);
       // The folder dialog sets up no results page, so results can only be shown in document mode.
-      vm.ResultsPageModel.Initialize(select);
+      vm.ResultsPageModel.Initialize(select, edit, show);
 
       return view;
     }
