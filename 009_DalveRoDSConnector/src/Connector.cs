@@ -543,8 +543,9 @@ namespace DalveRo.DS.Connector
                 fConfig.Dispose();                
             }
             // Any previous configuration is disposed first so that only one Configuration instance
-            // is ever live.
-            fConfig = new Configuration(fPubSub, fNls, configFilePath);
+            // is ever live. It gets a clone of the bus: disposing it purges only its own
+            // subscriptions, not the connector's.
+            fConfig = new Configuration(fPubSub.Clone(), fNls, configFilePath);
             return _Load();
         }
 

@@ -53,6 +53,10 @@ namespace DS.Tests
                 parts.Bus.Publish(new DocbaseFetched { Location = "http://localhost:1/services" });
                 var saved = XElement.Load(Path.Combine(folder, "dalvero_dfs.xml"));
                 Assert.Equal("http://localhost:1/services", saved.XPathSelectElement("//Location").Value);
+
+                // The editor may configure the adapter again: the connector keeps its bus.
+                Assert.True(connector.ConfigureAdapter(folder));
+                Assert.Equal("http://localhost:1/services", configured.DocbaseLocation);
             }
         }
 
