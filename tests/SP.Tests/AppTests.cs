@@ -89,6 +89,46 @@ namespace SP.Tests
         }
 
         [Fact]
+        public void Properties_TypedValueEnablesSaveAndIsWrittenToTheServer()
+        {
+            using (var app = new AppHarness())
+            {
+                app.Seed("Documents/a.xml");
+                app.Login();
+                app.Browse("Documents");
+                var inline = app.Resolve<IInlineViewManager>();
+
+                // what the document list sends for Properties
+                app.OnMain(() =>
+                {
+                    app.Bus.Publish(new CommandRequestedEvent { IdPaths = new[] { app.Node("Documents/a.xml").CreateIdPath() }, ActionKey = ActionKey.Properties });
+                    return 0;
+                });
+                var form = (MetaDataViewModel)inline.MetaDataViewModel;
+                app.Pump(() => form.EditableProperties.Any(p => p.Name == "Title"));
+                form.EditCommand.Execute(null);
+                var saveChanged = 0;
+                form.SaveCommand.CanExecuteChanged += (s, e) => saveChanged++;
+                // the edit box writes each keystroke into the value it is bound to
+                form.EditableProperties.Single(p => p.Name == "Title").ModifiedValue = "Intro";
+                Assert.True(saveChanged > 0 && form.SaveCommand.CanExecute(null));
+                app.OnMain(() => { form.SaveCommand.Execute(null); return 0; });
+
+                Func<object> title = () =>
+                {
+                    using (var context = new ClientContext(app.Url))
+                    {
+                        var item = context.Web.GetFileByServerRelativeUrl(new Uri(app.Id("Documents/a.xml")).AbsolutePath).ListItemAllFields;
+                        context.Load(item);
+                        context.ExecuteQuery();
+                        return item["Title"];
+                    }
+                };
+                app.Pump(() => Equals("Intro", title()));
+            }
+        }
+
+        [Fact]
         public void ExportFolder_WritesItIntoTheFolderTheExportFormNames()
         {
             using (var app = new AppHarness())

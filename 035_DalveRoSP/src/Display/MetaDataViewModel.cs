@@ -101,6 +101,8 @@ namespace DalveRo.SP.Display
       PropertiesSummary = fProfileManager.CreatePropertiesSummary(listId, fieldValues).ToArray();
       AllProperties = fProfileManager.CreateProperties(listId, fieldValues).ToArray();
       EditableProperties = AllProperties.Where(p => !p.IsReadOnly && !p.IsHidden).OfType<IEditableFieldValue>().ToArray();
+      foreach (var property in EditableProperties.OfType<System.ComponentModel.INotifyPropertyChanged>())
+        property.PropertyChanged += (s, e) => _UpdateCommandStates(SaveCommand);
       ProgressViewModel.IsVisible = false;
       ViewMode = ViewMode.Display;
       IsEditing = false;

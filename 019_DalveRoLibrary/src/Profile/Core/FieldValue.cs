@@ -1,10 +1,13 @@
+using System.ComponentModel;
+
 namespace DalveRo.Library.Profile.Core
 {
     /// <summary>
     /// A field's value with the field's labels and flags; an edit is held in ModifiedValue beside
-    /// the original until Reset.
+    /// the original until Reset. A change of the edit is announced, so a bound editor and the
+    /// commands that depend on it follow.
     /// </summary>
-    public sealed class FieldValue : IFieldValue, IEditableFieldValue
+    public sealed class FieldValue : IFieldValue, IEditableFieldValue, INotifyPropertyChanged
     {
         private readonly IFieldInfo fField;
 
@@ -27,7 +30,19 @@ namespace DalveRo.Library.Profile.Core
             get { return ModifiedValue != Value; }
         }
 
-        public string ModifiedValue { get; set; }
+        public string ModifiedValue
+        {
+            get { return fModifiedValue; }
+            set
+            {
+                fModifiedValue = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ModifiedValue"));
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private string fModifiedValue;
 
         public void Reset()
         {
