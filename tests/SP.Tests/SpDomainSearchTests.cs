@@ -1,10 +1,15 @@
 using System.Linq;
 using DalveRo.Library.Condition.Operator;
+using DalveRo.Library.Model;
 using DalveRo.Library.Profile;
 using DalveRo.Library.Profile.Core;
 using DalveRo.Library.X;
 using DalveRo.SP.Domain.Search;
+using DalveRo.SP.Common.Profile;
+using DalveRo.SP.Common.Service;
 using DalveRo.SP.Domain.Search.Plan;
+using DalveRo.SP.Search.Core;
+using DalveRo.Wpf.Library.DnD;
 using Xunit;
 
 namespace SP.Tests
@@ -92,6 +97,46 @@ namespace SP.Tests
 
                 // alpha-notes is a folder: every group also asks for documents (FSObjType 0)
                 Assert.Equal(new[] { "alpha.xml", "beta.xml" }, Names(site.Search("or").Response));
+            }
+        }
+
+        /// <summary>
+        /// The search plan view's lists hand a drop to their managers (DragDropBehavior) with a
+        /// DragInfo of the list the drag came from; DragOver sets WPF's effects, not loadable here.
+        /// </summary>
+        static void DropOn(object manager, object data, object target, System.Collections.IEnumerable source) =>
+            ((IDropTarget)manager).Drop(new DropInfo(data, target, new DragInfo(source)));
+
+        sealed class Monitor : IObjectModeMonitor
+        {
+            public void NotifyChange() { }
+        }
+
+        [Fact]
+        public void SortFieldDroppedOnThePlan_OrdersTheQueryAndTheResults_AndShownFieldsMoveByDrop()
+        {
+            using (var site = Site())
+            {
+                var manager = Plan(site, "sorted", (LogicOperator.And, ".xml"));
+                var stored = manager.SearchPlanBuilder.Build(default(ISearchPlan));
+                // as the search plan manager makes the view model of a stored plan
+                var plan = new SearchPlanViewModel(site.Resolve<IDisplayProfileManager>(), site.Resolve<ILogicOperatorProvider>(),
+                    site.Resolve<ISelectOperatorProvider>(), new Monitor(), stored);
+                var fields = plan.SearchFields;
+                var name = fields.AllFields.Single(f => f.Name == "FileLeafRef");
+                var title = fields.AllFields.First(f => f.Name != "FileLeafRef");
+
+                DropOn(fields.OrderByFieldsManager, name, null, fields.AllFields);
+                Assert.Single(fields.OrderByFields).IsAscending = false;
+                plan.Commit(manager);
+
+                Assert.Contains("<FieldRef Name=\"FileLeafRef\" Ascending=\"FALSE\"", Assert.Single(manager.SavedPlans).SearchFields.OrderByCaml);
+                Assert.Equal(new[] { "gamma.xml", "beta.xml", "alpha.xml" }, site.Search("sorted").Response.Nodes.Select(n => n.Name));
+
+                DropOn(fields.DisplayFieldsManager, title, null, fields.AllFields);
+                var shown = fields.DisplayFields.ToArray();
+                DropOn(fields.DisplayFieldsManager, shown[1], shown[0], fields.DisplayFields);
+                Assert.Equal(new[] { shown[1], shown[0] }, fields.DisplayFields);
             }
         }
     }

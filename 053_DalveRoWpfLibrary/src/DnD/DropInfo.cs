@@ -54,8 +54,17 @@ namespace DalveRo.Wpf.Library.DnD
 
         public DragInfo DragInfo { get; private set; }
 
-        public DragDropEffects Effects { get; set; }
+        /// <summary>
+        /// Held as its number, so that the type loads where PresentationCore does not (Mono).
+        /// </summary>
+        public DragDropEffects Effects
+        {
+            get { return (DragDropEffects)fEffects; }
+            set { fEffects = (int)value; }
+        }
 
         public DropTargetAdorners DropTargetAdorner { get; set; }
+
+        private int fEffects;
     }
 }

@@ -5,8 +5,9 @@
 //   [Garredex\Common\WorkingFiles\<object id>]
 //   ObjName=...  Type=...  FileName=...  VStamp=...  DocbaseName=...  (User, UserName, Version)
 // and the same under [Garredex\Common\ViewFiles]. The file is the one setting GARREDEX_INI names
-// (environment variable, or appSettings key of the same name), else Garredex/garredex.ini in the
-// user's profile; the connector's XMDS_Garredex_INI names the same file.
+// (environment variable, or appSettings key of the same name), else the client's default, made as
+// 033's CacheDepot makes it: Garredex\garredex.ini in the user's profile (on Linux one file name
+// holding a backslash); the connector's XMDS_Garredex_INI names the same file.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ namespace Renrilio.Garredex.FS.Runtime.Ucf
             get
             {
                 return Environment.GetEnvironmentVariable(Setting) ?? ConfigurationManager.AppSettings[Setting]
-                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Garredex", "garredex.ini");
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), @"Garredex\garredex.ini");
             }
         }
 
