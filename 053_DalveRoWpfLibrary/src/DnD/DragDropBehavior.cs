@@ -5,8 +5,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Input;
 using System.Windows.Media;
+using DalveRo.Kit.Wpf.Utility;
 
 namespace DalveRo.Wpf.Library.DnD
 {
@@ -27,8 +27,8 @@ namespace DalveRo.Wpf.Library.DnD
         public static readonly DependencyProperty DropHandlerProperty = DependencyProperty.RegisterAttached(
             "DropHandler", typeof(IDropTarget), typeof(DragDropBehavior), new PropertyMetadata(null));
 
-        private static readonly DependencyProperty DragStartProperty = DependencyProperty.RegisterAttached(
-            "DragStart", typeof(Point?), typeof(DragDropBehavior), new PropertyMetadata(null));
+        private static readonly DependencyProperty DragHandlerProperty = DependencyProperty.RegisterAttached(
+            "DragHandler", typeof(object), typeof(DragDropBehavior), new PropertyMetadata(null));
 
         private static readonly DependencyProperty HighlightProperty = DependencyProperty.RegisterAttached(
             "Highlight", typeof(HighlightAdorner), typeof(DragDropBehavior), new PropertyMetadata(null));
@@ -45,15 +45,23 @@ namespace DalveRo.Wpf.Library.DnD
 
         public static void SetDropHandler(DependencyObject d, IDropTarget value) { d.SetValue(DropHandlerProperty, value); }
 
+        /// <summary>
+        /// Kit.Wpf's items control drag handler starts the drag from a press on an item; the list's
+        /// selection is what goes.
+        /// </summary>
         private static void _OnIsDragSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var list = (ListBox)d;
-            list.PreviewMouseLeftButtonDown -= _OnMouseDown;
-            list.PreviewMouseMove -= _OnMouseMove;
+            ((ItemsControlDnDHandler<object, ListBoxItem>)list.GetValue(DragHandlerProperty))?.ShutDown();
+            list.ClearValue(DragHandlerProperty);
             if ((bool)e.NewValue)
             {
-                list.PreviewMouseLeftButtonDown += _OnMouseDown;
-                list.PreviewMouseMove += _OnMouseMove;
+                list.SetValue(DragHandlerProperty, new ItemsControlDnDHandler<object, ListBoxItem>(list)
+                {
+                    CanDrag = item => list.SelectedItems.Count > 0,
+                    StartDrag = item => new DataObject(typeof(Payload), new Payload(
+                        _ToData(list.ItemsSource, list.SelectedItems.Cast<object>().ToArray()), new DragInfo(list.ItemsSource)))
+                });
             }
         }
 
@@ -72,38 +80,6 @@ namespace DalveRo.Wpf.Library.DnD
                 list.DragLeave += _OnDragLeave;
                 list.Drop += _OnDrop;
             }
-        }
-
-        private static void _OnMouseDown(object sender, MouseButtonEventArgs e)
-        {
-            var list = (ListBox)sender;
-            // Only a press on an item can start a drag.
-            list.SetValue(DragStartProperty, _ContainerAt(list, e.OriginalSource) == null ? (Point?)null : e.GetPosition(list));
-        }
-
-        private static void _OnMouseMove(object sender, MouseEventArgs e)
-        {
-            var list = (ListBox)sender;
-            var start = (Point?)list.GetValue(DragStartProperty);
-            if (start == null || e.LeftButton != MouseButtonState.Pressed)
-            {
-                return;
-            }
-            var delta = e.GetPosition(list) - start.Value;
-            if (Math.Abs(delta.X) < SystemParameters.MinimumHorizontalDragDistance
-                && Math.Abs(delta.Y) < SystemParameters.MinimumVerticalDragDistance)
-            {
-                return;
-            }
-
-            list.ClearValue(DragStartProperty);
-            var items = list.SelectedItems.Cast<object>().ToArray();
-            if (items.Length == 0)
-            {
-                return;
-            }
-            var payload = new Payload(_ToData(list.ItemsSource, items), new DragInfo(list.ItemsSource));
-            System.Windows.DragDrop.DoDragDrop(list, new DataObject(typeof(Payload), payload), DragDropEffects.Copy | DragDropEffects.Move);
         }
 
         private static void _OnDragOver(object sender, DragEventArgs e)
