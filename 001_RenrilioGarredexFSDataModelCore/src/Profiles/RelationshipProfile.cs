@@ -203,6 +203,10 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Profiles
 			profile.TargetRole = TargetRole;
 			profile.RelationName = RelationName;
 			profile.NameFilter = NameFilter;
+			profile.resultDataModeSpecified = false;
+			profile.nameFilterSpecified = false;
+			profile.targetRoleFilterSpecified = false;
+			profile.depthFilterSpecified = false;
 
 			if (resultDataModeSpecified)
 			{

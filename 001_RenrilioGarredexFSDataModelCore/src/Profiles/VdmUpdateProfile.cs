@@ -125,9 +125,11 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Profiles
 			profile.RetainLock = RetainLock;
 
 			// Only specified values are copied. The clone's own constructor has already set MERGE
-			// as its update method.
+			// as its update method, so its flag follows this profile's.
 			if (updateMethodFieldSpecified)
 				profile.UpdateMethod = UpdateMethod;
+			else
+				profile.updateMethodSpecified = false;
 
 			if (versionStrategyFieldSpecified)
 				profile.VersionStrategy = VersionStrategy;
