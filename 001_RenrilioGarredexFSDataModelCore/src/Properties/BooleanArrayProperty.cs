@@ -92,8 +92,7 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Properties
 			List<String> strVals = new List<String>(GetValuesAsList().Count);
 			foreach (Boolean? val in this.Values)
 			{
-				Boolean boolVal = val.Value;
-				strVals.Add(GetValueAsString(boolVal));
+				strVals.Add(val.HasValue ? GetValueAsString(val.Value) : null);
 			}
 			return strVals.GetEnumerator();
 		}

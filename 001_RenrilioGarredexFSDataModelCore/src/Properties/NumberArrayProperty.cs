@@ -150,9 +150,8 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Properties
             List<String> result = new List<String>(GetValuesAsList().Count);
             foreach (object value in this.GetValues())
             {
-                // A null element throws here, because ToString is called on each value without a
-                // check.
-                result.Add(value.ToString()); 
+                // A null element stays null in the string sequence.
+                result.Add(value?.ToString()); 
             }
             return result.GetEnumerator();
         }

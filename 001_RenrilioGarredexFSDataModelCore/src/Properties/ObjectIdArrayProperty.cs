@@ -95,8 +95,8 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Properties
 
         private String getValueAsString(ObjectId value)
         {
-            // A null ObjectId in the list throws here.
-            return value.ToString();
+            // A null ObjectId in the list stays null.
+            return value?.ToString();
         }
 
         public override Property Clone()
