@@ -27,10 +27,12 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Properties
         //passing an object, it will automatically find the correct method to dispatch to
         public void visit(Object paramToVisit)
         {
-            // Picks the overload that matches the runtime type exactly; a type with no matching
-            // overload, such as UInt64 or a Single array, leaves methodInfo null and the Invoke
-            // call throws.
+            // Picks the overload that matches the runtime type or a type it widens to (UInt64
+            // gets a floating-point one); a type with no such overload, such as a Single array,
+            // is rejected with an ArgumentException.
             MethodInfo methodInfo = GetType().GetMethod(VISIT_METHOD_NAME, new Type[] { paramToVisit.GetType() });
+            if (methodInfo == null || methodInfo.GetParameters()[0].ParameterType == typeof(Object))
+                throw new ArgumentException("No visit overload for type " + paramToVisit.GetType(), "paramToVisit");
             // A null paramToVisit already fails on GetType above, so null values cannot be
             // converted.
             methodInfo.Invoke(this, new object[] { paramToVisit });
