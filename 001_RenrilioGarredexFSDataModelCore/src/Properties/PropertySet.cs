@@ -196,6 +196,7 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Properties
                 // The name map is not rebuilt here; Get notices the change only when the count
                 // differs.
                 this.propertiesField = value;
+                m_inSyncCollections = false;
             }
         }
 
