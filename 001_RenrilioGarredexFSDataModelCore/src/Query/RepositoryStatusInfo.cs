@@ -115,6 +115,19 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Query
             }
         }
 
+        [XmlIgnoreAttribute()]
+        public bool StatusSpecified
+        {
+            get
+            {
+                return this.statusFieldSpecified;
+            }
+            set
+            {
+                this.statusFieldSpecified = value;
+            }
+        }
+
         [XmlAttributeAttribute("detailedStatus")]
         public RepositoryStatus DetailedStatus
         {
@@ -132,6 +145,19 @@ namespace Renrilio.Garredex.FS.DataModel.Core.Query
 
         [XmlIgnoreAttribute()]
         public bool detailedStatusSpecified
+        {
+            get
+            {
+                return this.detailedStatusFieldSpecified;
+            }
+            set
+            {
+                this.detailedStatusFieldSpecified = value;
+            }
+        }
+
+        [XmlIgnoreAttribute()]
+        public bool DetailedStatusSpecified
         {
             get
             {
