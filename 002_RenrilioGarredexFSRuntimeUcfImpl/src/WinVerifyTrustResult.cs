@@ -6,7 +6,7 @@ namespace Renrilio.Garredex.FS.Runtime.Ucf.Impl
     enum WinVerifyTrustResult : uint
     {
         Success = (uint)0,
-        UntrustedRoot =(uint)0x800B010DL,
+        UntrustedRoot =(uint)0x800B0109L,
         NotSigned =(uint)0x800B0100L,
     }
 }
