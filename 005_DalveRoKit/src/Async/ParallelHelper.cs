@@ -75,10 +75,11 @@ namespace DalveRo.Kit.Async
                     // When calling System.Threading.Tasks.Task.Wait(), System.Threading.Tasks.Task.Result, System.Threading.Tasks.Task.WaitAll, or System.Threading.Tasks.Task.WaitAny, these continuations
                     catch( AggregateException e )
                     {
-                        // Reading t.Result again here throws from inside the catch, so this
-                        // callback is not reached for a faulted task.
-                        t.Result.Exception = e.InnerException;
-                        callback( t.Result );
+                        // t.Result cannot be read for a faulted or canceled task, so a fresh
+                        // result carries the error to the callback.
+                        var result = Activator.CreateInstance<TResult>();
+                        result.Exception = e.InnerException;
+                        callback( result );
                     }
                 },
                 CancellationToken.None,
@@ -115,8 +116,9 @@ namespace DalveRo.Kit.Async
                     // When calling System.Threading.Tasks.Task.Wait(), System.Threading.Tasks.Task.Result, System.Threading.Tasks.Task.WaitAll, or System.Threading.Tasks.Task.WaitAny, these continuations
                     catch( AggregateException e )
                     {
-                        t.Result.Exception = e.InnerException;
-                        callback( t.Result );
+                        var result = Activator.CreateInstance<TResult>();
+                        result.Exception = e.InnerException;
+                        callback( result );
                     }
                 },
                 CancellationToken.None,
