@@ -20,7 +20,7 @@ public static class DateTimeExtensions
 
     public static string SecondsFromNow(this DateTime dt)
     {
-        return (DateTime.Now - dt).Seconds.ToString();
+        return ((long)(DateTime.Now - dt).TotalSeconds).ToString();
     }
 
     public static bool Match(this DateTime? x, DateTime? y)
