@@ -87,7 +87,7 @@ public static class EnumerableExtensions
 
     public static IEnumerable<T> TakeLast<T>(this IEnumerable<T> coll, int count)
     {
-        return coll.Reverse().Take(count);
+        return coll.Reverse().Take(count).Reverse();
     }
 
     public static string FirstOrEmpty(this IEnumerable<string> strs)
