@@ -10,10 +10,10 @@ namespace DalveRo.Kit.Extensions
     {
         public static void RemoveCorrelatedRange<T>(this ObservableCollection<T> coll, IEnumerable<T> items)
         {
-            // Loops while the list is non-empty and always removes its first element from coll,
-            // never from this list, so it stops only if that list shrinks elsewhere.
-            var _items = items as IList<T> ?? items.ToList();
-            while (_items.Any()) coll.Remove(_items.First());
+            // Loops while the copied list is non-empty, removing its first element from coll
+            // and then from this copy, so it stops once every element has been handled.
+            var _items = items.ToList();
+            while (_items.Any()) { coll.Remove(_items.First()); _items.RemoveAt(0); }
         }
 
         public static void InsertAfter<T>(this ObservableCollection<T> coll, T anchor, T item)
