@@ -293,7 +293,7 @@ namespace DalveRo.Kit.Extensions
             if (fromElem == null || parentElem == null)
                 return parentElem;
 
-            foreach (var childNode in fromElem.Nodes())
+            foreach (var childNode in fromElem.Nodes().ToArray())
             {
                 // Detaching first makes Add move the node instead of copying it.
                 childNode.Remove();
