@@ -35,7 +35,7 @@ namespace DalveRo.DS.Common
 
                 // https://msdn.microsoft.com/en-us/library/z6c2z492(v=vs.110).aspx
                 var uri = new Uri(path, UriKind.RelativeOrAbsolute);
-                itemPath = uri.IsAbsoluteUri ? uri.AbsolutePath : path;
+                itemPath = uri.IsAbsoluteUri ? (uri.IsUnc ? "//" + uri.Host + uri.AbsolutePath : uri.AbsolutePath) : path;
             }
             catch (Exception)
             {

@@ -38,7 +38,7 @@ namespace DalveRo.Kit.Utils
       try
       {
         Uri uri = new Uri(path, UriKind.RelativeOrAbsolute);
-        absPath = uri.IsAbsoluteUri ? uri.AbsolutePath : path;
+        absPath = uri.IsAbsoluteUri ? (uri.IsUnc ? "//" + uri.Host + uri.AbsolutePath : uri.AbsolutePath) : path;
       }
       catch (Exception)
       {
