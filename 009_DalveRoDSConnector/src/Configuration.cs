@@ -141,12 +141,12 @@ namespace DalveRo.DS.Connector
 			// Reloads the file rather than reusing the loaded tree, so edits made since Load are
 			// kept and only the location changes.
 			XElement doc = XElement.Load(fPath);
-			XElement loc = doc.XPathSelectElement("//Location");
+			XElement loc = doc.XPathSelectElement("//Location[not(parent::DependentAssemblies)]");
 			// With no Location element, one is added as the first child of AdapterInstance; with
 			// neither present the file is saved unchanged.
 			if(loc == null)
 			{
-				XElement node = doc.XPathSelectElement("//AdapterInstance");
+				XElement node = doc.DescendantsAndSelf("AdapterInstance").FirstOrDefault();
 				if(node != null)
 				{
 					node.AddFirst(new XElement("Location", e.Location));
@@ -166,7 +166,7 @@ namespace DalveRo.DS.Connector
 
 		private void _InitializeLocation(XElement doc)
 		{
-			XElement location = doc.XPathSelectElement("//Location");
+			XElement location = doc.XPathSelectElement("//Location[not(parent::DependentAssemblies)]");
 			// Lower-cased so later comparisons ignore case; a missing element gives an empty
 			// string, never null.
 			DocbaseLocation = location == null ? string.Empty : location.Value.ToLowerInvariant();
