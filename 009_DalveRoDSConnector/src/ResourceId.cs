@@ -13,9 +13,10 @@ namespace DalveRo.DS.Connector {
             Value = s;
             if (Drl.Recognize(s)) {
                 var d = new Drl(s);
-                // A recognized Drl keeps the whole string as its path; only the anchor is taken
-                // from the parsed form.
-                Path = s;
+                // A recognized Drl keeps the string up to the first '#' as its path; only the anchor
+                // is taken from the parsed form.
+                var h = s.IndexOf("#");
+                Path = (h >= 0) ? s.Substring(0, h) : s;
                 Anchor = d.AnchorId;
             }
             else {
