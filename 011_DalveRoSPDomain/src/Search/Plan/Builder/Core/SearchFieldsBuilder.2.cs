@@ -8,7 +8,7 @@ using DalveRo.SP.Domain.Search.Plan.Core;
 namespace DalveRo.SP.Domain.Search.Plan.Builder.Core
 {
 	/// <summary>
-	/// Collects display and sort fields; both lists are kept in the order added and are shared with
+	/// Collects display and sort fields; both lists are kept in the order added and are copied into
 	/// the plans built from them.
 	/// </summary>
 	internal sealed class SearchFieldsBuilder :PlanBuilderBase,ISearchFieldsBuilder
@@ -24,8 +24,7 @@ namespace DalveRo.SP.Domain.Search.Plan.Builder.Core
 		# region ISearchFieldsBuilder Members
 		public ISearchFieldsBuilder Prepare()
 		{
-			// Empties both lists in place, so any plan still holding these lists is emptied as
-			// well.
+			// Empties both lists in place; plans already built keep their own copies.
 			fDisplayFields.Clear();
 			fOrderByFields.Clear();
 			return this;
@@ -103,8 +102,8 @@ namespace DalveRo.SP.Domain.Search.Plan.Builder.Core
 		{
 			var fields = new SearchFields
 			{
-				DisplayFields = fDisplayFields,
-				OrderByFields = fOrderByFields
+				DisplayFields = new List<ISearchField>(fDisplayFields),
+				OrderByFields = new List<ISearchField>(fOrderByFields)
 			};
 			return fields;
 		}

@@ -46,8 +46,8 @@ namespace DalveRo.SP.Domain.Search.Plan.Builder.Core
 		}
 		public ISearchPlan BuildPlan()
 		{
-			// The filters are copied, but the field lists are handed over as the builder's own
-			// lists, so a later Prepare or load changes plans already built.
+			// The filters and the field lists are copied, so a later Prepare or load leaves plans
+			// already built unchanged.
 			return new SearchPlan
 			{
 				SearchMeta = fSearchMetaBuilder.Create(),
