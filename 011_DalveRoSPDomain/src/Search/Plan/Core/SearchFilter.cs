@@ -89,12 +89,12 @@ namespace DalveRo.SP.Domain.Search.Plan.Core
                     case SelectOperator.DateInLast7Days     : return CAML.And(CAML.Gt(_FieldRef, _GetDateOffsetString(-7)), CAML.Leq(_FieldRef, _GetDateOffsetString()));
                     case SelectOperator.DateInLast30Days    : return CAML.And(CAML.Gt(_FieldRef, _GetDateOffsetString(-30)), CAML.Leq(_FieldRef, _GetDateOffsetString()));
                     case SelectOperator.DateInLastWeek      : {
-                            // Bounds are the Sundays around the date one week ago; for a Wednesday
-                            // a week back, from the Sunday before to the Sunday after, both
-                            // inclusive.
+                            // Bounds are the Sunday-to-Saturday week holding the date one week ago;
+                            // for a Wednesday a week back, from the Sunday before to the Saturday
+                            // after, both inclusive.
                             var weekAgo = 1.Weeks().Ago().Date;
-                            var firstDay = weekAgo.Previous(DayOfWeek.Sunday);
-                            var lastDay = weekAgo.Next(DayOfWeek.Sunday);
+                            var firstDay = weekAgo.DayOfWeek == DayOfWeek.Sunday ? weekAgo : weekAgo.Previous(DayOfWeek.Sunday);
+                            var lastDay = firstDay.AddDays(6);
                             return CAML.And(CAML.Geq(_FieldRef, CAML.Value(firstDay)),
                                             CAML.Leq(_FieldRef, CAML.Value(lastDay)));
                         }
