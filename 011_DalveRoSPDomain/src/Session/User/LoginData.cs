@@ -6,7 +6,7 @@ using DalveRo.SP.Common.Model;
 
 namespace DalveRo.SP.Domain.Session.User {
 	/// <summary>
-	/// In-memory list of remembered logins per site; at most one item in the whole list is active
+	/// In-memory list of remembered logins per site; at most one item per site is active
 	/// after Activate.
 	/// </summary>
 	internal sealed class LoginData {
@@ -47,9 +47,9 @@ namespace DalveRo.SP.Domain.Session.User {
 	    }
 
 	    public void Activate(string siteLocation, IUserInfo userInfo) {
-	        // Deactivating everything first means activating one site clears the active flag on
-	        // every other site too.
-	        _DeactivateAll();
+	        // Deactivating this site's items first leaves one active login for the site; other
+	        // sites keep their active flag.
+	        _DeactivateSite(siteLocation);
             var aItem = _CreateItem(siteLocation, userInfo);
             _AddOrActivate(aItem);
 	    }
@@ -57,6 +57,14 @@ namespace DalveRo.SP.Domain.Session.User {
 	    public void Reset() {
 	        fItems.Clear();
 	    }
+
+        private void _DeactivateSite(string siteLocation) {
+            siteLocation = siteLocation.EnsureEndSlash();
+            fItems.ForEach(
+                item => {
+                    if (item.SiteLocation.MatchIgnoreCase(siteLocation)) { item.IsActive = false; }
+                });
+        }
 
         private void _DeactivateAll() {
             fItems.ForEach(
