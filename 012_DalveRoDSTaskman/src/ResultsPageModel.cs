@@ -151,6 +151,7 @@ namespace DalveRo.DS.Taskman
       // the cast throws.
       fSelectedItems.Clear();
       fSelectedItems.AddRange(selectedItems.Cast<ResultItem>());
+      fSelect?.Invoke(_Selection);
     }
 
     public void DefaultAction(object selectedItem)
