@@ -175,6 +175,12 @@ namespace DalveRo.DS.Checkin
                 .StartLongTask(act)
                 .ContinueOnMainThread(t =>
                 {
+                    // A validation that did not complete keeps the dialog on the check-in page.
+                    if (t.IsFaulted)
+                    {
+                        _StartWithCheckinPage();
+                        return;
+                    }
                     _CheckinValidated(res);
                 });
         }
