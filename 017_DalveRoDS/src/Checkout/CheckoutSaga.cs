@@ -80,6 +80,7 @@ namespace DalveRo.DS.Checkout
 
     private void _Handle( CheckoutDone e )
     {
+      if( e.Trigger != fId ) return;
       _RequestClose();
     }
 
@@ -96,6 +97,7 @@ namespace DalveRo.DS.Checkout
 
     private void _Handle( OperationFailed e )
     {
+      if( e.Trigger != fId || fViewModel == null ) return;
       fViewModel.ErrorPageModel.Reset( e.Errors );
       fViewModel.ShowErrorPage();
     }
