@@ -302,8 +302,8 @@ namespace DalveRo.DS.Create
     }
     private void _LoadFormats()
     {
-      // Folders with a type still fetch formats; only a folder without a type skips the fetch.
-      if (!AsDocument && (Type == null))
+      // Any type still fetches formats; only a missing type skips the fetch.
+      if (Type == null)
         return;
 
       // invalidating model state
@@ -311,7 +311,7 @@ namespace DalveRo.DS.Create
       Template = null;
       LoadingFormats = true;
 
-      // Reads the field directly; for a document with no type selected this dereferences null.
+      // Reads the field directly; the guard above ensures a type is selected.
       fSchema.FetchFormats(fType.Value);
     }
     private void _LoadTemplates()
@@ -411,7 +411,7 @@ namespace DalveRo.DS.Create
     {
       // value is valid by folder(?) construction behavior, letting the view all data
       if (!AsDocument)
-        if (Name.HasValue())
+        if (IsValid)
           _Create();
     }
     private void _Create()
