@@ -95,6 +95,7 @@ namespace DalveRo.DS.Select
 				{
 					_OnPropertySelected();
 					OnPropertyChanged(() => SelectedProperty);
+					OnPropertyChanged(() => ValueMap);
 				}
 			}
 		}
@@ -198,7 +199,7 @@ namespace DalveRo.DS.Select
 				// Boolean properties use only the fixed boolean operations and skip the property's
 				// own list and its default.
 				Operations?.ReplaceRange(fBooleanOperations);
-				SelectedOperation = Operations?.First();
+				_SelectOperation(Operations?.First());
 
 				return;
 			}
@@ -225,7 +226,16 @@ namespace DalveRo.DS.Select
 	
 			// The property's default condition is used only when it is in its allowed list;
 			// otherwise the first operation is used.
-			SelectedOperation = defaultOption ?? Operations?.FirstOrDefault();
+			_SelectOperation(defaultOption ?? Operations?.FirstOrDefault());
+		}
+
+		private void _SelectOperation(NamedValue operation)
+		{
+			// The same operation as before still recomputes the value fields for the new property.
+			if (operation == fSelectedOperation)
+				_OnOperationSelected();
+			else
+				SelectedOperation = operation;
 		}
 
 		private void _OnOperationSelected()
