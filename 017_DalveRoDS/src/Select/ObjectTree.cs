@@ -149,6 +149,7 @@ namespace DalveRo.DS.Select
             if (fState != null)
             {
                 _ApplyState(e.DefaultCabinet);
+                fState = null;
             }
             else
             {
@@ -328,10 +329,13 @@ namespace DalveRo.DS.Select
 
         private void _Select(string defaultCabinet)
         {
-            // This throws if no cabinet matches defaultCabinet, because FirstOrDefault returns
-            // null.
+            // Nothing is selected if no cabinet matches defaultCabinet, because FirstOrDefault
+            // returns null.
             var cabinet = fRoot.Children.FirstOrDefault(item => item.Name == defaultCabinet);
-            cabinet.IsSelected = true;
+            if (cabinet != null)
+            {
+                cabinet.IsSelected = true;
+            }
         }
 
         private void _Invaliate(IEnumerable<ICmsObject> vdmRoots)
