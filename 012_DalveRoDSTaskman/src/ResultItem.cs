@@ -52,7 +52,7 @@ namespace DalveRo.DS.Taskman {
       get {
         if (Object != null) {
           // The indexer is used directly, so an object whose data lacks "a_content_type" fails
-          // here unless ViewData has already added the key.
+          // here.
           return ((IDictionary<string, object>) Object.Data)["a_content_type"] as string;
         }
         return string.Empty;
@@ -64,8 +64,7 @@ namespace DalveRo.DS.Taskman {
     public double Score {
       get {
         if (Object != null) {
-          // This reads the raw "score" entry, so after ViewData has rewritten it as a percent
-          // string it yields the fallback 0.
+          // This reads the raw "score" entry, which ViewData leaves as it is.
           var score = ((IDictionary<string, object>) Object.Data)["score"] as string;
           return score.ToDouble(0d);
         }
@@ -81,10 +80,9 @@ namespace DalveRo.DS.Taskman {
         if (Object == null) {
           return null;
         }
-        IDictionary<string, object> data = Object.Data;
-        // The incoming score is a fraction; it is overwritten in place with a whole percent
-        // string, so 0.873 becomes "87%". Read again, "87%" does not parse as a number and falls
-        // back to 0, giving "0%".
+        IDictionary<string, object> data = new Dictionary<string, object>(Object.Data);
+        // The incoming score is a fraction; the copy gets a whole percent string, so 0.873
+        // becomes "87%", and the object's own data keeps the fraction.
         var score = data["score"].ToString().ToDouble(0d);
         data["score"] = string.Format("{0}%", (int) (score*100));
         data["LockIcon"] = _LockIcon;

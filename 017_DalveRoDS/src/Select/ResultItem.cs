@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 using System.Linq.Expressions;
 using DalveRo.DS.Common;
@@ -50,9 +51,9 @@ namespace DalveRo.DS.Select
                     return null;
                 }
 
-                // The object's own data dictionary is changed in place and returned as the row's
+                // A copy of the object's data dictionary is changed and returned as the row's
                 // view data.
-                var data = Object.Data;
+                var data = new Dictionary<string, object>(Object.Data);
                 double val = data["score"].ToString().ToDouble();
                 // Score becomes a truncated percentage, for example 0.876 gives "87%".
                 data["score"] = string.Format("{0}%", (int)(100 * val));
