@@ -30,7 +30,13 @@ namespace DalveRo.DS.Select
         {
             if (e.Key == Key.Return)
             {
-                MessageBox.Show((FocusManager.GetFocusedElement(this) as FrameworkElement).Name);
+#if DEBUG
+                var focused = FocusManager.GetFocusedElement(this) as FrameworkElement;
+                if (focused != null)
+                {
+                    MessageBox.Show(focused.Name);
+                }
+#endif
             }
         }
 
