@@ -11,16 +11,16 @@ namespace DalveRo.Library.Condition.Core
 
     public static bool EvaluateIgnoreCase(String source, SelectOperator selector, String target)
     {
-      // A null target is treated as empty, so the empty checks return true for it.
+      // A null target is treated as empty.
       target = target ?? String.Empty;
 
       switch (selector)
       {
-        // The empty checks look only at target and ignore source.
+        // The empty checks look only at source and ignore target.
         case SelectOperator.IsEmpty:
-          return String.IsNullOrEmpty(target);
+          return String.IsNullOrEmpty(source);
         case SelectOperator.IsNotEmpty:
-          return !String.IsNullOrEmpty(target);
+          return !String.IsNullOrEmpty(source);
         // Source is not null-checked, so every non-empty case needs a non-null source.
         case SelectOperator.Contains:
           return source.ContainsIgnoreCase(target);
