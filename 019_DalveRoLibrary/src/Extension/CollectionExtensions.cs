@@ -222,11 +222,10 @@ namespace DalveRo.Library.Extension {
     /// <param name="coll">This <see cref="ObservableCollection{T}"/> instance.</param>
     /// <param name="items">The items to remove.</param>
     public static void RemoveCorrelatedRange<T>(this ObservableCollection<T> coll, IEnumerable<T> items) {
-      // The loop ends only when list empties, so items must be a list that shrinks as coll does,
-      // for example coll itself; otherwise the first item stays and the loop never stops.
+      // The items are copied first, so items may be coll itself or a separate list.
       var list = items is IList<T> ? items as IList<T> : items.ToList();
-      while (list.Any())
-        coll.Remove(list.First());
+      foreach (var item in list.ToArray())
+        coll.Remove(item);
     }
 
     /// <summary>
@@ -322,6 +321,6 @@ namespace DalveRo.Library.Extension {
     /// <param name="count">The number of elements to return from the end of the collection.</param>
     /// <returns>The last <paramref name="count"/> elements of <paramref name="coll"/>.</returns>
     public static IEnumerable<T> TakeLast<T> (this IEnumerable<T> coll, int count)
-      => coll.Reverse ().Take (count);
+      => coll.Reverse ().Take (count).Reverse ();
   }
 }
