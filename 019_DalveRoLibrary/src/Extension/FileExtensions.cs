@@ -222,13 +222,13 @@ namespace DalveRo.Library.Extension
     public static void ToFormattedJsonFile<T>( this T obj, string filepath, IEnumerable<Type> knownTypes = null ) where T : class
     {
       using ( var content = new MemoryStream() )
-      using ( var sw = new StreamWriter( filepath, false, Encoding.Default ) )
+      using ( var sw = new StreamWriter( filepath, false, new UTF8Encoding( false ) ) )
       {
         var serializer = new DataContractJsonSerializer( typeof( T ), knownTypes );
         serializer.WriteObject( content, obj );
         // Reparsing through JObject only serves to get indented text; the root must be a JSON
         // object.
-        var jsonString = JObject.Parse( Encoding.Default.GetString( content.ToArray() ) );
+        var jsonString = JObject.Parse( Encoding.UTF8.GetString( content.ToArray() ) );
         sw.Write( jsonString );
       }
     }
