@@ -48,8 +48,9 @@ namespace DalveRo.Library.Extension
         }
         catch (AggregateException ex)
         {
-          (t.Result).Exception = ex.InnerException;
-          callback(t.Result);
+          var result = Activator.CreateInstance<TResult>();
+          result.Exception = ex.InnerException;
+          callback(result);
         }
       }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
     }
@@ -73,8 +74,9 @@ namespace DalveRo.Library.Extension
         }
         catch (AggregateException ex)
         {
-          (t.Result).Exception = ex.InnerException;
-          callback(t.Result);
+          var result = Activator.CreateInstance<TResult>();
+          result.Exception = ex.InnerException;
+          callback(result);
         }
       }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
     }
