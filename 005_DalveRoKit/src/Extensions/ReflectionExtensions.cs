@@ -50,7 +50,7 @@ namespace DalveRo.Kit.Extensions
         {
             // Reads the default indexer, passing the name as its single key; a type without one
             // gives default(T).
-            var prop = obj.GetType().GetProperty("Item");
+            var prop = obj.GetType().GetProperty("Item", new[] { typeof(string) });
             return prop == null ? default(T) : (T)prop.GetValue(obj, new object[] { name });
         }
 

@@ -16,7 +16,7 @@ namespace DalveRo.Library.Extension
     {
       // Uses the default indexer, passing the name as its single argument; types without one yield
       // default(T).
-      var prop = obj.GetType().GetProperty( "Item" );
+      var prop = obj.GetType().GetProperty( "Item", new[] { typeof( string ) } );
       return prop == null ? default( T ) : ( T ) prop.GetValue( obj, new object[] { name } );
     }
 
