@@ -24,9 +24,10 @@ namespace DalveRo.Library.Json
 
 		public override object ReadJson( JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer )
 		{
+			if ( reader.TokenType == JsonToken.Null ) return null;
 			// Load JObject from stream
 			var jsonObject = JObject.Load( reader );
-			// JObject.Load throws on non-object tokens such as null rather than returning null.
+			// JObject.Load throws on other non-object tokens rather than returning null.
 			if ( jsonObject == null ) return null;
 
 			// Create target object based on JObject
