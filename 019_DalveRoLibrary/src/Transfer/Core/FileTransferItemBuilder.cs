@@ -71,6 +71,7 @@ namespace DalveRo.Library.Transfer.Core {
       _CollectFolderPathItems( localBase, scopeBase );
 
       if( !_ShouldParseFile( filePath ) ) {
+        fDoneQueue.Add( filePath ); // Note: do not inspect this file again
         _CollectTransferItem( filePath );
         return;
       };
