@@ -62,6 +62,7 @@ namespace DalveRo.Library.X
 
 		protected XContainer (IXId xid, IXData data) : base(xid, data)
 		{
+			IsContainer = true;
 		}
 
 		protected IEnumerable<IXNode> _Children { get { return fChildren; } }
