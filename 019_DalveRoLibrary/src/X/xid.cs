@@ -26,6 +26,7 @@ namespace DalveRo.Library.X {
         [DataMember(Name = "path")]
         public string Path {
             get { return Name; }
+            private set { }
         }
 
         public bool MatchByHeadId(IXId xid) {
