@@ -163,8 +163,8 @@ namespace DalveRo.DS.Dfs {
       return new ObjectIdentitySet(new ObjectIdentity(new ObjectId(oid), _RepoName));
     }
     public ObjectIdentitySet CreateIdSet(string path) {
-      new ObjectPath(path);
-      return new ObjectIdentitySet(new ObjectIdentity(path, _RepoName));
+      var objPath = new ObjectPath(path);
+      return new ObjectIdentitySet(new ObjectIdentity(objPath, _RepoName));
     }
     public ObjectIdentitySet CreateIdSet(IEnumerable<CmsId> cmsIds) {
       var idSet = new ObjectIdentitySet();
