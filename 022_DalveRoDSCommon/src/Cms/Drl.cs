@@ -66,6 +66,7 @@ namespace DalveRo.DS.Common.Cms
             // The anchor is written after '#', so anchor "a1" gives ...&DMS_ANCHOR=#a1.
             if (anchor.HasValue())
             {
+                AnchorId = anchor;
                 fValue = String.Format(DRL_OBJECT_ID_ANCHOR, repoName, oid, spec, anchor);
             }
             else
