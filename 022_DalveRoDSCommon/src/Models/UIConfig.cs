@@ -307,9 +307,9 @@ namespace DalveRo.DS.Common.Models
 			var el     = compEl.XPathSelectElement("./InitLayout");
 			var config = ResmanConfig;
 
-			// A missing InitLayout element throws here; only OnePane changes the layout, since
-			// TwoRows is already the default.
-			switch (el.Value)
+			// A missing InitLayout element keeps the current layout; only OnePane changes the
+			// layout, since TwoRows is already the default.
+			switch (el?.Value)
 			{
 				case ResmanLayout.OnePane:
 					config.ResmanLayout.Default = el.Value;
