@@ -151,9 +151,18 @@ namespace DalveRo
         {
             // First-chance events fire for every thrown exception, even handled ones, so logging
             // stays off unless switched on.
-            if (!fFCEEnabled) return;
+            if (!fFCEEnabled || fInFCE) return;
             Exception ex = e.Exception;
-            if (ex != null) _Log(ex, "[FCE]");
+            if (ex == null) return;
+            fInFCE = true;
+            try
+            {
+                _Log(ex, "[FCE]");
+            }
+            finally
+            {
+                fInFCE = false;
+            }
         }
 
         private void _EnsureLogFile(string logPath)
@@ -258,5 +267,7 @@ namespace DalveRo
         private readonly HashSet<string> fPathStorage = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private string fLogPath;
         private bool fFCEEnabled;
+        [ThreadStatic]
+        private static bool fInFCE;
     }
 }
