@@ -105,12 +105,14 @@ namespace DalveRo
             if (File.Exists(filepath) && !string.IsNullOrEmpty(rootElemName))
             {
                 var content = File.ReadAllText(filepath);
-                // Only a space or a tab after the name counts, so a root with no attributes, such
-                // as "<root>", is not found.
-                int index = content.IndexOf("<" + rootElemName + " ");
-                if (index < 0)
+                // The name must be followed by whitespace, '>' or '/', so a root with no
+                // attributes, such as "<root>", is found too; the earliest match wins.
+                int index = -1;
+                foreach (string sep in new[] { " ", "\t", "\r", "\n", ">", "/" })
                 {
-                    index = content.IndexOf("<" + rootElemName + "\t");
+                    int found = content.IndexOf("<" + rootElemName + sep);
+                    if (found >= 0 && (index < 0 || found < index))
+                        index = found;
                 }
 
                 // An index of 0 means there is no prolog before the root, which gives the same
