@@ -22,8 +22,8 @@ namespace DalveRo.SPO.View.Docbase
         /// </summary>
         public object PrimaryIcon(IObjectItem item, bool @dynamic = true)
         {
-            // Busy items show the loading image whatever their type.
-            if (item.IsBusy)
+            // In dynamic mode, busy items show the loading image whatever their type.
+            if (@dynamic && item.IsBusy)
             {
                 return fImages.App[Assets.Loading];
             }
