@@ -37,7 +37,7 @@ namespace DalveRo.SPO.View.Docbase
             var view = d as ObjectListView;
             if (view != null)
             {
-                // Relies on Filter being set; after unload it is null.
+                // Relies on Filter being set; unload keeps it for the next load.
                 view.Filter.ContainerOnly = (bool)e.NewValue;
             }
         }
@@ -83,10 +83,13 @@ namespace DalveRo.SPO.View.Docbase
         }
         private void _Unloaded(object sender, RoutedEventArgs e)
         {
-            // After unload Filter is null and the view is not rebuilt for a second load.
+            // After unload the Filter is kept, since the search box binds it, and the handlers are
+            // subscribed again so the next load sets it up anew.
             Unloaded -= _Unloaded;
             Filter?.Purge();
-            Filter = null;
+            Loaded -= _Loaded;
+            uxObjectList.Loaded -= uxObjectList_Loaded;
+            _Subscribe();
             fDnDHandler?.ShutDown();
             fDnDHandler = null;
         }
