@@ -134,10 +134,8 @@ namespace DalveRo.SPO.View.Docbase
             get => fSelectedItems;
             set
             {
-                // Publishes the command-state change before the selection list is replaced, so
-                // listeners see the notification ahead of the new contents.
-                this._UpdateCommandState();
-
+                // Publishes the command-state change after the selection list is replaced, so
+                // listeners see the notification with the new contents.
                 if (value == null)
                 {
                     fSelectedItems.Clear();
@@ -147,6 +145,7 @@ namespace DalveRo.SPO.View.Docbase
                     this._SetSelection(value);
                 }
 
+                this._UpdateCommandState();
                 this._NotifySelectionUpdated();
             }
         }
@@ -645,9 +644,8 @@ namespace DalveRo.SPO.View.Docbase
 
             if (entryId == null)
             {
-                // fContainer is dereferenced here and again below, so this path requires a
-                // container.
-                Logger.Info(string.Format(Nls.EntryNotFound, action, fContainer.Id));
+                // The container may be missing, as _GetEntryId allows; the log then names none.
+                Logger.Info(string.Format(Nls.EntryNotFound, action, fContainer?.Id));
                 return;
             }
                 
@@ -680,10 +678,10 @@ namespace DalveRo.SPO.View.Docbase
         }
 
         /// <summary>
-        /// The container's entry takes priority and the selected item's entry is the fallback. This
-        /// dereferences fContainer, so callers must have a container set.
+        /// The container's entry takes priority and the selected item's entry is the fallback. With
+        /// no container set, only the selected item's entry is used.
         /// </summary>
-        private string _GetEntryId() => fContainer.Entry?["EntryId"] ?? fSelectedItem?.Entry?["EntryId"];
+        private string _GetEntryId() => fContainer?.Entry?["EntryId"] ?? fSelectedItem?.Entry?["EntryId"];
 
         /// <summary>
         /// A pending selection stays valid only while the shown container is its parent. Switching
