@@ -288,7 +288,8 @@ namespace DalveRo.SPO.View.Docbase
         private void _Handle(WorkSetFetched e)
         {
             e.Data.Items.ForEach((dynamic item) => fRoot!.AddChild(item.Object, new { EntryId = item.EntryId }));
-            _SetSelection(fRoot!.Children!.First());
+            var first = fRoot!.Children!.FirstOrDefault();
+            if (first != null) { _SetSelection(first); }
             PubSub!.Publish(new RequestSync(Id));
         }
 
