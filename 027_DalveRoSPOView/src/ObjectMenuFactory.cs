@@ -40,10 +40,10 @@ namespace DalveRo.SPO.View
             {
                 _RefreshItem(cmd),
                 _CopyDataItem(cmd),
-                null,
+                (MenuItemViewModel)(null),
                 _CreateMenu(cmd),
                 _ImportItem(cmd),
-                null,
+                (MenuItemViewModel)(null),
             }
             .Add(_ClipboardMenu(cmd));
         }
