@@ -133,7 +133,9 @@ namespace DalveRo.MD.Dita
             }
             else
             {
-                _RenderObject(obj);
+                if (obj is ContainerBlock) _RenderObject((ContainerBlock)obj);
+                else if (obj is ContainerInline) _RenderObject((ContainerInline)obj);
+                else _RenderObject(obj);
             }
         }
 
