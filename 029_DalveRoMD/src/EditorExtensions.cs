@@ -855,7 +855,7 @@ namespace DalveRo.MD
             string defs = "";
             for (int i = 0; i < runs.Length; i++) {
                 var run = runs[i];
-                if (run.Length == 0) {
+                if (run == null || run.Length == 0) {
                     continue;
                 }
                 // sInsertLink is false only inside an InsertImageScope; in that case each link run
@@ -1396,8 +1396,8 @@ namespace DalveRo.MD
                 string text = doc.GetText(chunk.Offset, chunk.TotalLength);
                 doc.Remove(chunk.Offset, chunk.TotalLength);
                 // Once the previous line is removed, lines shift up by one; when currentLine is
-                // now at or past the end, the chunk is appended.
-                int insert = (currentLine >= doc.LineCount) ?
+                // now past the end, the chunk is appended.
+                int insert = (currentLine > doc.LineCount) ?
                                     doc.TextLength : doc.GetOffset(currentLine, 0);
                 doc.Insert(insert, text);
                 area.Caret.Line = currentLine - 1;
