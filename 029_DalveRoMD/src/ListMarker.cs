@@ -31,13 +31,13 @@ namespace DalveRo.MD
       // I attempted to store in the expression tabs, but the result is
       // that lists fail to detect tabs. Hence '\t' is associated with the
       // editor MarkdownDelimiter.ListIndent value for computation.
-      BulletMarker = @"(?<bullet>[-|\*|\+])(?<trailing>[ ]{1,4}|\t)";
+      BulletMarker = @"(?<bullet>[-\*\+])(?<trailing>[ ]{1,4}|\t)";
       // Accepts 1 to 9 digits followed by '.' or ')', so "12) " and "3. " match, while a 10-digit
       // number does not.
-      NumberMarker = @"(?<number>\d{1,9})(?<delimiter>[\.|\)])(?<trailing>[ ]{1,4}|\t)";
+      NumberMarker = @"(?<number>\d{1,9})(?<delimiter>[\.\)])(?<trailing>[ ]{1,4}|\t)";
       // Task markers are bullet + whitespace + a bracketed tick + whitespace. For example, "- [x]
       // " and "* [ ] " both match.
-      TaskMarker   = @"(?<bullet>[-|\*|\+])(?<ws>[\t ]+)(?<tick>\[[\s|x|X]\])(?<trailing>[\t ]+)";
+      TaskMarker   = @"(?<bullet>[-\*\+])(?<ws>[\t ]+)(?<tick>\[[\s|x|X]\])(?<trailing>[\t ]+)";
 
       // Establish patterns for detection of list items
       var pattern = @"^(?<leading>\s*)";
