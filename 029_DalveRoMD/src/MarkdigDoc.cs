@@ -589,7 +589,7 @@ namespace DalveRo.MD
                         var endPos = inline.Span.Start + inline.Span.Length;
                         // Only inlines lying wholly inside the range are reported, with the end
                         // exclusive.
-                        if (begOffset <= begPos && endPos < endOffset)
+                        if (begOffset <= begPos && endPos <= endOffset)
                         {
                             cr.Add(inline.Name(), begPos, endPos);
                         }
