@@ -1163,6 +1163,7 @@ namespace DalveRo.MD
                     break;
 
                 case "Close":
+                case "CloseAll":
                     return _Close();
                 case "Save":
                     _Save();
@@ -1343,6 +1344,8 @@ namespace DalveRo.MD
             switch (Notify.ConfirmYesNoCancel(Nls.Prompt_SaveChanges))
             {
                 case MessageBoxResult.Yes:
+                    if (_IsNew)
+                        return _SaveAs(string.Empty);
                     _Save();
                     break;
                 case MessageBoxResult.No:
