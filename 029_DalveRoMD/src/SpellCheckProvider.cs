@@ -278,7 +278,7 @@ namespace DalveRo.MD {
       /// </summary>
       private int _SpellCheckText(string original, int lineOffset, Action<TextSegment> collect) {
          var cleaned = SpellingTest.QuotesTest.Replace(original, "'");
-         var working = new StringBuilder(original);
+         var working = new StringBuilder(cleaned);
          cleaned = _Clean(cleaned, SpellingTest.UriTest, working);
          cleaned = _Clean(cleaned, SpellingTest.MardownUriTest, working);
          if (Setting.IgnoreMarkupTags) {
