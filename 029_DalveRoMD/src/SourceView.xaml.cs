@@ -210,9 +210,13 @@ namespace DalveRo.MD
 
         public void Reload(dynamic data)
         {
-            // Repaints only when the spelling setting reports a change.
+            // Repaints only when the spelling setting reports a change; a reloaded enabled flag
+            // is applied to the checker too.
             if (fSpellCheckSetting.Refresh(data))
+            {
+                EnableSpellingCheck = fSpellCheckSetting.IsEnabled;
                 _Redraw();
+            }
         }
 
         public void SetupExport(ContextMenu menu)

@@ -53,11 +53,13 @@ namespace DalveRo.MD
                 // Compared before assigning, so the result reflects the old values; the
                 // comparisons are bound at run time on the dynamic store.
                 var changed = Language != data.spell_language
+                    || IsEnabled != data.spell_enabled
                     || IgnoreAllCaps != data.spell_ignore_all_caps
                     || IgnoreCodeBlocks != data.spell_ignore_code_blocks
                     || IgnoreMarkupTags != data.spell_ignore_markup_tags
                     || IgnoreWordsWithDigits != data.spell_ignore_words_digits;
                 Language = data.spell_language;
+                IsEnabled = data.spell_enabled;
                 IgnoreAllCaps = data.spell_ignore_all_caps;
                 IgnoreCodeBlocks = data.spell_ignore_code_blocks;
                 IgnoreMarkupTags = data.spell_ignore_markup_tags;
