@@ -324,10 +324,13 @@ namespace DalveRo.MD
         var column2 = uxMain.ColumnDefinitions[2];
         if (show)
         {
-          // Showing before any hide restores default GridLength values, which are 1 pixel wide,
-          // not the widths from the XAML.
-          column1.Width = fCol1Width;
-          column2.Width = fCol2Width;
+          // The saved widths are restored only while the preview is hidden, so showing before any
+          // hide keeps the widths from the XAML.
+          if (column2.Width == new GridLength(0))
+          {
+            column1.Width = fCol1Width;
+            column2.Width = fCol2Width;
+          }
         }
         else
         {
