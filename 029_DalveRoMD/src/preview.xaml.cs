@@ -131,6 +131,7 @@ namespace DalveRo.MD
 			{
 				fDocPath = docPath;
 				fLocator = null;
+				fBaseLatch = false;
 			}
 		}
 
@@ -388,7 +389,8 @@ namespace DalveRo.MD
 
 		private void _NormalizeUrl(dynamic elem, string att)
 		{
-			string value = elem.getAttribute(att);
+			string value = elem.getAttribute(att) as string;
+			if (value == null) return;
 			elem.setAttribute(att, value.Replace("%2520", " "));
 		}
 
@@ -558,7 +560,7 @@ namespace DalveRo.MD
 			if (htmlDoc == null) return;
 
 			var currentElement = htmlDoc.getElementById(pageName)
-								 ?? htmlDoc.getElementsByName("a").Cast<mshtml.IHTMLElement>().FirstOrDefault(e => (e.getAttribute("name") as string) == pageName);
+								 ?? htmlDoc.getElementsByTagName("a").Cast<mshtml.IHTMLElement>().FirstOrDefault(e => (e.getAttribute("name") as string) == pageName);
 			if (currentElement == null) return;
 
 			(uxBrowser.Document as mshtml.IHTMLDocument2)?.parentWindow.scroll(0, currentElement.offsetTop);
