@@ -74,11 +74,10 @@ namespace DalveRo.Log
         /// <param name="message">The message.</param>
         public void Debug(string message)
         {
-            // The logger only exists after IsPerSession has been set; calling any write method
-            // before that throws on a null fLogger.
+            // The logger is created on first use when IsPerSession has not been set before.
             if (this.IsEnabled)
             {
-                this.fLogger.Debug(message);
+                this._GetLogger().Debug(message);
             }
         }
 
@@ -88,7 +87,7 @@ namespace DalveRo.Log
         {
             if (this.IsEnabled)
             {
-                this.fLogger.Warn(message);
+                this._GetLogger().Warn(message);
             }
         }
 
@@ -98,7 +97,7 @@ namespace DalveRo.Log
         {
             if (this.IsEnabled)
             {
-                this.fLogger.Error(message);
+                this._GetLogger().Error(message);
             }
         }
 
@@ -108,7 +107,7 @@ namespace DalveRo.Log
         {
             if (this.IsEnabled)
             {
-                this.fLogger.Info(message);
+                this._GetLogger().Info(message);
             }
         }
 
@@ -119,13 +118,23 @@ namespace DalveRo.Log
             if (this.IsEnabled)
             {
                 // A null exception still produces an empty Error entry rather than being skipped.
-                this.fLogger.Error(ex == null ? string.Empty : ex.ToString());
+                this._GetLogger().Error(ex == null ? string.Empty : ex.ToString());
             }
         }
 
         #endregion //IXLogger Members
 
         #region Methods
+
+        private ILog _GetLogger()
+        {
+            if (this.fLogger == null)
+            {
+                this._Initialize();
+            }
+
+            return this.fLogger;
+        }
 
         private void _Initialize()
         {
