@@ -167,7 +167,7 @@ namespace DalveRo.DS.Query.Depot
         actions.Remove("CreateDocument");
         actions.Remove("CreateFolder");
         actions.Remove("Import");
-        actions.Remove("Delete");
+        actions.RemoveAll(action => action == "Delete");
       }
       if (objCount == 0)
       {
