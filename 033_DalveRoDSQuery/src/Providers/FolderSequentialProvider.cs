@@ -32,11 +32,6 @@ namespace DalveRo.DS.Query.Providers
       private IFactory fDfs;
       private Dql fDql;
       private IObjectDepot fDepot;
-      /// <summary>
-      /// Set by the first retry and never cleared, so this provider retries only once in its
-      /// lifetime, not once per folder.
-      /// </summary>
-      private bool fRetried;
 
       public FolderSequentialProvider(IPubSub pubsub, IXLogger logger, IFactory dfs, Dql dql, IObjectDepot depot)
       {
@@ -71,7 +66,7 @@ namespace DalveRo.DS.Query.Providers
         _FetchFolderImpl(folderId, trigger);
       }
 
-      private void _FetchFolderImpl(CmsId folderId, string trigger)
+      private void _FetchFolderImpl(CmsId folderId, string trigger, bool retried = false)
       {
          string folderObjectId = folderId.ObjectId;
          var folderQuery = fDql.FoldersQuery(folderObjectId);
@@ -82,7 +77,7 @@ namespace DalveRo.DS.Query.Providers
          // after all pages are in.
          Task.Factory
             .StartNew(() => _StartFetch(ctx), TaskCreationOptions.LongRunning)
-            .ContinueWith(t => _DoneFetch(t, ctx), CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
+            .ContinueWith(t => _DoneFetch(t, ctx, retried), CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
       }
 
       private void _StartFetch(FetchFolderContext ctx)
@@ -200,13 +195,13 @@ namespace DalveRo.DS.Query.Providers
          }
       }
 
-      private void _DoneFetch(Task t, FetchFolderContext ctx)
+      private void _DoneFetch(Task t, FetchFolderContext ctx, bool retried)
       {
          _LogErrors(t, ctx);
 
          // With errors on the first failure, nothing is published; the whole fetch is started
          // again instead.
-         if (ctx.HasErrors && fRetried == false)
+         if (ctx.HasErrors && retried == false)
          {
             _RetryFetch(ctx);
          }
@@ -226,7 +221,6 @@ namespace DalveRo.DS.Query.Providers
       private void _RetryFetch(FetchFolderContext ctx)
       {
         fLogger.Info("_RetryFetch(FetchFolderContext ctx)");
-        fRetried = true;
 
         var folderId = ctx.ContainerId;
         var trigger = ctx.Trigger;
@@ -234,7 +228,7 @@ namespace DalveRo.DS.Query.Providers
         // from the failed attempt are dropped.
         ParallelHelper.ContinueOnMainThread(Task.Delay(100), task =>
         {
-          _FetchFolderImpl(folderId, trigger);
+          _FetchFolderImpl(folderId, trigger, true);
         });
       }
 

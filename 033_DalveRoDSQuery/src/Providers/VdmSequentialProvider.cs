@@ -31,10 +31,13 @@ namespace DalveRo.DS.Query.Providers
         private Dql fDql;
         private IObjectDepot fDepot;
         /// <summary>
-        /// Set after the first retry and never cleared, so only one retry happens over the life of
-        /// this instance, not one per VDM.
+        /// Set only while a retry fetch is being started, so its new context is marked as a retry.
         /// </summary>
         private bool fRetried;
+        /// <summary>
+        /// Contexts created by a retry; each VDM fetch gets at most one retry.
+        /// </summary>
+        private readonly System.Collections.Generic.HashSet<FetchVdmContext> fRetryContexts = new System.Collections.Generic.HashSet<FetchVdmContext>();
 
         public VdmSequentialProvider(IPubSub pubsub, IXLogger logger, IFactory dfs, Dql dql, IObjectDepot depot)
         {
@@ -76,6 +79,8 @@ namespace DalveRo.DS.Query.Providers
             // A retry calls this directly with a new context, so the earlier result is dropped
             // rather than merged.
             var ctx = new FetchVdmContext(vdmId, trigger, current, fDfs.QueryService);
+            if (fRetried)
+                fRetryContexts.Add(ctx);
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 _StartFetch(ctx);
@@ -170,7 +175,8 @@ namespace DalveRo.DS.Query.Providers
             _LogErrors(t, ctx);
             // When errors occur before the retry, nothing is published for this attempt; only the
             // retried fetch publishes.
-            if (ctx.HasErrors && !fRetried)
+            var isRetry = fRetryContexts.Remove(ctx);
+            if (ctx.HasErrors && !isRetry)
             {
                 // VDM added recently may need a few milliseconds to commit
                 // into all nodes. It may cause empty list problems by some
@@ -194,7 +200,6 @@ namespace DalveRo.DS.Query.Providers
         private void _RetryFetch(FetchVdmContext ctx)
         {
             fLogger.Info("_RetryFetch(FetchVdmContext ctx)");
-            fRetried = true;
             var vdmId = ctx.VdmId;
             var trigger = ctx.Trigger;
             var current = ctx.IsCurrent;
@@ -202,7 +207,15 @@ namespace DalveRo.DS.Query.Providers
             // query runs again.
             ParallelHelper.ContinueOnMainThread(System.Threading.Tasks.Task.Delay(100), task =>
             {
-                _FetchVdmImpl(vdmId, trigger, current);
+                fRetried = true;
+                try
+                {
+                    _FetchVdmImpl(vdmId, trigger, current);
+                }
+                finally
+                {
+                    fRetried = false;
+                }
             });
         }
 
