@@ -56,9 +56,18 @@ namespace DalveRo.DS.Query.Providers
         {
             var fetched = new VdmTreeFetched { Trigger = trigger };
             var result = new OpResult<VdmTreeFetched> { Value = fetched };
-            var dataObjs = _Query(objectId);
-            var dataArray = dataObjs.Select(obj => fDql.CreateDocumentData(obj)).ToArray();
-            fetched.Data = dataArray;
+            try
+            {
+                var dataObjs = _Query(objectId);
+                var dataArray = dataObjs.Select(obj => fDql.CreateDocumentData(obj)).ToArray();
+                fetched.Data = dataArray;
+            }
+            catch (Exception ex)
+            {
+                // The reply still goes out, with no data, so its subscribers can take it in.
+                fetched.Data = new ICmsData[0];
+                result.Exception = ex;
+            }
             return result;
         }
 
