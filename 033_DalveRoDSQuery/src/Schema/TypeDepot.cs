@@ -69,6 +69,7 @@ namespace DalveRo.DS.Query.Schema
         private void _Handle(ResetSchema e)
         {
             fFolder.DeleteAll();
+            fTypes.Clear();
         }
 
         /// <summary>
