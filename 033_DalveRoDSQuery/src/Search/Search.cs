@@ -234,6 +234,19 @@ namespace DalveRo.DS.Query.Search
 
         private void _DoneSearch(string trigger, OpResult<QueryResult> opResult)
         {
+            if (opResult.HasError)
+            {
+                fLogger.Error(opResult.Exception);
+
+                fPubSub.Publish(new QueryFailed
+                {
+                    Trigger = trigger,
+                    Message = opResult.Exception.Message
+                });
+
+                return;
+            }
+
             var result = opResult.Value;
             
             // A null result still publishes QueryExecuted with no status and an empty object
