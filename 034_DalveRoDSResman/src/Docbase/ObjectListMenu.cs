@@ -24,6 +24,7 @@ namespace DalveRo.DS.Resman.Docbase
         ObservableCollection<MenuItemModel> fVdmMenu;
         bool fVisible;
         bool fOpen;
+        bool fBusyShown;
         CmsType fBaseType;
 
         public ObjectListMenu()
@@ -97,7 +98,7 @@ namespace DalveRo.DS.Resman.Docbase
             {
                 _UpdateWithBusyMenu();
             }
-            else if ((fBaseType != baseType) || fItems.IsEmpty())
+            else if (fBusyShown || (fBaseType != baseType) || fItems.IsEmpty())
             {
                 _UpdateWithItemMenu(baseType, actions);
             }
@@ -110,13 +111,15 @@ namespace DalveRo.DS.Resman.Docbase
 
         void _UpdateWithBusyMenu()
         {
-            // Setting Real while busy makes the next non-busy update rebuild the menu.
+            // Marking the busy menu as shown makes the next non-busy update rebuild the menu.
+            fBusyShown = true;
             fBaseType = CmsType.Real;
             fItems.ReplaceRange(fBusyMenu);
         }
 
         void _UpdateWithItemMenu(CmsType baseType, IEnumerable<string> actions)
         {
+            fBusyShown = false;
             fBaseType = baseType;
             ObservableCollection<MenuItemModel> items = null;
             switch (baseType)
