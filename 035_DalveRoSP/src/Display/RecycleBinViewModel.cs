@@ -123,6 +123,7 @@ namespace DalveRo.SP.Display {
       // Only the first ID path is used; First throws when the event carries none, so Start needs
       // at least one path.
       fSiteIdPath = evt.IdPaths.First();
+      fStartEvent = evt;
       _InitializeViewTitle();
       ViewMode = ViewMode.Remoting;
       // The progress view is started before base.Start and _Accept so the busy indicator is
@@ -193,6 +194,7 @@ namespace DalveRo.SP.Display {
       // Setting Remoting disables Refresh, Restore and Delete until the next
       // RecycleBinUpdatedEvent sets Display or Error.
       ViewMode = ViewMode.Remoting;
+      _Accept(fStartEvent);
     }
 
     private bool _CanRefreshRecycleBin() {
@@ -385,6 +387,7 @@ namespace DalveRo.SP.Display {
     private readonly IShellService fShellService;
     private readonly List<IRecycledItemViewModel> fSelectedItems = new List<IRecycledItemViewModel>();
     private IXIdPath fSiteIdPath;
+    private CommandRequestedEvent fStartEvent;
     private string fViewTitle;
     private ViewMode fViewMode;
     private ISpRecycleBin fRecycleBin;
