@@ -27,7 +27,10 @@ namespace DalveRo.SP.Display.Search {
 
     public string SearchText {
       get { return fSearchText; }
-      set { SetValue(ref fSearchText, value, () => SearchText); }
+      set {
+        SetValue(ref fSearchText, value, () => SearchText);
+        ((DelegateCommand)StartFindCommand).RaiseCanExecuteChanged();
+      }
     } // SearchText
 
     /// <summary>
