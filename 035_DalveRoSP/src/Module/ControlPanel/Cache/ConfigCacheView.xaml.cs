@@ -39,10 +39,13 @@ namespace DalveRo.SP.Module.ControlPanel.Cache {
 		public ICommand SearchCommand { get; private set; }
 
 		private void OnConfigCacheViewLoaded(object sender, RoutedEventArgs e) {
-			// Columns are appended on every Loaded, so a view that is unloaded and loaded again
-			// gains a second set of columns.
-			_SetupEditCacheView();
-			_SetupViewCacheView();
+			// Columns are appended on the first Loaded only, so a view that is unloaded and loaded
+			// again keeps a single set of columns.
+			if(!fColumnsSetUp) {
+				_SetupEditCacheView();
+				_SetupViewCacheView();
+				fColumnsSetUp = true;
+			}
 
 			// Subscribed on Loaded rather than in the constructor because the Unity-injected
 			// PubSub is not set yet while the constructor runs.
@@ -228,6 +231,7 @@ namespace DalveRo.SP.Module.ControlPanel.Cache {
 		private PopupTextBoxHandler fSearchHandler;
 		private TabKeyHandler fEditCacheTabKeyHandler;
 		private TabKeyHandler fViewCacheTabKeyHandler;
+		private bool fColumnsSetUp;
 
 		#endregion
 	}
