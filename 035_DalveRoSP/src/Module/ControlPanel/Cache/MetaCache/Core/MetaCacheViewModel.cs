@@ -36,9 +36,9 @@ namespace DalveRo.SP.Module.ControlPanel.Cache.MetaCache.Core
 
 		public IEnumerable<string> Items
 		{
-			// Sorted alphabetically, then the first entry is dropped, so with "a", "b", "c" cached
-			// only "b" and "c" are listed.
-			get { return fCacheProvider.WebUrls.OrderBy(x => x).Skip(1); }
+			// Sorted alphabetically, so with "a", "b", "c" cached
+			// all three are listed in that order.
+			get { return fCacheProvider.WebUrls.OrderBy(x => x); }
 		}
 
 		public string SelectedWebUrl
