@@ -113,7 +113,7 @@ namespace DalveRo.SP.Module.Creation.InlineView.Core
         {
             // Set before _HandleCreation, so a duplicate folder name can only be cancelled; it
             // stays on until a cancel resets it.
-            ConfirmationViewModel.CancelOnly = true;
+            ConfirmationViewModel.CancelOnly = evt.DuplicateName;
             _HandleCreation(evt, NlsKey.ConfirmationCreateFolderSameName, NlsKey.ProgressCreatingFolder);
         }
 
