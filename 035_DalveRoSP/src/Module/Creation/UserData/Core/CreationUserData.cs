@@ -46,8 +46,8 @@ namespace DalveRo.SP.Module.Creation.UserData.Core
 
         public void AddRecentLocation (string location)
         {
-            // The selection only changes when the location was actually added, so choosing a
-            // location already in the list leaves the selection as it was.
+            // The selection only changes when the location was accepted; a location already in
+            // the list is moved to the front and selected.
             if (_AddLocation(fRecentLocations, location))
             {
                 SelectedLocation = location;
@@ -76,15 +76,15 @@ namespace DalveRo.SP.Module.Creation.UserData.Core
 
 
         /// <summary>
-        /// Adds a location at the front, most recent first. Null, empty and duplicate entries are
-        /// ignored and return false. When the pool is full, the oldest entry at the end is dropped
+        /// Adds a location at the front, most recent first. Null and empty entries are ignored and
+        /// return false; a duplicate is moved to the front. When the pool is full, the oldest entry at the end is dropped
         /// first; for example, with a size of 5, adding a sixth removes the fifth.
         /// </summary>
         private static bool _AddLocation (IList<string> locations, string location)
         {
-            if (!string.IsNullOrEmpty(location) && !locations.Contains(location))
+            if (!string.IsNullOrEmpty(location))
             {
-                if (locations.Count >= XPoolSize.RecentLocations)
+                if (!locations.Remove(location) && locations.Count >= XPoolSize.RecentLocations)
                 {
                     locations.RemoveAt(locations.Count - 1);
                 }
