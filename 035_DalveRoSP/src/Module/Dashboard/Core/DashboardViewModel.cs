@@ -28,6 +28,7 @@ namespace DalveRo.SP.Module.Dashboard.Core
         private readonly IUserDataManager                   fUserDataManager;
         private          Toggler<String>                    fDialogTitleHandler;
         private          String                             fDialogTitle;
+        private          String                             fSiteDialogTitle;
         
         #endregion
 
@@ -132,6 +133,7 @@ namespace DalveRo.SP.Module.Dashboard.Core
             // The first toggle value is the title passed in by the show request, the second the
             // localized search-plan title.
             fDialogTitleHandler = new Toggler<String>(evt.DialogTitle, L10NService[NlsKey.ManageSearchPlansTitle]);
+            fSiteDialogTitle = evt.DialogTitle;
 
             Site.Initialize(evt);
             // Leaving the search manager publishes a Site request without restoring the layout.
@@ -159,9 +161,8 @@ namespace DalveRo.SP.Module.Dashboard.Core
         private void _SaveMemento()
         {
             var containerMemento = Site.ContainerCollection.CreateMemento();
-            // Saved under the title active at close, which is the search title if the window
-            // closes from the search view.
-            fUserDataManager.Memento.AddContainerMemento(DialogTitle, containerMemento);
+            // Saved under the site title whichever view is active at close.
+            fUserDataManager.Memento.AddContainerMemento(fSiteDialogTitle, containerMemento);
         }
 
         private void _SaveUserData()
