@@ -115,7 +115,13 @@ namespace DalveRo.SP.Module.Dashboard.Site.Filter.Core
 
     private void _ApplyFilter()
     {
-      _RequestFilter(_FilterNode);
+      // Copies of the rows, so later unapplied edits or a reset do not change the applied filter.
+      var items = fFilterItems.Select(f => new FilterItem(_PubSub) { FieldInfo = f.FieldInfo, Selector = f.Selector, Target = f.Target }).ToList();
+      _RequestFilter(obj =>
+      {
+        var node = obj as IXNodeViewModel;
+        return node != null && items.All(f => f.Evaluate(node));
+      });
     }
 
     private bool _CanApplyFilter()
