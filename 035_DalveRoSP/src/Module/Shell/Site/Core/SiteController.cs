@@ -386,14 +386,16 @@ namespace DalveRo.SP.Module.Shell.Site.Core {
 			var evt = _StartCopyOrMoveDocument(actionKey, container);
 
 			// finish - see _OnContainerFetched, _OnNodeFetched
-			_FinishAction(container, evt);
+			if(evt != null) {
+				_FinishAction(container, evt);
+			}
 		}
 
 		private NodeActionRequestedEvent _StartCopyOrMoveDocument(int actionKey,
 		                                                          IXNodeViewModel container) {
 
-			// Stays null if PasteIntoContainer never invokes the callback, and _FinishAction then
-			// dereferences it.
+			// Stays null if PasteIntoContainer never invokes the callback, and the caller then
+			// skips _FinishAction.
 			NodeActionRequestedEvent actionEvent = null;
 			fSiteHandler.SiteService.PasteIntoContainer(
 				container,
