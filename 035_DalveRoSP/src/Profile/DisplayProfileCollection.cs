@@ -60,9 +60,10 @@ namespace DalveRo.SP.Profile
 
         private string _ProbeProfileName(string profileName)
         {
-            // With no name given and no default profile, _DefaultProfile is null and this throws.
+            // With no name given and no default profile, an empty name is returned.
+            var defaultProfile = _DefaultProfile;
             return string.IsNullOrEmpty(profileName)
-                ? _DefaultProfile.Name
+                ? (defaultProfile != null ? defaultProfile.Name : string.Empty)
                 : profileName;
         }
 
