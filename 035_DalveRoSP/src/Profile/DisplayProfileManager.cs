@@ -72,7 +72,7 @@ namespace DalveRo.SP.Profile
         }
 
         /// <summary>
-        /// Updates are locked, but the lookups in the indexers read fProfiles without the lock.
+        /// Updates and the lookups in the indexers both access fProfiles under the lock.
         /// </summary>
         public void UpdateFieldsProfile(IXId listId, IFieldsProfile profile)
         {
@@ -92,20 +92,26 @@ namespace DalveRo.SP.Profile
 
         public IEnumerable<string> FindProfileNames(IXId listId)
         {
-            var dc = this[listId];
+            lock (fLock)
+            {
+                var dc = this[listId];
 
-            return dc == null
-                ? new string[0]
-                : dc.ProfileNames;
+                return dc == null
+                    ? new string[0]
+                    : dc.ProfileNames.ToArray();
+            }
         }
 
         public IProfileSelection SelectProfile(IXId listId, string profileName = null, IEnumerable<string> extraFieldNames = null)
         {
-            var dc = this[listId];
+            lock (fLock)
+            {
+                var dc = this[listId];
 
-            return dc == null
-                ? new DisplayProfileSelection()
-                : dc.SelectProfile(profileName, extraFieldNames);
+                return dc == null
+                    ? new DisplayProfileSelection()
+                    : dc.SelectProfile(profileName, extraFieldNames);
+            }
         }
 
         protected override void _ConfigDataCore()
@@ -125,11 +131,14 @@ namespace DalveRo.SP.Profile
         {
             get
             {
-                var found = fProfiles.Keys.FirstOrDefault(id => id.MatchByHeadId(xid));
+                lock (fLock)
+                {
+                    var found = fProfiles.Keys.FirstOrDefault(id => id.MatchByHeadId(xid));
 
-                return found == null
-                    ? null
-                    : fProfiles[found];
+                    return found == null
+                        ? null
+                        : fProfiles[found];
+                }
             }
         }
 
@@ -137,12 +146,15 @@ namespace DalveRo.SP.Profile
         {
             get
             {
-                // Matches the id path against a list-relative URL, ignoring case.
-                var found = fProfiles.Keys.FirstOrDefault(id => id.Path.MatchIgnoreCase(listRelativeUrl));
+                lock (fLock)
+                {
+                    // Matches the id path against a list-relative URL, ignoring case.
+                    var found = fProfiles.Keys.FirstOrDefault(id => id.Path.MatchIgnoreCase(listRelativeUrl));
 
-                return found == null
-                    ? null
-                    : fProfiles[found];
+                    return found == null
+                        ? null
+                        : fProfiles[found];
+                }
             }
         }
 
@@ -150,7 +162,10 @@ namespace DalveRo.SP.Profile
         {
             // Clears list profiles as well, so a reload drops everything added through the update
             // methods.
-            fProfiles.Clear();
+            lock (fLock)
+            {
+                fProfiles.Clear();
+            }
             fPropertiesSummaryFieldNames.Clear();
         }
 
