@@ -332,9 +332,14 @@ namespace DalveRo.SP.Search.Core
         {
             SearchPlanUpdatedEvent evt = _CreateSearchPlanUpdatedEvent();
 
-            // Plans that are marked removed stay in the list here; they are hidden only by the
-            // filter refresh inside _Save.
+            // Plans that are marked removed leave the list once their removal has been committed.
             SearchList.ForEach(s => s.Commit(fSearchManager));
+
+            SearchList.Where(s => s.IsRemoved).ToArray().ForEach(p => SearchList.Remove(p));
+            if (fSelectedSearch != null && fSelectedSearch.IsRemoved)
+            {
+                SelectedSearch = null;
+            }
 
             _Save();
 
