@@ -15,7 +15,7 @@ namespace DalveRo.SP.Search.Field.Core
         : NotificationObject, IOrderByFieldViewModel, IFieldInfoViewModel, IMatchable<IFieldInfoViewModel>
     {
         private readonly IObjectModeMonitor fModeMonitor;
-        private bool fIsAscending;
+        private bool fIsAscending = true;
 
         public OrderByFieldViewModel(IObjectModeMonitor modeMonitor, IFieldInfo fieldInfo, bool isAscending = true)
         {
