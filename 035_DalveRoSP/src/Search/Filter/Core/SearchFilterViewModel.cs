@@ -196,6 +196,10 @@ namespace DalveRo.SP.Search.Filter.Core
     public void Reload(IFieldsProfile fieldsProfile)
     {
       FilterFields = (fieldsProfile == null) ? new IFieldInfo[0] : fieldsProfile.FilterFields;
+      if (fField != null)
+      {
+        fFilterFieldName = fField.Name;
+      }
       // This sets the backing field directly, so the selector and value are not reset. The field
       // is looked up by the kept name, and a missing name leaves it null.
       fField = FilterFields.FirstOrDefault(f => f.Name.Match(fFilterFieldName));
@@ -212,6 +216,10 @@ namespace DalveRo.SP.Search.Filter.Core
 
     public void Build(ISearchFiltersBuilder builder)
     {
+      if (Selector == null)
+      {
+        return;
+      }
       builder.AddFilter(Combiner.Op, Field, Selector.Op, Value.Value);
     }
 
@@ -318,6 +326,7 @@ namespace DalveRo.SP.Search.Filter.Core
         c.fCombiner = c.Combiners.FirstOrDefault(item => item.Name.Match(Combiner.Name));
       }
 
+      c.fFilterFieldName = fFilterFieldName;
       if (Field != null)
       {
         c.fField = c.FilterFields.FirstOrDefault(item => item.Name.Match(Field.Name));
@@ -351,7 +360,7 @@ namespace DalveRo.SP.Search.Filter.Core
     private IFieldInfo fField;
     private NamedSelector fSelector;
     private ISearchFilterValueViewModel fValue;
-    private readonly string fFilterFieldName;
+    private string fFilterFieldName;
 
     #endregion
   }
