@@ -26,6 +26,7 @@ namespace DalveRo.SP.Search
     {
       InitializeComponent();
       _Initiialize();
+      Loaded += OnSearchPlanManagerViewLoaded;
     }
 
     #region Constructor injection
@@ -190,10 +191,18 @@ namespace DalveRo.SP.Search
     private void OnSearchPlanManagerViewUnloaded(object sender, RoutedEventArgs e)
     {
       if (fPubSub != null){
-        // Drops every subscription when unloaded and clears the field, so a later PubSub injection
+        // Drops every subscription when unloaded and keeps the field, so loading again
         // subscribes again.
         fPubSub.UnsubscribeAll();
-        fPubSub = null;
+        fIsUnsubscribed = true;
+      }
+    }
+
+    private void OnSearchPlanManagerViewLoaded(object sender, RoutedEventArgs e)
+    {
+      if (fPubSub != null && fIsUnsubscribed){
+        fPubSub.Subscribe<SearchPlanNameUpdateRequestedEvent>(_SearchPlanNameUpdateRequested);
+        fIsUnsubscribed = false;
       }
     }
 
@@ -343,6 +352,7 @@ namespace DalveRo.SP.Search
     #region Private data
     private IPubSub fPubSub;
     private bool    fIsManualEditCommit;
+    private bool    fIsUnsubscribed;
     #endregion
 
   }
