@@ -29,11 +29,11 @@ namespace DalveRo.SP.UserData.Core
         public ISpMemento Memento { get; private set; }
 
         /// <summary>
-        /// Does nothing before login, so defaults never overwrite a user's file before it was read.
+        /// Does nothing before login or after a failed read, so defaults never overwrite a user's file before it was read.
         /// </summary>
         public void Save()
         {
-            if (fLoaded)
+            if (fLoaded && !fLoadFailed)
                 _Save();
         }
 
@@ -90,6 +90,7 @@ namespace DalveRo.SP.UserData.Core
         // ReSharper disable once ExceptionNotDocumented
         private ISpUserData _LoadManifest()
         {
+            fLoadFailed = false;
             try
             {
                 // ReSharper disable once InvertIf
@@ -97,10 +98,12 @@ namespace DalveRo.SP.UserData.Core
                     return fCurrentUserDataManifestPath.FromJsonFile2<SpUserData>(fDomain.JsonConverters);
             }
 #pragma warning disable 168
-            catch (Exception)
+            catch (Exception ex)
 #pragma warning restore 168
             {
-                // ignored
+                // Saving stays off for this session so the unreadable file and its backup are kept.
+                fLogger.Error(ex);
+                fLoadFailed = true;
             }
 
             return null;
@@ -112,5 +115,6 @@ namespace DalveRo.SP.UserData.Core
         private readonly string fCacheBaseFolderPath;
         private string fCurrentUserDataManifestPath;
         private bool fLoaded;
+        private bool fLoadFailed;
     }
 }
