@@ -45,7 +45,7 @@ namespace DalveRo.SP.ViewModel {
       }
       else {
         // Action 13 is offered only when a site service provider exists above this node. The
-        // branches below call the site service without that check.
+        // branches below that call the site service repeat that check.
         if (_SiteService != null) {
           candidates.Add(13);
         }
@@ -61,12 +61,12 @@ namespace DalveRo.SP.ViewModel {
         if (IsExpanded && Containers.Any()) {
           candidates.Add(40);
         }
-        if (!CanContainFolder) {
+        if (_SiteService != null && !CanContainFolder) {
           candidates.Add(1100);
         }
         // The list, folder and paste actions apply only where a list id resolves. Each paste
         // variant is further gated by the site service, and the move checks use this node's path.
-        if (_IsSelfListOrFolder) {
+        if (_SiteService != null && _IsSelfListOrFolder) {
           candidates.Add(70);
           candidates.Add(71);
           candidates.Add(73);
@@ -86,7 +86,7 @@ namespace DalveRo.SP.ViewModel {
           }
         }
         // A folder is a container inside a list whose list id does not match this node's own id.
-        if (_IsSelfFolder) {
+        if (_SiteService != null && _IsSelfFolder) {
           candidates.Add(1022);
           candidates.Add(1023);
         }
