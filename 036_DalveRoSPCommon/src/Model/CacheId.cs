@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 
 using DalveRo.Library.Extension;
@@ -46,9 +47,11 @@ namespace DalveRo.SP.Common.Model
 
         public bool IsInContainer(string containerPath)
         {
-            // Containment is a substring test without case, so a shorter path such as "/a" also
-            // matches "/ab/x".
-            return NixPath.ContainsIgnoreCase(containerPath);
+            // Containment is a prefix test without case that ends on a path separator, so "/a"
+            // matches "/a" and "/a/x" but not "/ab/x".
+            var prefix = containerPath.TrimEnd('/');
+            return string.Equals(NixPath, prefix, StringComparison.OrdinalIgnoreCase)
+                || (NixPath != null && NixPath.StartsWith(prefix + "/", StringComparison.OrdinalIgnoreCase));
         }
 
         #endregion Public.Methods
