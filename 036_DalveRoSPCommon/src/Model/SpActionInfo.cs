@@ -36,9 +36,10 @@ namespace DalveRo.SP.Common.Model {
 
         public T GetValue<T>(string name) {
             if (KeyValues == null) { return default(T); }
-            // An absent key yields a null Value, which a cast to a value type cannot unbox; the
+            // An absent key yields a null Value, which returns the default; the
             // key match is case-sensitive.
-            return (T)(KeyValues.FirstOrDefault(kv => kv.Key.Equals(name)).Value);
+            var value = KeyValues.FirstOrDefault(kv => kv.Key.Equals(name)).Value;
+            return value == null ? default(T) : (T)value;
         }
     }
 }
