@@ -46,6 +46,7 @@ namespace DalveRo.SP.Common.Model {
 
         private void _InitializeDefaults() {
             ImportSchemas = new ISpImportSchema[0];
+            CustomCommands = new CommandInfo[0];
         }
 
         private void _LoadManifest(XNode doc) {
