@@ -36,7 +36,7 @@ namespace DalveRo.SP.Common.Model {
                 foreach (var seg in fUri.Segments) {
                     webUrl += seg;
                     if (webUrl == "/") { continue; }
-                    if (webUrl == fUri.LocalPath) { yield break; }
+                    if (webUrl == fUri.AbsolutePath) { yield break; }
                     yield return Uri.UnescapeDataString(webUrl.Substring(0, webUrl.Length - 1));
                 }
             }
