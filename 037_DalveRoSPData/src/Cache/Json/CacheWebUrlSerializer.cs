@@ -9,8 +9,8 @@ namespace DalveRo.SP.Data.Cache.Json
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) 
         {
             var cw = value as CacheWebUrl;
-            // The root url "/" is never written, so it is not restored from saved data.
-            if (cw == null || cw.Value == "/")
+            // The root url "/" is written like any other url, so it is restored from saved data.
+            if (cw == null)
             {
                 return;
             }
