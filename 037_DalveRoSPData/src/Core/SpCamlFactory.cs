@@ -32,11 +32,11 @@ namespace DalveRo.SP.Data.Core {
 		}
 
 		/// <summary>
-		/// Matches on FileLeafRef, the file or folder leaf name; the name is inserted into the XML
-		/// unescaped, and only the first match is returned.
+		/// Matches on FileLeafRef, the file or folder leaf name; the name is XML-escaped before it
+		/// is inserted, and only the first match is returned.
 		/// </summary>
 		public static string BuildInListItemQueryXml(string name) {
-			return string.Format(_ViewListItemByNameCaml, name, _CreateFieldRefsString());
+			return string.Format(_ViewListItemByNameCaml, System.Security.SecurityElement.Escape(name), _CreateFieldRefsString());
 		}
 
 		/// <summary>
@@ -67,7 +67,7 @@ namespace DalveRo.SP.Data.Core {
 		/// The And clause restricts a match to folders (FSObjType 1) with the given leaf name.
 		/// </summary>
 		public static string CreateFolderFetchByNameXml(string folderName, params string[] fieldNames) {
-			return string.Format(_ViewFolderByNameCaml, folderName, _CreateFieldRefsXml(fieldNames));
+			return string.Format(_ViewFolderByNameCaml, System.Security.SecurityElement.Escape(folderName), _CreateFieldRefsXml(fieldNames));
 		}
 
 		/// <summary>

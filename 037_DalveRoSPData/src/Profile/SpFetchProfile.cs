@@ -56,9 +56,9 @@ namespace DalveRo.SP.Data.Profile
         /// <returns>Caml query xml</returns>
         public string ListItemQueryXml(string name)
         {
-            // The name is substituted into the CAML text as given, so the template decides how it
-            // is matched; the template must be built by _CreateQueryXml first.
-            return string.Format(_ListQueryByNameXmlTemplate, name);
+            // The name is XML-escaped before it is substituted into the CAML text; the template
+            // must be built by _CreateQueryXml first.
+            return string.Format(_ListQueryByNameXmlTemplate, System.Security.SecurityElement.Escape(name));
         }
 
         /// <summary>
