@@ -736,9 +736,11 @@ namespace DalveRo.SP.Data.Core
             var info      = fTransfer.Build(config);
             if (info == null)
             {
-                // A null Task here means the transfer info could not be built. The caller's
-                // ContinueOnMainThread then runs on null, so no callback runs for that import.
-                return null;
+                // A faulted Task here means the transfer info could not be built. The caller's
+                // continuation still runs, so the import's callback receives the failure.
+                var failed = new TaskCompletionSource<bool>();
+                failed.SetException(new InvalidOperationException("Transfer info could not be built."));
+                return failed.Task;
             }
             return _StartLongTask(() =>
                 {
