@@ -503,7 +503,7 @@ namespace DalveRo.SP.Data.Core
                     return new SpNodeResult(r.Node, ex);
                 }
                 if (packet.ActionInfo.RetainLockRequested)
-                    return CheckoutContent(packet);
+                    return _DoSpActionImpl(context, packet, _Checkout);
                 return _FetchNode(packet, context, spObjects, null); 
             }
         }
@@ -1261,15 +1261,20 @@ namespace DalveRo.SP.Data.Core
         private string _CopyDocumentDiffWeb(ClientContext context, ListItemPacket packet, Microsoft.SharePoint.Client.File file)
         {
             var info = _ToFileLocation(packet, file, NlsKey.CopyDone);
+            string location;
             try
             {
-                return _CopyDocumentDiffWebImpl(context, packet, file, info);
+                location = _CopyDocumentDiffWebImpl(context, packet, file, info);
             }
             catch (Exception)
             {
                 info = _ToUnqiueFileLocation(packet, file, NlsKey.CopyDone);
-                return _CopyDocumentDiffWebImpl(context, packet, file, info);
+                location = _CopyDocumentDiffWebImpl(context, packet, file, info);
             }
+            // A copy made by upload is checked in as a major version, because the copied file
+            // starts out checked out to the user.
+            _CheckinCopiedDocument(context, packet, info);
+            return location;
         }
 
         private string _CopyDocumentDiffWebImpl(ClientContext context, ListItemPacket packet, Microsoft.SharePoint.Client.File file, dynamic toInfo)
@@ -1277,9 +1282,6 @@ namespace DalveRo.SP.Data.Core
             var creationInformation = _MakeCreationInfoFromRemoteDocument(context, file, toInfo);
             _CopyFileDiffSite(context, packet.ActionInfo, creationInformation);
             _ExecuteAndNotify(packet, file, toInfo.Message);
-            // A copy made by upload is checked in as a major version, because the copied file
-            // starts out checked out to the user.
-            _CheckinCopiedDocument(context, packet, toInfo);
             return toInfo.Location;
         }
 
@@ -1913,15 +1915,18 @@ namespace DalveRo.SP.Data.Core
         private static Tuple<Microsoft.SharePoint.Client.File, string> _QueryFile(ClientContext context, ISpLocator locator, string relativeWebUrl)
         {
             var web = context.Site.OpenWeb(relativeWebUrl);
+            var r = _LoadFile(context, locator, web);
+            if (r.Item1 != null)
+                return r;
             try
             {
-                return _LoadFile(context, locator, web);
+                web = _TryFindWeb(context, web, locator);
             }
             catch (Exception)
             {
-                web = _FindWeb(context, web, locator);
-                return _LoadFile(context, locator, web);
+                return r;
             }
+            return _LoadFile(context, locator, web);
         }
 
         /// <summary>
