@@ -64,14 +64,15 @@ namespace DalveRo.SP.Data.Model
             response.ListId = FindAncestorIdByNodeType((int)SpNodeType.List);
             // The path and the service are read before _CompleteFetch, which may detach this node
             // from its parent.
-            var path = Parent.CreateIdPath();
+            var path = Parent?.CreateIdPath();
             var eventService = _EventService;
             if (response.ActionResult == ActionResult.Succeeded)
             {
                 _CompleteFetch(response);
             }
-            // The event is raised whether or not the fetch succeeded.
-            eventService.RaiseEvent(new NodeFetchedEvent(response, path));
+            // The event is raised whether or not the fetch succeeded; a node already detached has
+            // no event service, so nothing is raised for it.
+            eventService?.RaiseEvent(new NodeFetchedEvent(response, path));
         }
 
         private void _CompleteFetch(IFetchItemResponse response)
