@@ -71,8 +71,8 @@ namespace DalveRo.SP.Data.Model
         }
 
         /// <summary>
-        /// Ancestor means the other path starts with this path, ignoring case, and is not the same
-        /// path.
+        /// Ancestor means the other path starts with this path and a '/', ignoring case, and is not
+        /// the same path.
         /// </summary>
         public bool IsAncestorOf(IXId xid)
         {
@@ -81,7 +81,7 @@ namespace DalveRo.SP.Data.Model
 
         public bool IsAncestorOfOrSelf(IXId xid)
         {
-            return xid != null && xid.Path.StartsWithIgnoreCase(Path);
+            return xid != null && (xid.Path.MatchIgnoreCase(Path) || xid.Path.StartsWithIgnoreCase(Path.TrimEnd('/') + "/"));
         }
 
         public void Dump(IXLogger logger)
