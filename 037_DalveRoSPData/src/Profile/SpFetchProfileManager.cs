@@ -10,7 +10,7 @@ using DalveRo.SP.Data.Core;
 namespace DalveRo.SP.Data.Profile
 {
     /// <summary>
-    /// Profile collections kept per list. Writes take the lock; reads do not.
+    /// Profile collections kept per list. Writes and reads take the lock.
     /// </summary>
     internal sealed class SpFetchProfileManager : IFetchProfileManager
     {
@@ -55,15 +55,23 @@ namespace DalveRo.SP.Data.Profile
         }
 
         /// <summary>
-        /// Reads use the dictionary's own key equality; they do not use the head-id matching that
+        /// Reads use the dictionary's own key equality first, then the head-id matching that
         /// writes use.
         /// </summary>
         private SpFetchProfileCollection this[IXId xid]
         {
             get
             {
-                SpFetchProfileCollection profileCollection;
-                return fProfiles.TryGetValue(xid, out profileCollection) ? profileCollection : null;
+                lock (fLock)
+                {
+                    SpFetchProfileCollection profileCollection;
+                    if (fProfiles.TryGetValue(xid, out profileCollection))
+                    {
+                        return profileCollection;
+                    }
+                    var fullKey = fProfiles.Keys.FirstOrDefault(id => id.MatchByHeadId(xid));
+                    return fullKey != null ? fProfiles[fullKey] : null;
+                }
             }
         }
 
