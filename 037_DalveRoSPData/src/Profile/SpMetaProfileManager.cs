@@ -18,12 +18,11 @@ namespace DalveRo.SP.Data.Profile
 		private readonly Dictionary<IXId, IMetaProfile> fProfiles = new Dictionary<IXId, IMetaProfile>();
 		private readonly object fLock = new object();
 
-		/// <summary>
-		/// Clear is not taken under fLock, unlike AddOrUpdateDisplayProfile.
-		/// </summary>
 		public void Reset()
 		{
-			fProfiles.Clear();
+			lock (fLock) {
+				fProfiles.Clear();
+			}
 		}
 
 		public void AddOrUpdateDisplayProfile(IXId listId, IMetaProfile profile)
@@ -42,8 +41,10 @@ namespace DalveRo.SP.Data.Profile
 		public IMetaProfile SelectProfile(IXId listId)
 		{
 			// Returns null when no stored key matches by head id.
-			var keyId = _FindKeyVyHeadId(listId);
-			return keyId != null ? fProfiles[keyId] : null;
+			lock (fLock) {
+				var keyId = _FindKeyVyHeadId(listId);
+				return keyId != null ? fProfiles[keyId] : null;
+			}
 		}
 
 		private IXId _FindKeyVyHeadId(IXId listId)
