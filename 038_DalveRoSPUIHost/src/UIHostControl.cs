@@ -82,6 +82,8 @@ namespace DalveRo.SP.UIHost
       {
          if (!fLoaded || fChildUI == null)
             return;
+         if (fHostUI == null)
+            this._CreateHostUI();
          fHostUI.Child = fChildUI;
          // Cleared so the same pending child is never attached twice.
          fChildUI = null;
