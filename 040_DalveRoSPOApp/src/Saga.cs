@@ -53,7 +53,7 @@ namespace DalveRo.SPO.App {
         // Command handler
         // ********************************************************************
         public void StartWith(dynamic cmd) {
-            StartWith(cmd);
+            ((dynamic)this).StartWith(cmd);
         }
 
         // ********************************************************************
