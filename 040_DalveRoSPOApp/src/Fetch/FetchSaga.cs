@@ -182,7 +182,7 @@ namespace DalveRo.SPO.App.Fetch
 
     private void _Handle(FetchDone e)
     {
-      if (!_FromCommand(Command)) return;
+      if (!_FromCommand(e)) return;
       //  Sets up pending message, if there is one.
       _SetupPendingMessage(e);
       if (e.HasError)
@@ -197,7 +197,7 @@ namespace DalveRo.SPO.App.Fetch
 
     private void _Handle(FetchStatusDone e)
     {
-      if (!_FromCommand(Command)) return;
+      if (!_FromCommand(e)) return;
       fView.Close();
     }
 

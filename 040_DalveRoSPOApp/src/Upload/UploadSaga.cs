@@ -107,6 +107,7 @@ namespace DalveRo.SPO.App.Upload
 
         private void _Handle(UploadDone e)
         {
+            if (!_FromCommand(e)) return;
             if (!e.HasErrors)
             {
                 fView.UpdateProgress((string)string.Format(fNls.UpdateObjects),
