@@ -83,7 +83,7 @@ internal sealed class TemplateGroup : BindableBase, IPurgeable
         var position = Templates.CurrentPosition;
         fTemplates.RemoveRange(items);
 
-        Templates.MoveCurrentToPosition(position);
+        Templates.MoveCurrentToPosition(position < fTemplates.Count ? position : fTemplates.Count);
         if (Templates.CurrentItem == null)
         {
             Templates.MoveCurrentToLast();
