@@ -336,7 +336,7 @@ namespace DalveRo.SPO.App.View.Metadata
       var pi = fPropertyItems
         .FirstOrDefault(i => i.Property == prop) as LookupPropertyItem;
 
-      pi.Load(items);
+      pi?.Load(items);
     }
 
     private void _Handle(UsersFetched e)
@@ -349,7 +349,7 @@ namespace DalveRo.SPO.App.View.Metadata
       var pi = fPropertyItems
         .FirstOrDefault(i => i.Property == prop) as UserPropertyItem;
 
-      pi.Load(items);
+      pi?.Load(items);
     }
 
     #endregion
