@@ -19,7 +19,8 @@ namespace DalveRo.SPO.App.View.Metadata
 
         private static void OnLanguageChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)
         {
-            ((FrameworkElement)target).Language = XmlLanguage.GetLanguage(e.NewValue.ToString());
+            if (e.NewValue == null) ((FrameworkElement)target).ClearValue(FrameworkElement.LanguageProperty);
+            else ((FrameworkElement)target).Language = XmlLanguage.GetLanguage(e.NewValue.ToString());
         }
     }
 }
