@@ -240,6 +240,7 @@ namespace DalveRo.SPO.App.View.Metadata
 
             Title = string.Format(Nls.lblTermSetTitle, termset.TermSet);
 
+            fAllTerms.Clear();
             List<TaxTermItem> terms = new List<TaxTermItem>();
             foreach (var t in termset.Terms)
             {
@@ -252,6 +253,7 @@ namespace DalveRo.SPO.App.View.Metadata
 
             // Keys with no matching term are skipped, so a stored value that is no longer in the
             // term set drops out of the selection.
+            fSelectedTerms.Clear();
             foreach (string key in fPropertyItem.ValueKeys)
             {
                 TaxTermItem term = fAllTerms.FirstOrDefault(t => t.Id == key);
