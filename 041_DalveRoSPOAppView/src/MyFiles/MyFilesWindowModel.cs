@@ -165,10 +165,10 @@ namespace DalveRo.SPO.App.View.MyFiles
             if (fOutputPage != null)
             {
                 // Once a final state is shown, the button reads Close and closes through the
-                // prompt page's cancel action, not through the close argument.
+                // close argument, or the prompt page's cancel action when none is given.
                 Nls.Cancel = Nls.btnClose;
                 fOutputPage.State = state;
-                fOutputPage.SetClose(fPromptPage.Cancel);
+                fOutputPage.SetClose(close ?? fPromptPage.Cancel);
             }
         }
         #endregion
