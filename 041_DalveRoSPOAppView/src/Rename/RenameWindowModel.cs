@@ -68,7 +68,10 @@ namespace DalveRo.SPO.App.View.Rename
             // Once a state is shown, the cancel button is relabelled with the Close text.
             Nls.Cancel = Nls.Close;
             fOutputPage.State = state;
-            fOutputPage.SetClose(fRenamePage.Cancel);
+            if (close != null)
+               fOutputPage.SetClose(close);
+            else
+               fOutputPage.SetClose(fRenamePage.Cancel);
          }
       }
 
