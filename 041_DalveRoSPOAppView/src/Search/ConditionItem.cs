@@ -56,10 +56,10 @@ namespace DalveRo.SPO.App.View.Search
 
             fCondition = condition;
             // If the stored binder, field or selector has no match, FirstOrDefault returns null
-            // and the setters ignore it, so the defaults from construction stay in place.
-            Group = LogicGroup.Default.FirstOrDefault(g => g.Value == fCondition.Binder);
-            Field = fields.FirstOrDefault(f => f.Equals(fCondition.Field));
-            Selector = fSelectors.FirstOrDefault(s => s?.Value == fCondition.Selector);
+            // and the first available item is used instead.
+            Group = LogicGroup.Default.FirstOrDefault(g => g.Value == fCondition.Binder) ?? LogicGroup.Default.First();
+            Field = fields.FirstOrDefault(f => f.Equals(fCondition.Field)) ?? fields.FirstOrDefault();
+            Selector = fSelectors.FirstOrDefault(s => s?.Value == fCondition.Selector) ?? fSelectors.FirstOrDefault();
             Value = fCondition.Value;
             EndValue = fCondition.EndValue;
         }
