@@ -284,8 +284,8 @@ namespace DalveRo.SPO.App.View.Search {
 
 		private void _Search() {
 			fPackage.Containers = fInfoPane.Sources;
-			// Without a selected plan the package carries no query plan. Even so, _CheckError
-			// still reads SelectedPlan.
+			// Without a selected plan the package carries no query plan, and _CheckError stops
+			// the search.
 			fPackage.QueryPlan = _CanSearch() ? fPlanPane.UpdatePlan() : null;
 
 			if( _CheckError() ) {
@@ -299,7 +299,7 @@ namespace DalveRo.SPO.App.View.Search {
 		private bool _CheckError() {
 			// An erroneous plan clears the query plan that was just written into the package. A
 			// stale plan therefore never goes out with a later search.
-			if( SelectedPlan.HasError ) {
+			if( !_CanSearch() || SelectedPlan.HasError ) {
 				fPackage.QueryPlan = null;
 				return false;
 			}
