@@ -128,6 +128,20 @@ namespace DalveRo.SPO.View.Browser
       }
     }
 
+    public IEnumerable<CmsId> SelectedFolders
+    {
+      // The selection that SelectedContainers takes, keeping only folders and microsites.
+      get
+      {
+        var items = IsTreeOnly ? new List<IObjectItem>() : this.fListView.SelectedItems.Cast<IObjectItem>().Where( item => item.IsContainer ).ToList();
+        if ( items.IsEmpty() && ( this.fTreeView.SelectedItem?.IsContainer ?? false ) )
+        {
+          items.Add( this.fTreeView.SelectedItem );
+        }
+        return items.Where( item => item.BaseType == CmsType.Folder || item.BaseType == CmsType.Microsite ).Select( item => item.Id ).ToArray();
+      }
+    }
+
     public IEnumerable<CmsId> TreeViewSelectedContainers
     {
       get

@@ -24,6 +24,7 @@ namespace DalveRo.SPO.View.Browser
     CmsId SelectedContainer { get; }
     IEnumerable<CmsId> SelectedContainers { get; }
     CmsId SelectedFolder { get; }
+    IEnumerable<CmsId> SelectedFolders { get; }
     /// <summary>
     /// At most one id, taken from the tree selection alone, ignoring the list.
     /// </summary>

@@ -170,8 +170,8 @@ namespace DalveRo.SPO.App.View.Select
             }
             if (fSelectionMode.HasFlag(SelectionMode.Folder))
             {
-                // The Folder mode passes SelectedContainers here, as the code stands.
-                fSelect?.Invoke(fBrowserPage.SelectedContainers);
+                // The Folder mode passes SelectedFolders here.
+                fSelect?.Invoke(fBrowserPage.SelectedFolders);
                 return;
             }
             if (fSelectionMode.HasFlag(SelectionMode.Document))
