@@ -71,7 +71,7 @@ namespace DalveRo.SPO.Command
                 {
                     // 동일 웹에서 Overwrite가 체크되지 않은 상태에서 대상 파일과 이름이 동일한 경우
                     // 업로드시와 마찬가지로 파일명 끝에 타임스탬프를 붙인다
-                    if (!fOverwrite || !sameWeb)
+                    if (!fOverwrite || !sameWeb || obj.IsContainer)
                     {
                         var isValid = _CheckUniqueness(obj, container, ctx, newRelUrl);
                         if (!isValid)
