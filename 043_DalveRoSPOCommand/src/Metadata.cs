@@ -50,28 +50,37 @@ namespace DalveRo.SPO.Command {
       var (fl, spItem)=_LoadItemForUpdate(obj, spCtx);
       // Only documents carry a check-out type; folders load with a null file, so they are never
       // checked out or back in.
-      var chkout=fl!=null&&fl.CheckOutType==CheckOutType.Offline;
+      var chkout=fl!=null&&fl.CheckOutType==CheckOutType.None;
       if ( chkout ) {
         _Notify(String.Format(fNls.Checkout, obj.Name));
         fl.CheckOut();
         spCtx.ExecuteQuery();
         (fl, spItem)=_LoadItemForUpdate(obj, spCtx);
       }
-      if ( _UpdateItem(ctype, props, spItem) ) {
-        _Notify(String.Format(fNls.UpdateProperties, obj.Name));
-        spItem.Update();
+      try {
+        if ( _UpdateItem(ctype, props, spItem) ) {
+          _Notify(String.Format(fNls.UpdateProperties, obj.Name));
+          spItem.Update();
+        }
+        if ( props.UpdateTaxonomy(spItem) ) {
+          _Notify(String.Format(fNls.UpdateTaxonomy, obj.Name));
+          spItem.Update();
+        }
+        if ( chkout ) {
+          _Notify(String.Format(fNls.Checkin, obj.Name));
+          fl.CheckIn(String.Empty, CheckinType.MinorCheckIn);
+        }
+        // This one round trip sends the field updates and the check-in together, so the item is
+        // checked in only if the whole batch reaches the server; else the check-out made here is
+        // undone.
+        spCtx.ExecuteQuery();
+      } catch {
+        if ( chkout ) {
+          fl.UndoCheckOut();
+          spCtx.ExecuteQuery();
+        }
+        throw;
       }
-      if ( props.UpdateTaxonomy(spItem) ) {
-        _Notify(String.Format(fNls.UpdateTaxonomy, obj.Name));
-        spItem.Update();
-      }
-      if ( chkout ) {
-        _Notify(String.Format(fNls.Checkin, obj.Name));
-        fl.CheckIn(String.Empty, CheckinType.MinorCheckIn);
-      }
-      // This one round trip sends the field updates and the check-in together, so the item is
-      // checked in only if the whole batch reaches the server.
-      spCtx.ExecuteQuery();
     }
 
     private static Boolean _UpdateItem( IContentType ctype, IPropertySet props, ListItem spItem ) {
