@@ -24,7 +24,7 @@ namespace DalveRo.SPO.Command {
 	internal abstract class OperationBase : IPurgeable {
 		/// <summary>
 		/// Filled from worker threads, so a concurrent bag is used; _ReleaseErrors returns a
-		/// snapshot and leaves the bag as it is.
+		/// snapshot and starts a new, empty bag.
 		/// </summary>
 		private ConcurrentBag<Exception> Errors { get; set; } = new ConcurrentBag<Exception>();
 		private IOperationServices fServices;
@@ -48,7 +48,9 @@ namespace DalveRo.SPO.Command {
 		private ICmsDataFactory Factory => fServices.Factory;
 		private protected bool HasErrors => !Errors.IsEmpty;
 		private protected IEnumerable<Exception> _ReleaseErrors() {
-			return Errors.ToArray();
+			var errors = Errors;
+			Errors = new ConcurrentBag<Exception>();
+			return errors.ToArray();
 		}
 		/// <summary>
 		/// Observes the task's fault and reports it; returns null when the task did not fault. A
