@@ -98,12 +98,25 @@ namespace DalveRo.SPO.Command
             {
                 _Notify(string.Format(fNls.Checkout, pkg.Name));
                 file.CheckOut();
+                spCtx.ExecuteQuery();
             }
 
             _Notify(string.Format(fNls.RenameObject, pkg.Name, pkg.NewName));
 
-            file.MoveTo(pkg.ToLocation, MoveOperations.None);
-            spCtx.ExecuteQuery();
+            try
+            {
+                file.MoveTo(pkg.ToLocation, MoveOperations.None);
+                spCtx.ExecuteQuery();
+            }
+            catch
+            {
+                if (isCheckoutedOut)
+                {
+                    file.UndoCheckOut();
+                    spCtx.ExecuteQuery();
+                }
+                throw;
+            }
 
             // The earlier reference still points at the old URL, so the file is opened again at
             // its new location before check-in and reload.
