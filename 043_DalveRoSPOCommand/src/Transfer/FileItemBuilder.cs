@@ -346,8 +346,11 @@ namespace DalveRo.SPO.Command.Transfer {
           }
 
           // A link whose start is not below the last one handled would be out of order or
-          // repeated, and would be skipped. A link without a URL span has a Where of -1, so it is
-          // handled once, and every link seen after it is skipped.
+          // repeated, and would be skipped. A link without a URL span has a Where of -1 and is
+          // skipped here; its link reference definition carries the URL span.
+          if (linkdata.Where < 0) {
+            continue;
+          }
           if (linkdata.Where < lastWhere) {
             lastWhere = linkdata.Where;
           } else {
