@@ -141,7 +141,7 @@ namespace DalveRo.SPO.Connector {
                 if (resourceId == documentResourceId) {
                     // If there is no cache entry for the document, nothing is available to encode
                     // against, so the id is kept as it is.
-                    ret = ce == null ? resourceId : encoder.ToLinkValue(ce.ServerRelativeUrl, site, ds);
+                    ret = ce == null || !ce.ServerRelativeUrl.HasValue() ? resourceId : encoder.ToLinkValue(ce.ServerRelativeUrl, site, ds);
                     return ret;
                 }
 
