@@ -19,7 +19,7 @@ namespace DalveRo.SPO.Domain.Checkin {
             var vsstr = cmsObj.Version;
             // A dotted version such as "1.2" selects Minor (major and minor); a version with no dot keeps
             // the Major default.
-            if(vsstr.Contains(".")) {
+            if(vsstr?.Contains(".") == true) {
                 VersionScheme = CmsVersionScheme.Minor;
             } else if(!vsstr.HasValue()) {
                 // An empty version selects None.
