@@ -21,7 +21,7 @@ namespace DalveRo.SPO.Domain.Cms
         public string Name { get; private set; }
         
         [JsonProperty]
-        public int VStamp { get; } = Sentinel;
+        public int VStamp { get; private set; } = Sentinel;
 
 
         [JsonIgnore]
@@ -58,7 +58,7 @@ namespace DalveRo.SPO.Domain.Cms
             => Equals(other as CmsId);
 
         public override int GetHashCode () 
-            => this.ChronicleId.GetHashCode();
+            => System.Guid.TryParse(this.ChronicleId, out var g) ? g.GetHashCode() : System.StringComparer.OrdinalIgnoreCase.GetHashCode(this.ChronicleId);
 
         /// <summary>
         /// Example: name "a.xml", stamp 3, id "X" gives "a.xml-3-X"; with stamp -1 it gives
