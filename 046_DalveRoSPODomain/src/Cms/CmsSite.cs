@@ -21,7 +21,7 @@ namespace DalveRo.SPO.Domain.Cms
                 SiteUrlNoScheme = uri.Host;
                 return;
             }
-            var index = siteUrl.IndexOf(SiteRelativeUrl);
+            var index = siteUrl.IndexOf('/', siteUrl.IndexOf("://") + 3);
             HostUrl = siteUrl.Substring(0, index);
             SiteUrlNoScheme = uri.Host + uri.AbsolutePath;
         }
@@ -41,7 +41,7 @@ namespace DalveRo.SPO.Domain.Cms
 
         override public bool Equals(object obj) => Equals(obj as CmsSite);
 
-        override public int GetHashCode() => SiteUrl.GetHashCode();
+        override public int GetHashCode() => SiteUrlNoScheme.GetHashCode();
 
         public static bool operator ==(CmsSite x, CmsSite y)
         {
