@@ -5,7 +5,7 @@ namespace DalveRo.SPO.Domain.Connect
 	/// </summary>
 	public sealed class FindSession : Message
 	{
-		public FindSession(Message src, string chronicleId)
+		public FindSession(Message src, string chronicleId) : base(src)
 		{
 			ChronicleId = chronicleId;
 		}
