@@ -197,12 +197,12 @@ namespace DalveRo.SPO.Domain.Connect
         public bool Equals(ISession other)
         {
             var that = other as Session;
-            // User.Equals is called on this instance's user and throws if it is null.
+            // A null user on this instance makes the sessions unequal.
             return that != null
                     && WebUrl == that.WebUrl
                     && Platform == that.Platform
                     && Credential == that.Credential
-                    && User.Equals(that.User)
+                    && User != null && User.Equals(that.User)
                     ;
         }
         #endregion
@@ -365,7 +365,7 @@ namespace DalveRo.SPO.Domain.Connect
             {
                 return;
             }
-            if (!User.Equals(session.User))
+            if (User == null || !User.Equals(session.User))
             {
                 return;
             }
