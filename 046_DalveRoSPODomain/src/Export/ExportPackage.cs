@@ -14,7 +14,7 @@ namespace DalveRo.SPO.Domain.Export
 			Objects = cmsObjs;
 			Container = container;
 
-			// Items are built once, here, using the FolderPath value at this moment.
+			// Items are built here and built again whenever FolderPath is set.
 			Items = Objects.Select(obj => new ExportPackageItem(obj, FolderPath)).ToArray();
 		}
 
@@ -30,9 +30,20 @@ namespace DalveRo.SPO.Domain.Export
 
 		public ICmsObject Container { get; }
 
-		public IEnumerable<ExportPackageItem> Items { get; }
+		public IEnumerable<ExportPackageItem> Items { get; private set; }
 
-		public string FolderPath { get; set; }
+		private string folderPath;
+
+		public string FolderPath
+		{
+			get { return folderPath; }
+			set
+			{
+				folderPath = value;
+				if (Objects != null)
+					Items = Objects.Select(obj => new ExportPackageItem(obj, folderPath)).ToArray();
+			}
+		}
 
 		public bool Overwritable { get; set; }
 
