@@ -11,8 +11,8 @@ namespace DalveRo.SPO.Domain.Link {
 
     public string ToLinkValue(string serverRelativeUrl, CmsSite site, string _) {
       if (site == null) { return serverRelativeUrl; }
-      // Removes every occurrence of the site path, not just a leading one.
-      var link = serverRelativeUrl.Replace(site.SiteRelativeUrl, "");
+      // Removes only a leading occurrence of the site path.
+      var link = serverRelativeUrl.StartsWith(site.SiteRelativeUrl, StringComparison.Ordinal) ? serverRelativeUrl.Substring(site.SiteRelativeUrl.Length) : serverRelativeUrl;
       return Prefix + link.EnsureNoStartSlash();
     }
 
