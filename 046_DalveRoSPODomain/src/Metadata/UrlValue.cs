@@ -27,7 +27,7 @@ namespace DalveRo.SPO.Domain.Metadata
 
         public override int GetHashCode()
         {
-            return Url.GetHashCode();
+            return Description.GetHashCode();
         }
 
         public override string ToString()
