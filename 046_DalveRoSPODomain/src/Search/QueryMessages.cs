@@ -16,9 +16,9 @@ namespace DalveRo.SPO.Domain.Search
     public sealed class QueryPlanAdded : Message
     {
         /// <summary>
-        /// Unlike the other messages, src is not passed to the base constructor here.
+        /// Like the other messages, src is passed to the base constructor here.
         /// </summary>
-        public QueryPlanAdded(Message src, QueryPlan plan)
+        public QueryPlanAdded(Message src, QueryPlan plan) : base(src)
         {
             Plan = plan;
         }
