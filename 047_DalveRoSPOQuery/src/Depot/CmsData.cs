@@ -149,6 +149,8 @@ namespace DalveRo.SPO.Query.Depot
             string oldRef = ServerRelativeUrl;
             string newRef = oldRef.ReplaceUrlPrefix(oldRelUrl, newRelUrl);
             if (kvRef != null) kvRef.Value = newRef;
+            var kvSrvUrl = _GetItem("ServerRelativeUrl");
+            if (kvSrvUrl != null) kvSrvUrl.Value = newRef;
 
             if (kvRefDir != null)
             {
