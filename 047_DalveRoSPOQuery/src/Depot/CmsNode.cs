@@ -126,6 +126,7 @@ namespace DalveRo.SPO.Query.Depot
 
             if (fChildren != null)
             {
+                root.fChildren = new List<CmsNode>();
                 foreach (var child in fChildren)
                 {
                     var replica = child.CloneTree(root);
