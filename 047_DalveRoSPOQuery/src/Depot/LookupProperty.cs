@@ -111,7 +111,9 @@ namespace DalveRo.SPO.Query.Depot {
       fNewValues  = null;
 
       // Recomputes ValueKeys and DisplayValue from the committed values; if they are now null, the
-      // earlier keys and display text stay.
+      // keys and display text are cleared.
+      ValueKeys    = new string[0];
+      DisplayValue = null;
       _Setup();
     }
 
