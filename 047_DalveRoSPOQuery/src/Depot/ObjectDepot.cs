@@ -84,9 +84,9 @@ namespace DalveRo.SPO.Query.Depot
     public IEnumerable<ICmsObject> FindChildren(CmsId cid)
     {
       var childIds = this.fWorkSet.FindChildren(cid);
-      // Returns null, not an empty array, when the work set has no children for the id; ids whose
+      // Returns an empty array when the work set has no children for the id; ids whose
       // objects are not pooled are dropped.
-      return childIds?.Select(this.fPool.Find).Where(obj => obj != null).ToArray();
+      return childIds?.Select(this.fPool.Find).Where(obj => obj != null).ToArray() ?? Array.Empty<ICmsObject>();
     }
 
     public void SetLock(ICmsObject obj, CmsUser user)
