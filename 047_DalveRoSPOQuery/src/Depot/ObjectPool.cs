@@ -53,7 +53,7 @@ namespace DalveRo.SPO.Query.Depot
     {
       fStorage?.Clear();
       // Cleared on purge; any later lock evaluation for a document checked out by the current user
-      // would then fail.
+      // then finds no cached editing file.
       this.fCache = null;
     }
 
@@ -129,6 +129,7 @@ namespace DalveRo.SPO.Query.Depot
         // The rebuilt object is stored even when its id is invalid; null is then returned and
         // dropped by the caller.
         var updated = _Create(key, data); // we need it either way
+        if (updated == null) return null;
         this._SetLock(updated, user);
 
         // When the parent folder changed, the old object is left out of the item, so it reads as a
@@ -155,7 +156,7 @@ namespace DalveRo.SPO.Query.Depot
       
       // A match checked out by the current user still counts as changed, so the lock and cached
       // editing file are re-evaluated.
-      if (matchRetro && coUser != null && coUser.MatchIgnoreCase(user.Title))
+      if (matchRetro && coUser != null && user != null && coUser.MatchIgnoreCase(user.Title))
       {
         // this user may be editing it in another session: need to check if there is a file in the temp folder
         return false;
@@ -193,7 +194,7 @@ namespace DalveRo.SPO.Query.Depot
       if (coUser.MatchIgnoreCase(user.Title))
       {
         // An editing file in the cache means the user's checkout is backed by a local copy here.
-        if (this.fCache.HasEditingFile(obj.Id))
+        if (this.fCache?.HasEditingFile(obj.Id) == true)
         {
           obj.Lock = CmsLock.MineAndCached;
           return;
