@@ -134,6 +134,8 @@ namespace DalveRo.SPO.Query.Depot
             fValues    = fNewValues;
             fNewValue  = null;
             fNewValues = null;
+            ValueKeys    = new string[0];
+            DisplayValue = null;
             _Setup();
         }
 
