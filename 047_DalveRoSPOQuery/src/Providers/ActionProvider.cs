@@ -159,7 +159,7 @@ namespace DalveRo.SPO.Query.Providers
 				return;
 			}
 
-			var actions = _CollectActions(objs);
+			var actions = objs.Length == 0 ? new List<string>() : _CollectActions(objs);
 			if (objs.Length > 1)
 				actions.Remove("Properties");
 			
