@@ -153,12 +153,14 @@ namespace DalveRo.SPO.Query.Providers {
 				var data = Factory.Create(list, items, SP.FSObjFieldNames);
 				// Pages accumulate in the same context, so each publish carries all items fetched
 				// so far, not just the new page.
-				ctx.Add(data);
+				var uiDispatcher = System.Windows.Application.Current?.Dispatcher;
+				if (uiDispatcher != null) uiDispatcher.BeginInvoke(new Action(() => ctx.Add(data)));
+				else ctx.Add(data);
 
 				// update the UI...
 				position = items.ListItemCollectionPosition;
-				// Published after every page, including the last; the same context is shared while
-				// the worker keeps adding to it.
+				// Published after every page, including the last; the same context is shared and
+				// pages are added to it on the UI thread.
 				_ContainerFetched(ctx, src);
 
 			} while (position != null);
