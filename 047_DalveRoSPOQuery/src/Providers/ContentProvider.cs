@@ -91,10 +91,10 @@ namespace DalveRo.SPO.Query.Providers
 
             // Only the path part of the url is kept, because files are looked up by
             // server-relative url.
-            string fileUrl = new Uri(url).AbsolutePath;
+            string fileUrl = Uri.UnescapeDataString(new Uri(url).AbsolutePath);
             var newSession = _CreateSession(url, session);
 
-            // When no web url is found for the file, nothing starts and no done message is
+            // When no web url is found for the file, nothing starts and an empty done message is
             // published.
             if (newSession != null)
             {
@@ -106,12 +106,17 @@ namespace DalveRo.SPO.Query.Providers
                 }).ContinueOnMainThread(
                 t => _DoneAction(t, editing: false));
             }
+            else
+            {
+                PubSub.Publish(new FetchDone(src, (IEnumerable<string>)null));
+            }
         }
         
         public void StartFetchById (Message src, string chronicleId, ISession session)
         {
             // An existing session, such as one kept during a drag, takes precedence over the one
             // passed in.
+            fMessage = src;
             fSession = fSession ?? session;
 
             var obj = fDepot.Find(chronicleId) ?? fCache.FindObject(chronicleId);
@@ -151,7 +156,7 @@ namespace DalveRo.SPO.Query.Providers
         {
             _Initialize(src, session);
 
-            string fileUrl = new Uri(url).AbsolutePath;
+            string fileUrl = Uri.UnescapeDataString(new Uri(url).AbsolutePath);
             var newSession = _CreateSession(url, session);
 
             if (newSession != null)
@@ -162,12 +167,17 @@ namespace DalveRo.SPO.Query.Providers
                 }).ContinueOnMainThread(
                 t => _DoneAction(t, editing: true));
             }
+            else
+            {
+                PubSub.Publish(new FetchDone(src, (IEnumerable<string>)null));
+            }
         }
 
         public void StartCheckout (Message src, string chronicleId)
         {
             // Only the object depot is searched here, not the document cache, and the session must
             // already be set from an earlier call or a drag.
+            fMessage = src;
             var obj = fDepot.Find(chronicleId);
 
             if (fSession == null || obj == null)
@@ -192,7 +202,7 @@ namespace DalveRo.SPO.Query.Providers
         {
             _Initialize(src, session);
 
-            string fileUrl = new Uri(url).AbsolutePath;
+            string fileUrl = Uri.UnescapeDataString(new Uri(url).AbsolutePath);
             var newSession = _CreateSession(url, session);
 
             if (newSession != null)
@@ -206,6 +216,10 @@ namespace DalveRo.SPO.Query.Providers
                     _ValidateFileByUrl(fileUrl, newSession, out chronicleId);
                 }).ContinueOnMainThread(
                 t => _DoneValidation(t, chronicleId));
+            }
+            else
+            {
+                PubSub.Publish(new FetchStatusDone(src, null));
             }
         }
 
