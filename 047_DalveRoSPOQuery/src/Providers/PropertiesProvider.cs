@@ -198,6 +198,10 @@ namespace DalveRo.SPO.Query.Providers {
 
     void _DoneFetchProperties(Task t, Message src, Dictionary<string, object> fieldValues, AllFields allFields) {
       var error = _CheckTaskError(t);
+      if (error != null) {
+        PubSub.Publish(new PropertiesFetched(src, null, null) { Error = error });
+        return;
+      }
       var props = Factory.Create(fieldValues, allFields, fLookups, fUserGroups);
       var vfn = _ViewFieldNames(allFields.ListId, props);
       PubSub.Publish(new PropertiesFetched(src, props, vfn) { Error = error });
