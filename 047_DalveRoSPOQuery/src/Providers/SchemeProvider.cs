@@ -27,8 +27,8 @@ namespace DalveRo.SPO.Query.Providers
 	internal sealed partial class SchemeProvider : ProviderBase
 	{
 		/// <summary>
-		/// Site URLs are recorded here before their fetch starts, so a failed fetch is never
-		/// retried for that URL.
+		/// Site URLs are recorded here before their fetch starts; a failed fetch removes the URL
+		/// so a later request can retry it.
 		/// </summary>
 		private ISettings fSettings;
 		private ISchemeDepot fScheme;
@@ -105,11 +105,14 @@ namespace DalveRo.SPO.Query.Providers
 		/// </summary>
 		private bool _HasFetched([NotNull] string siteUrl)
 		{
-			if (fFetched.Contains(siteUrl)) return true;
+			lock (fFetched)
+			{
+				if (fFetched.Contains(siteUrl)) return true;
 
-			fFetched.Add(siteUrl);
+				fFetched.Add(siteUrl);
 
-			return false;
+				return false;
+			}
 		}
 
 		#region Fetch Web Scheme
@@ -122,13 +125,19 @@ namespace DalveRo.SPO.Query.Providers
 			var listIds = new List<ListId>();
 
 			// The walk runs on a worker thread; completion publishes the scheme and failure is
-			// only logged.
+			// logged and unmarks the URL.
 			ParallelHelper.OnError(
 				ParallelHelper.OnComplete(
 					Task.Run(() => { _FetchWebs(session, webItems, listIds); }),
 					t => _WebsFetched(t, siteUrl, webItems, listIds, src, session)
 				),
-				t => _WebsFetchFailed(t)
+				t =>
+				{
+					lock (fFetched)
+						fFetched.Remove(siteUrl);
+
+					_WebsFetchFailed(t);
+				}
 			);
 		}
 
