@@ -37,7 +37,7 @@ namespace DalveRo.SPO.Query.Scheme
             CheckoutForced = data["ForceCheckout"].ToBoolean();
             VersionEnabled = data["EnableVersioning"].ToBoolean();
             MinorVersionEnabled = data["EnableMinorVersions"].ToBoolean();
-            CreateFolderEnabled = data["ForceCheckout"].ToBoolean();
+            CreateFolderEnabled = data["EnableFolderCreation"].ToBoolean();
         }
 
         [JsonProperty]
