@@ -49,7 +49,7 @@ namespace DalveRo.SPO.Query.Scheme
 		[JsonProperty]
 		public string Id { get; }
 		[JsonProperty]
-		public string ServerRelatvieUrl { get; }
+		public string ServerRelatvieUrl { get; private set; }
 		[JsonProperty]
 		public string ParentId { get; }
 
