@@ -103,12 +103,11 @@ namespace DalveRo.SPO.Query.Search
                 case Selector.PastThirtyDays: return CAML.And(CAML.Gt(_FieldRef(field), _GetDateOffsetString(-30)),
                                                               CAML.Leq(_FieldRef(field), _GetDateOffsetString()));
                 case Selector.LastWeek:
-                    // Takes the date one week ago and widens it to the Sunday before it and the
-                    // next Sunday; if that date is a Sunday, the range spans the Sundays on either
-                    // side.
+                    // Takes the date one week ago and widens it to the Sunday on or before it and
+                    // the Saturday after that Sunday.
                     DateTime firstDayOfLastWeek = 1.Weeks().Ago().Date;
-                    DateTime sunday = firstDayOfLastWeek.Previous(DayOfWeek.Sunday);
-                    DateTime saturday = firstDayOfLastWeek.Next(DayOfWeek.Sunday);
+                    DateTime sunday = firstDayOfLastWeek.DayOfWeek == DayOfWeek.Sunday ? firstDayOfLastWeek : firstDayOfLastWeek.Previous(DayOfWeek.Sunday);
+                    DateTime saturday = sunday.AddDays(6);
 
                     return CAML.And(CAML.Geq(_FieldRef(field), CAML.Value(sunday)),
                                     CAML.Leq(_FieldRef(field), CAML.Value(saturday)));
@@ -429,6 +428,6 @@ namespace DalveRo.SPO.Query.Search
         /// Relative to the server's current day, e.g. -7 gives one week before today.
         /// </summary>
         private static string _GetDateOffsetString(int offsetDays = 0) =>
-            $"<Value type='DateTime'><Today OffsetDays='{offsetDays}'/></Value>";
+            $"<Value Type='DateTime'><Today OffsetDays='{offsetDays}'/></Value>";
     }
 }
