@@ -19,13 +19,15 @@ namespace DalveRo.SPO.Query.Search
 
 		public BinaryGroup CreateGroup()
 		{
-			// With no conditions the loop below never returns, since the group count stays 0.
+			// With no conditions there is nothing to group, so null is returned.
 			var groups = fConditions.Select(c =>
 					new AndGroup(c)).Cast<BinaryGroup>().ToList();
 
 			while (true)
 			{
 				var count = groups.Count;
+
+				if (count == 0) return null;
 
 				// Example: 5 conditions pair into 3 groups, then 2, then 1, and the last item of
 				// an odd count is wrapped alone.

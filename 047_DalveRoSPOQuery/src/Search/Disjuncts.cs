@@ -26,6 +26,8 @@ namespace DalveRo.SPO.Query.Search
             while (true)
             {
                 int count = groups.Count;
+                if (count == 0)
+                    return null;
                 if (count == 1)
                     return groups.First();
 
