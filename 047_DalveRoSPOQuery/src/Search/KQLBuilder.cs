@@ -10,9 +10,9 @@ namespace DalveRo.SPO.Query.Search
     {
         public string Build(string kql, ICmsObject container, ISession session)
         {
-            string format = "{0} IsDocument:1 path:{1}";
+            string format = "({0}) IsDocument:1 path:\"{1}\"";
             // The path is the container's URL resolved against the session's site, and the KQL is
-            // passed through unchanged.
+            // passed through grouped in parentheses.
             string path = session.Site.ToUrl(container.ServerRelativeUrl);
 
             return string.Format(format, kql, path);

@@ -270,24 +270,38 @@ namespace Microsoft.SharePoint.Client
 
         /// <summary>
         /// Rows of the files (and folders) that a keyword query matches. Terms are ANDed, OR starts
-        /// another alternative, NOT or a leading '-' negates; "prop:value" restricts a property
+        /// another alternative, NOT or a leading '-' negates, "(...)" groups; "prop:value" restricts a property
         /// (path, IsDocument, filename, filetype, title, author, ...); a bare word or "phrase" must
         /// occur in the name, the title or the text of the file. A web id as source narrows to that web.
         /// </summary>
         internal List<Dictionary<string, object>> Search(string kql, Guid sourceId, int rowLimit, int startRow)
         {
             var scope = WebById(sourceId)?.Path;
-            var groups = new List<List<(bool not, string prop, string value)>> { new List<(bool, string, string)>() };
-            bool negate = false;
-            foreach (Match m in Regex.Matches(kql ?? "", @"(-?)(?:([\w.]+)\s*[:=]\s*)?(""[^""]*""|\S+)"))
+            var tokens = Regex.Matches(kql ?? "", @"(-?)(?:(\()|\)|(?:([\w.]+)\s*[:=]\s*)?(""[^""]*""|[^\s()]+))").Cast<Match>().ToList();
+            int pos = 0;
+            string hit = null;
+            // One level: alternatives split by OR, each a run of ANDed terms or "(...)" groups; stops at ")".
+            Func<Dictionary<string, object>, string, bool> Parse(bool negated)
             {
-                var (prop, value) = (m.Groups[2].Success ? m.Groups[2].Value : null, m.Groups[3].Value.Trim('"'));
-                if (prop == null && value == "AND") continue;
-                if (prop == null && value == "OR") { groups.Add(new List<(bool, string, string)>()); continue; }
-                if (prop == null && value == "NOT") { negate = true; continue; }
-                groups.Last().Add((negate || m.Groups[1].Length > 0, prop, value));
-                negate = false;
+                var groups = new List<List<Func<Dictionary<string, object>, string, bool>>> { new List<Func<Dictionary<string, object>, string, bool>>() };
+                bool negate = false;
+                for (; pos < tokens.Count && tokens[pos].Value != ")"; pos++)
+                {
+                    var m = tokens[pos];
+                    var (prop, value) = (m.Groups[3].Success ? m.Groups[3].Value : null, m.Groups[4].Value.Trim('"'));
+                    if (prop == null && value == "AND") continue;
+                    if (prop == null && value == "OR") { groups.Add(new List<Func<Dictionary<string, object>, string, bool>>()); continue; }
+                    if (prop == null && value == "NOT") { negate = true; continue; }
+                    bool not = negate || m.Groups[1].Length > 0;
+                    negate = false;
+                    if (!m.Groups[2].Success && prop == null && not == negated && hit == null) hit = value;
+                    Func<Dictionary<string, object>, string, bool> term = (row, text) => _Matches(row, text, prop, value);
+                    if (m.Groups[2].Success) { pos++; term = Parse(negated != not); }
+                    groups.Last().Add(not ? (row, text) => !term(row, text) : term);
+                }
+                return (row, text) => groups.Any(g => g.Count > 0 && g.All(t => t(row, text)));
             }
+            var query = Parse(false);
             var rows = new List<Dictionary<string, object>>();
             foreach (var web in fMeta.Webs.Where(w => scope == null || Under(w.Path, scope)).ToArray())
                 foreach (var list in Lists(web.Path).Where(l => l.IsLibrary && !l.Hidden))
@@ -295,9 +309,8 @@ namespace Microsoft.SharePoint.Client
                     {
                         var row = _Row(rel, web, list);
                         var text = Kind(rel) == NodeKind.File ? _Text(rel) : "";
-                        if (groups.Any(g => g.Count > 0 && g.All(t => _Matches(row, text, t.prop, t.value) != t.not)))
+                        if (query(row, text))
                         {
-                            var hit = groups.SelectMany(g => g).FirstOrDefault(t => t.prop == null && !t.not).value;
                             int at = hit == null ? 0 : Math.Max(0, text.IndexOf(hit, StringComparison.OrdinalIgnoreCase));
                             row["HitHighlightedSummary"] = text.Substring(Math.Max(0, at - 40), Math.Min(text.Length - Math.Max(0, at - 40), 200)).Trim();
                             rows.Add(row);
