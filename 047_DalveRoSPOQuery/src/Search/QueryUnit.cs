@@ -87,11 +87,10 @@ namespace DalveRo.SPO.Query.Search {
 		#region Internal Methods
 
 		private void _RunKql(Microsoft.SharePoint.Client.ClientContext spCtx) {
-			// The web's id is passed as the search source id, and RowLimit caps hits (500 by
-			// default).
+			// The query is scoped by the container's path in its text, and RowLimit caps hits (500
+			// by default).
 			var query = new Microsoft.SharePoint.Client.Search.Query.KeywordQuery(spCtx) {
 				QueryText = Kql,
-				SourceId = WebGuid,
 				RowLimit = RowLimit
 			};
 
