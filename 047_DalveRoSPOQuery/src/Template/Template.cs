@@ -132,6 +132,7 @@ namespace DalveRo.SPO.Query.Template
 			{
 				UniqueId = UniqueId,
 				Name		 = Name,
+				Group		 = Group,
 				SiteUrl	 = SiteUrl,
 				WebId		 = WebId,
 				WebRelativeUrl = WebRelativeUrl,
