@@ -61,6 +61,33 @@ namespace DS.Tests
         }
 
         [Fact]
+        public void ASettingsFileWithoutALocationKeepsTheAddinAssemblies()
+        {
+            using (var standIn = StandIn.Start())
+            using (var parts = new QueryParts(standIn))
+            {
+                ConnectorConfigured configured = null;
+                parts.Bus.Subscribe<ConnectorConfigured>(e => configured = e);
+                var folder = standIn.ConfigFolder(ClientParts.ShippedConfig);
+                var file = Path.Combine(folder, "dalvero_dfs.xml");
+                // No server chosen yet; the add-in names an assembly it depends on.
+                var doc = XElement.Load(file);
+                doc.Element("Location").Remove();
+                doc.Descendants("Property").Single(p => (string)p.Attribute("name") == "XMDS_Addin")
+                    .Add(new XElement("DependentAssemblies", new XElement("Location", "helper.dll")));
+                doc.Save(file);
+
+                Assert.True(parts.Connect().ConfigureAdapter(folder));
+                Assert.Equal("", configured.DocbaseLocation);
+
+                parts.Bus.Publish(new DocbaseFetched { Location = "http://localhost:1/services" });
+                var saved = XElement.Load(file);
+                Assert.Equal("http://localhost:1/services", saved.Elements().First().Value);
+                Assert.Equal("helper.dll", saved.XPathSelectElement("//DependentAssemblies/Location").Value);
+            }
+        }
+
+        [Fact]
         public void TheEditorOpensTheFileItFetched()
         {
             using (var standIn = StandIn.Start(r => r.AddDocument("/Docs", "intro.xml", "<topic>v1</topic>")))

@@ -46,6 +46,30 @@ namespace DS.Tests
         }
 
         [Fact]
+        public void APartOfAVirtualDocumentIsNotOfferedForDeletion()
+        {
+            using (var standIn = StandIn.Start(r =>
+            {
+                r.AddDocument("/Docs", "book.xml", "<map/>");
+                r.AddDocument("/Docs", "a.xml", "<topic/>");
+                r.AddVdmChild("/Docs/book.xml", "/Docs/a.xml");
+            }))
+            using (var parts = new QueryParts(standIn))
+            {
+                parts.Login();
+                var book = parts.Browse("/Docs").Single(o => o.Name == "book.xml");
+                var child = parts.Await<VdmUpdated>(() => parts.Bus.Publish(new FetchVdm { VdmId = book.Id, IsCurrent = true, Trigger = "v" }))
+                    .SyncResult.UpdatedChildren.Single();
+
+                // The tree asks for the actions of an item under a virtual document.
+                var actions = parts.Await<ActionsFetched>(() => parts.Bus.Publish(new FetchActions { Ids = new[] { child.Id }, InsideVdm = true })).Actions;
+
+                Assert.Contains("Checkout", actions);
+                Assert.DoesNotContain("Delete", actions);
+            }
+        }
+
+        [Fact]
         public void AWrongPasswordIsRefused()
         {
             using (var standIn = StandIn.Start(null))

@@ -53,5 +53,28 @@ namespace DS.Tests
                 Assert.Equal(CmsLock.CheckedOut, row.Object.Lock);
             }
         }
+
+        [Fact]
+        public void ASearchTheServerCannotAnswerFails()
+        {
+            using (var standIn = StandIn.Start(r => r.AddDocument("/Docs", "intro.xml", "<topic>welcome aboard</topic>")))
+            using (var parts = new QueryParts(standIn))
+            {
+                parts.Login();
+                var pkg = new AdvSearchPackage
+                {
+                    Trigger = "Taskman_1", Text = "welcome", Where = "/Docs", ObjectType = "dm_document", Conditions = new ConditionPackage[0]
+                };
+                QueryExecuted executed = null;
+                parts.Bus.Subscribe<QueryExecuted>(e => executed = e);
+                standIn.Server.Dispose();
+
+                var failed = parts.Await<QueryFailed>(() => parts.Bus.Publish(new ExecuteAdvSearch(pkg, new CancellationTokenSource())),
+                    e => e.Trigger == pkg.Trigger, 30);
+
+                Assert.NotEmpty(failed.Message);
+                Assert.Null(executed);
+            }
+        }
     }
 }

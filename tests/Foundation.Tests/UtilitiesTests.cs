@@ -29,6 +29,20 @@ namespace Foundation.Tests
             }
         }
 
+        [Fact]
+        public void XmlProlog_IsTheTextBeforeTheRoot_WithOrWithoutAttributes()
+        {
+            using (var tmp = new TempDir())
+            {
+                const string prolog = "<?xml version=\"1.0\"?>\n<!DOCTYPE topic PUBLIC \"-//OASIS//DTD DITA Topic//EN\" \"topic.dtd\">\n";
+                var bare = tmp.Write("bare.dita", prolog + "<topic><title>T</title></topic>");
+                var withId = tmp.Write("id.dita", prolog + "<topic id=\"t\"><title>T</title></topic>");
+
+                Assert.Equal(prolog, new Utilities().ReadXmlProlog(bare, "topic"));
+                Assert.Equal(prolog, new Utilities().ReadXmlProlog(withId, "topic"));
+            }
+        }
+
         static dynamic JsonCfg(string data)
         {
             dynamic cfg = new ExpandoObject();

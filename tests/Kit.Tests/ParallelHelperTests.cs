@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
+using DalveRo.Kit;
 using DalveRo.Kit.Async;
 using Xunit;
 
@@ -26,6 +27,29 @@ namespace Kit.Tests
                 CancellationToken.None, TaskCreationOptions.None, main).Result;
 
             Assert.NotEqual(main.ThreadId, worker);
+        }
+
+        [Fact]
+        public void AFailedTaskHandsItsErrorToTheCallback()
+        {
+            var failure = new System.InvalidOperationException("fetch failed");
+            var plain = new TaskCompletionSource<OpResult<int>>();
+            var cancelable = new TaskCompletionSource<OpResult<int>>();
+            var saved = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try
+            {
+                Task.FromException<OpResult<int>>(failure).ContinueOnMainThread(r => plain.SetResult(r));
+                Task.FromException<OpResult<int>>(failure).ContinueOnMainThread(r => cancelable.SetResult(r), CancellationToken.None);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(saved);
+            }
+
+            Assert.True(Task.WaitAll(new Task[] { plain.Task, cancelable.Task }, 5000));
+            Assert.Same(failure, plain.Task.Result.Exception);
+            Assert.Same(failure, cancelable.Task.Result.Exception);
         }
     }
 }

@@ -14,6 +14,9 @@ namespace MD.Tests
         [InlineData("  * item", ListType.Bulleted, "  * ")]
         [InlineData("12) item", ListType.Numbered, "12) ")]
         [InlineData("-item", ListType.None, "")]
+        [InlineData("| a | b |", ListType.None, "")]
+        [InlineData("| [x] | done |", ListType.None, "")]
+        [InlineData("1| a | b", ListType.None, "")]
         public void ListMarker_TellsListTypeAndMarker(string line, ListType type, string marker)
         {
             Assert.Equal(type, ListMarker.GetListType(line));

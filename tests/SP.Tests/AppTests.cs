@@ -176,6 +176,70 @@ namespace SP.Tests
         }
 
         [Fact]
+        public void RecycleBin_RefreshFetchesTheBinAgain()
+        {
+            using (var app = new AppHarness())
+            {
+                var sites = app.Collect<SiteFetchedEvent>();
+                app.Login();
+                var web = sites.Last().RootWeb;
+                var inline = app.Resolve<IInlineViewManager>();
+                var bin = (RecycleBinViewModel)inline.RecycleBinViewModel;
+                var fetches = app.Collect<CommandAcceptedEvent>();
+                var updates = app.Collect<RecycleBinUpdatedEvent>();
+                // what the site node's "recycle bin" action sends; every open bin pane fetches once
+                app.OnMain(() => { app.Bus.Publish(new CommandRequestedEvent { IdPaths = new[] { web.CreateIdPath() }, ActionKey = ActionKey.ShowRecycleBin }); return 0; });
+                app.Pump(() => updates.Count > 0 && updates.Count == fetches.Count);
+                Assert.True(bin.RefreshCommand.CanExecute(null));
+
+                app.Await<RecycleBinUpdatedEvent>(() => bin.RefreshCommand.Execute(null));
+
+                Assert.True(bin.RefreshCommand.CanExecute(null));
+                GC.KeepAlive(inline);
+            }
+        }
+
+        [Fact]
+        public void UnreadableUserData_IsKeptWhenTheSettingsAreSaved()
+        {
+            using (var app = new AppHarness())
+            {
+                app.Login();
+                var userData = app.Resolve<DalveRo.SP.UserData.IUserDataManager>();
+                userData.Save();
+                var file = Directory.GetFiles(app.Root, "user.json", SearchOption.AllDirectories).Single();
+                File.WriteAllText(file, "{ \"broken");
+
+                // the next session reads the file at login, and saves at close
+                app.OnMain(() => { app.Connector.Logout(); return 0; });
+                app.Login();
+                userData.Save();
+                userData.Save();
+
+                Assert.Equal("{ \"broken", File.ReadAllText(file));
+            }
+        }
+
+        [Fact]
+        public void NewDocumentDialog_DeleteFolderCanBeConfirmedAfterAFolderWasCreated()
+        {
+            using (var app = new AppHarness())
+            {
+                app.Seed("Documents/Guides/intro.xml");
+                app.Login();
+                var guides = app.Browse("Documents/Guides");
+                // the inline forms of the new-document and import dialogs
+                var inline = app.Resolve<DalveRo.SP.Module.Creation.InlineView.IInlineViewManager>();
+                app.Await<CommandCompletedEvent>(() => app.Bus.Publish(new CommandRequestedEvent { IdPaths = new[] { guides.CreateIdPath() }, ActionKey = ActionKey.CreateFolder, NewName = "Drafts" }));
+
+                app.OnMain(() => { app.Bus.Publish(new CommandRequestedEvent { IdPaths = new[] { guides.CreateIdPath() }, ActionKey = ActionKey.DeleteFolder }); return 0; });
+
+                Assert.True(inline.ConfirmationViewModel.IsVisible);
+                Assert.True(inline.ConfirmationViewModel.AcceptCommand.CanExecute(null));
+            }
+        }
+
+        [Fact]
         public void ShippedTexts_AnswerTheTextsOfTheSitePanelsAndWindows()
         {
             using (var app = new AppHarness())

@@ -50,6 +50,27 @@ namespace SP.Tests
         }
 
         [Fact]
+        public void DeletedFolder_TakesOnlyTheCopiesInsideIt()
+        {
+            using (var site = new SpTestSite())
+            {
+                site.Seed("Documents/A/a.xml");
+                site.Seed("Documents/AB/b.xml");
+                site.Login();
+                site.Expand("");
+                site.Expand("Documents");
+                site.Resource(ActionKeys.FetchContent, "Documents/A/a.xml");
+                site.Resource(ActionKeys.CheckoutContent, "Documents/AB/b.xml");
+
+                var response = site.Command(ActionKeys.DeleteFolder, "Documents/A");
+
+                Assert.False(response.HasError, response.Exception?.ToString());
+                Assert.Empty(site.Cached(OpenMode.View));
+                Assert.Equal("b.xml", Assert.Single(site.Cached(OpenMode.Edit)).Name);
+            }
+        }
+
+        [Fact]
         public void Backup_ZipsTheUsersCache()
         {
             using (var site = new SpTestSite())

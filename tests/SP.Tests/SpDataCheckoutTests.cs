@@ -49,6 +49,25 @@ namespace SP.Tests
         }
 
         [Fact]
+        public void CheckinKeepingTheLock_FromTheTree_UploadsTheEditCopyAndChecksTheFileOutAgain()
+        {
+            using (var site = Open())
+            {
+                site.Expand("");
+                site.Expand("Documents");
+                site.Command(ActionKeys.CheckoutContent, "Documents/a.xml");
+                File.WriteAllText(site.CachedFile(OpenMode.Edit), "<topic>v2</topic>");
+
+                var response = site.Command(ActionKeys.CheckinDoc, "Documents/a.xml",
+                    new SpActionInfo { Comment = "edited", VersionMode = VersionMode.Major, RetainLockRequested = true });
+
+                Assert.False(response.HasError, response.Exception?.ToString());
+                Assert.Equal("<topic>v2</topic>", File.ReadAllText(site.SiteFile("Documents/a.xml")));
+                Assert.Equal(@"CONTOSO\alice", site.CheckedOutTo("Documents/a.xml"));
+            }
+        }
+
+        [Fact]
         public void UndoCheckout_UnlocksTheFileAndDropsTheEditCopy()
         {
             using (var site = Open())

@@ -139,5 +139,22 @@ namespace SP.Tests
                 Assert.Equal(new[] { shown[1], shown[0] }, fields.DisplayFields);
             }
         }
+
+        [Fact]
+        public void ShownFieldsSelectedAndDeleted_LeaveThePlan()
+        {
+            using (var site = Site())
+            {
+                var manager = Plan(site, "trim", (LogicOperator.And, ".xml"));
+                var plan = new SearchPlanViewModel(site.Resolve<IDisplayProfileManager>(), site.Resolve<ILogicOperatorProvider>(),
+                    site.Resolve<ISelectOperatorProvider>(), new Monitor(), manager.SearchPlanBuilder.Build(default(ISearchPlan)));
+                var shown = plan.SearchFields.DisplayFieldsManager;
+                shown.SelectionChangedCommand.Execute(shown.Fields.ToList());
+
+                // the view's Delete key; the wait keeps a hang from stopping the run
+                Assert.True(System.Threading.Tasks.Task.Run(() => shown.DeleteCommand.Execute(null)).Wait(10000));
+                Assert.Empty(shown.Fields);
+            }
+        }
     }
 }

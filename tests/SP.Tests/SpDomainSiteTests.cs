@@ -90,6 +90,18 @@ namespace SP.Tests
         }
 
         [Fact]
+        public void RenameFolder_GivesAFolderWithAnAmpersandItsNewName()
+        {
+            using (var site = Browse("Documents/R&D/a.xml"))
+            {
+                Succeeded(site.Command(ActionKeys.RenameFolder, "Documents/R&D", new SpActionInfo { ModifiedName = "Research" }));
+
+                Assert.True(File.Exists(site.SiteFile("Documents/Research/a.xml")));
+                Assert.False(Directory.Exists(site.SiteFile("Documents/R&D")));
+            }
+        }
+
+        [Fact]
         public void Publish_MakesTheDraftAMajorVersion()
         {
             using (var site = Browse("Documents/a.xml"))

@@ -107,6 +107,20 @@ namespace SPO.Tests
         }
 
         [Fact]
+        public void Rename_OntoATakenName_LeavesTheFileCheckedIn()
+        {
+            using (var sp = new CommandStandIn())
+            {
+                var docs = sp.Children(sp.Library);
+
+                var clash = sp.Await<RenameDone>(() => sp.Op<IRename>().StartProcess(new Cmd(), new RenamePackage(docs["b.xml"]) { NewName = "a.xml" }, sp.Session));
+
+                Assert.NotEmpty(clash.Errors);
+                Assert.Equal(CheckOutType.None, sp.File("b.xml").CheckOutType);
+            }
+        }
+
+        [Fact]
         public void Delete_RecyclesAFileThatTheBinRestores_AndDeletesAFolderForGood()
         {
             using (var sp = new CommandStandIn())

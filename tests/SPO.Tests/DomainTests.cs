@@ -48,6 +48,14 @@ namespace SPO.Tests
         }
 
         [Fact]
+        public void AbsoluteLinks_OnARootSite_KeepThePathBelowTheSite()
+        {
+            var encoder = new Settings { ReferenceModeValue = "absolutemode" }.LinkEncoder;
+
+            Assert.Equal("/SharePoint/Docs/sub/a.xml", encoder.ToLinkValue("/Docs/sub/a.xml", new CmsSite("https://tenant.example"), null));
+        }
+
+        [Fact]
         public void Settings_ReadFromFile_SanitizedOnSave_AndEditedThroughACloneThatUpdateCopiesBack()
         {
             using (var tmp = new TempDir())
@@ -124,6 +132,14 @@ namespace SPO.Tests
                 Assert.Null(read.Error);
                 Assert.True(read.HasUserDefinedWhere);
             }
+        }
+
+        [Fact]
+        public void CmsSite_HostIsTheUrlBeforeTheSitePath_AndOneSiteOverHttpAndHttpsHashesAlike()
+        {
+            Assert.Equal("https://tenant.example/sites/a%20b/Docs/a.xml", new CmsSite("https://tenant.example/sites/a%20b").ToUrl("/sites/a%20b/Docs/a.xml"));
+            Assert.Equal("https://docs.example/docs/Shared/a.xml", new CmsSite("https://docs.example/docs").ToUrl("/docs/Shared/a.xml"));
+            Assert.Equal(new CmsSite("http://tenant.example/sites/s").GetHashCode(), new CmsSite(SiteUrl).GetHashCode());
         }
 
         [Fact]

@@ -41,6 +41,25 @@ namespace SPO.Tests
             }
         }
 
+        [Fact]
+        public void FetchAndValidateByUrl_OfAFileWhoseNameHasASpace_FindIt()
+        {
+            using (var sp = new QueryStandIn(site => { QueryBrowseTests.Seed(site); File.WriteAllText(Path.Combine(site, "Docs", "a b.xml"), "<topic>spaced</topic>"); }))
+            {
+                var session = sp.Session();
+                var ab = Browsed.Docs(sp, session)["a b.xml"];
+                var fetch = sp.Scope.Resolve<IFetch>();
+                var url = sp.SiteUrl + "/Docs/a b.xml";
+
+                var done = sp.Ask<FetchDone>(() => fetch.StartFetch(new FetchFileByUrl("test", url, null), url, session));
+
+                Assert.Empty(done.Errors ?? new System.Exception[0]);
+                Assert.Equal(ab.ChronicleId, done.ChronicleId);
+                var status = sp.Ask<FetchStatusDone>(() => fetch.StartValidate(new FetchStatusByUrl("test", url, null), url, session));
+                Assert.Equal(ab.ChronicleId, status.ChronicleId);
+            }
+        }
+
         static string _ViewPath(QueryStandIn sp, string chronicleId)
         {
             var find = new DalveRo.SPO.Domain.Connector.FindFilePath { ChronicleId = chronicleId };

@@ -1,7 +1,10 @@
+using System.IO;
 using System.Linq;
 using System.Threading;
+using DalveRo.SPO.Domain.Fetch;
 using DalveRo.SPO.Domain.Fields;
 using DalveRo.SPO.Domain.Search;
+using DalveRo.SPO.Domain.WorkSet;
 using Xunit;
 
 namespace SPO.Tests
@@ -28,6 +31,27 @@ namespace SPO.Tests
                 var found = Search(sp, docs, new QueryPlan { KQL = "alpha" });
 
                 Assert.Equal(new[] { "Sub/a.xml", "a.xml" }, found.OrderBy(f => f, System.StringComparer.Ordinal));
+            }
+        }
+
+        [Fact]
+        public void KeywordSearch_InALibraryWhoseUrlHasASpace_FindsItsMatchingFiles()
+        {
+            using (var sp = new QueryStandIn(site =>
+            {
+                Directory.CreateDirectory(Path.Combine(site, "Shared Docs"));
+                File.WriteAllText(Path.Combine(site, "Shared Docs", "a.xml"), "<topic>alpha</topic>");
+                File.WriteAllText(Path.Combine(site, "Shared Docs", "b.xml"), "<topic>gamma</topic>");
+            }))
+            {
+                var session = sp.Session();
+                var web = sp.Ask<WebUpdated>(new FetchEntry(null, session));
+                var lib = web.SyncResult.UpdatedChildren.Single(o => o.Name == "Shared Docs");
+                var pkg = new SearchPackage { Containers = new[] { lib }, QueryPlan = new QueryPlan { KQL = "alpha OR gamma" } };
+
+                var done = sp.Ask<SearchDone>(new ExecuteSearch("test", pkg, session, new CancellationTokenSource()));
+
+                Assert.Equal(new[] { "a.xml", "b.xml" }, done.Result.AllObjects.Select(o => o.Name).OrderBy(n => n, System.StringComparer.Ordinal));
             }
         }
 
