@@ -1,52 +1,77 @@
-namespace Renrilio.Garredex.FS.Services.Search {
-    using System;
-    using Renrilio.Garredex.FS.DataModel.Core.Query;
-    using Renrilio.Garredex.FS.DataModel.Core;
+namespace Renrilio.Garredex.FS.Services.Search
+{
+    using System.CodeDom.Compiler;
+    using System.ServiceModel;
 
 
-    /// <summary>
-    /// Namespace and ConfigurationName must match the service's contract namespace and the endpoint
-    /// contract name in configuration, or calls will not bind.
-    /// </summary>
-    [System.ServiceModel.ServiceContractAttribute(Namespace="http://search.services.fs.garredex.renrilio.com/", ConfigurationName="SearchServicePort")]
-    public interface SearchServicePort {
+    [ServiceContractAttribute(Namespace="http://search.services.fs.garredex.renrilio.com/", ConfigurationName="SearchServicePort")]
+    [GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
+    public interface SearchServicePort
+    {
         
-        /// <summary>
-        /// An empty Action sends no SOAP action, and ReplyAction "*" accepts a reply with any
-        /// action.
-        /// </summary>
-        [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute()]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(RepositoryQueryExecution))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(QueryExecution))]
+        [OperationContractAttribute(Action="", ReplyAction="*")]
+        [XmlSerializerFormatAttribute()]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.Grouping))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingTree))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingStrategy))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.RepositoryQueryExecution))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.QueryExecution))]
+        [FaultContract(typeof(Renrilio.Garredex.FS.Runtime.SerializableException), Action="", Name="SerializableException", Namespace="http://rt.fs.garredex.renrilio.com/")]
+        [return: MessageParameter(Name="return")]
         executeResponse execute(executeRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute()]
+        [OperationContractAttribute(Action="", ReplyAction="*")]
+        [XmlSerializerFormatAttribute()]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.Grouping))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingTree))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingStrategy))]
+        [FaultContract(typeof(Renrilio.Garredex.FS.Runtime.SerializableException), Action="", Name="SerializableException", Namespace="http://rt.fs.garredex.renrilio.com/")]
+        [return: MessageParameter(Name="return")]
         getFacetsResponse getFacets(getFacetsRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute()]
+        [OperationContractAttribute(Action="", ReplyAction="*")]
+        [XmlSerializerFormatAttribute()]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.Grouping))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingTree))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingStrategy))]
+        [FaultContract(typeof(Renrilio.Garredex.FS.Runtime.SerializableException), Action="", Name="SerializableException", Namespace="http://rt.fs.garredex.renrilio.com/")]
+        [return: MessageParameter(Name="return")]
         stopSearchResponse stopSearch(stopSearchRequest request);
-
         
-        /// <summary>
-        /// GetRepositoryList returns a null array from the reply as null, not as an empty list.
-        /// </summary>
-        [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute()]
+        [OperationContractAttribute(Action="", ReplyAction="*")]
+        [XmlSerializerFormatAttribute()]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.Grouping))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingTree))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingStrategy))]
+        [FaultContract(typeof(Renrilio.Garredex.FS.Runtime.SerializableException), Action="", Name="SerializableException", Namespace="http://rt.fs.garredex.renrilio.com/")]
+        [return: MessageParameter(Name="return")]
         getRepositoryListResponse getRepositoryList(getRepositoryListRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute()]
+        [OperationContractAttribute(Action="", ReplyAction="*")]
+        [XmlSerializerFormatAttribute()]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.Grouping))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingTree))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingStrategy))]
+        [FaultContract(typeof(Renrilio.Garredex.FS.Runtime.SerializableException), Action="", Name="SerializableException", Namespace="http://rt.fs.garredex.renrilio.com/")]
+        [return: MessageParameter(Name="return")]
         getClustersResponse getClusters(getClustersRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute()]
+        [OperationContractAttribute(Action="", ReplyAction="*")]
+        [XmlSerializerFormatAttribute()]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.Grouping))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingTree))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingStrategy))]
+        [FaultContract(typeof(Renrilio.Garredex.FS.Runtime.SerializableException), Action="", Name="SerializableException", Namespace="http://rt.fs.garredex.renrilio.com/")]
+        [return: MessageParameter(Name="return")]
         getSubclustersResponse getSubclusters(getSubclustersRequest request);
-        
-        [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="*")]
-        [System.ServiceModel.XmlSerializerFormatAttribute()]
+
+        [OperationContractAttribute(Action="", ReplyAction="*")]
+        [XmlSerializerFormatAttribute()]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.Grouping))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingTree))]
+        [ServiceKnownTypeAttribute(typeof(Renrilio.Garredex.FS.DataModel.Core.Query.GroupingStrategy))]
+        [FaultContract(typeof(Renrilio.Garredex.FS.Runtime.SerializableException), Action="", Name="SerializableException", Namespace="http://rt.fs.garredex.renrilio.com/")]
+        [return: MessageParameter(Name="return")]
         getResultsPropertiesResponse getResultsProperties(getResultsPropertiesRequest request);
     }
 }
