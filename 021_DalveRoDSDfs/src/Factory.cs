@@ -39,7 +39,7 @@ namespace DalveRo.DS.Dfs {
     private const string SIZE_10M = "10485760";
     private const string SIZE_100M = "104857600";
     private string fLocation = string.Empty;
-    private string fCerticateStore = string.Empty;
+    private string fCertificateStore = string.Empty;
     private RepositoryIdentity fRepoId;
     private IServiceContext fContext;
 
@@ -453,7 +453,7 @@ namespace DalveRo.DS.Dfs {
       DocumentPropNames = _ReadProps("doc_props.txt");
     }
     void _InitializeBinding(ConnectorConfigured data) {
-      fCerticateStore = data.CertificateStore;
+      fCertificateStore = data.CertificateStore;
       // Timeout is in minutes; for example, 5 gives 00:05:00 for all four timeouts.
       var binding = new BasicHttpBinding {
         Name = data.BindingName,
@@ -490,13 +490,13 @@ namespace DalveRo.DS.Dfs {
     /// result.
     /// </summary>
     void _AddCertificate(X509Certificate certificate) {
-      if(string.IsNullOrEmpty(fCerticateStore)) {
+      if(string.IsNullOrEmpty(fCertificateStore)) {
         return;
       }
       X509Store store = null;
       try {
         store = new X509Store(
-          (StoreName)Enum.Parse(typeof(StoreName), fCerticateStore, true),
+          (StoreName)Enum.Parse(typeof(StoreName), fCertificateStore, true),
           StoreLocation.CurrentUser
         );
         store.Open(OpenFlags.ReadWrite);
