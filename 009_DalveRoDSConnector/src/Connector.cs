@@ -401,8 +401,7 @@ namespace DalveRo.DS.Connector
                 return lockOwner;
             }
 
-            lockOwner = _QueryLockOwner(resourceId);
-            return lockOwner;
+            return _QueryLockOwner(resourceId);
         }
 
         /// <summary>

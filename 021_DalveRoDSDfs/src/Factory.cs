@@ -538,10 +538,9 @@ namespace DalveRo.DS.Dfs {
     /// are dropped before trimming.
     /// </summary>
     List<string> _ReadProps(string filename) {
-      var props = _Read(filename).Split('\n').Where(
+      return _Read(filename).Split('\n').Where(
         k => k.HasValue()
       ).Select(k => k.Trim()).ToList();
-      return props;
     }
     /// <summary>
     /// The file name is resolved relative to the dqlPath given to the constructor.
