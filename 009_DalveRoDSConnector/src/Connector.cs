@@ -1287,7 +1287,7 @@ namespace DalveRo.DS.Connector
             // The new id is published so that subscribers can use it. The locator methods read it
             // whenever they are given -1.
             fAdapterId = adapterInstanceId;
-            fPubSub.Publish(new AdatperReady { AdapterId = fAdapterId });
+            fPubSub.Publish(new AdapterReady { AdapterId = fAdapterId });
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace DalveRo.DS.Author
         IXLogger fLogger;
         dynamic fAuthor;
         /// <summary>
-        /// Stays 0 until an AdatperReady event arrives, so any request handled before that sends
+        /// Stays 0 until an AdapterReady event arrives, so any request handled before that sends
         /// adapterId 0 to the editor.
         /// </summary>
         int     fAdapterId;
@@ -47,7 +47,7 @@ namespace DalveRo.DS.Author
             fAuthor = null;
         }
 
-        void _Handle(AdatperReady e)
+        void _Handle(AdapterReady e)
         {
             fAdapterId = e.AdapterId;
         }
@@ -200,7 +200,7 @@ namespace DalveRo.DS.Author
         }
         void _Subscribe()
         {
-            fPubSub.Subscribe<AdatperReady>(_Handle)
+            fPubSub.Subscribe<AdapterReady>(_Handle)
                     .Subscribe<EditDoc>(_Handle)
                     .Subscribe<ViewDoc>(_Handle)
                     .Subscribe<EditOrView>(_Handle)

@@ -67,7 +67,7 @@ namespace DS.Tests
                 var author = parts.Author;
                 var groups = new List<string>();
                 parts.Bus.Subscribe<StartOperationGroup>(e => groups.Add("start")).Subscribe<StopOperationGroup>(e => groups.Add("stop"));
-                parts.Bus.Publish(new AdatperReady { AdapterId = 7 });
+                parts.Bus.Publish(new AdapterReady { AdapterId = 7 });
 
                 parts.Bus.Publish(new EditDoc(new[] { new CheckoutPackage(new Doc("0900000000000002", false)), new CheckoutPackage(new Doc("0900000000000001", true)) }));
                 var edit = author.Last("editDocFromRepository");

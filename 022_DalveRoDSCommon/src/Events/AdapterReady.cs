@@ -3,7 +3,7 @@ namespace DalveRo.DS.Common.Events
 	/// <summary>
 	/// Announces that the adapter with the given id is ready.
 	/// </summary>
-	public sealed class AdatperReady
+	public sealed class AdapterReady
 	{
 		/// <summary>
 		/// Gets or sets the adapter identifier.
