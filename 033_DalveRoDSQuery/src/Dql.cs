@@ -197,11 +197,11 @@ namespace DalveRo.DS.Query
 
         // The combined list is cached under the key formed by joining both file names; it is read
         // once, with the doc properties first.
-        IEnumerable<string> ret = fStorge.SafeGet(K);
+        IEnumerable<string> ret = fStorage.SafeGet(K);
         if (ret == null)
         {
           ret = _ReadProps(A).Concat(_ReadProps(B)).ToArray();
-          fStorge[K] = ret;
+          fStorage[K] = ret;
         }
         return ret;
       }
@@ -457,13 +457,13 @@ namespace DalveRo.DS.Query
       // Splitting on '\n' and then trimming also removes '\r' from files with CRLF endings; lines
       // that are blank are dropped.
       string[] ret = _Read(filename).Split('\n').Where(k => k.HasValue()).Select(k => k.Trim()).ToArray();
-      fStorge[filename] = ret;
+      fStorage[filename] = ret;
       return ret;
     }
 
     private IEnumerable<string> _PropNames(string filename)
     {
-      IEnumerable<string> ret = fStorge.SafeGet(filename);
+      IEnumerable<string> ret = fStorage.SafeGet(filename);
       if (ret == null)
       {
         return _ReadProps(filename);
@@ -563,7 +563,7 @@ namespace DalveRo.DS.Query
 
     private int fMaxResultPerSource;
 
-    private Dictionary<string, IEnumerable<string>> fStorge = new Dictionary<string, IEnumerable<string>>();
+    private Dictionary<string, IEnumerable<string>> fStorage = new Dictionary<string, IEnumerable<string>>();
   }
 
   internal static class Extensions

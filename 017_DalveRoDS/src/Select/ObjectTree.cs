@@ -185,7 +185,7 @@ namespace DalveRo.DS.Select
 
         private void _Handle(VdmInvalidated e)
         {
-            _Invaliate(e.UpdatedRoots);
+            _Invalidate(e.UpdatedRoots);
         }
 
         private void _Handle(string action)
@@ -338,7 +338,7 @@ namespace DalveRo.DS.Select
             }
         }
 
-        private void _Invaliate(IEnumerable<ICmsObject> vdmRoots)
+        private void _Invalidate(IEnumerable<ICmsObject> vdmRoots)
         {
             var invalidator = new ObjectTreeInvalidator(vdmRoots);
             _Walk(fRoot, invalidator);

@@ -160,9 +160,9 @@ namespace DalveRo.DS.Query.Providers
 
          // Splits the remaining results into one start index per page, so each page can be fetched
          // on its own.
-         qCtx.CalcStartIndice(totalSize);
+         qCtx.CalcStartIndices(totalSize);
 
-         foreach (var index in qCtx.StartIndice)
+         foreach (var index in qCtx.StartIndices)
          {
             // index is the foreach variable, so each lambda captures its own value.
             ParallelHelper.StartChildTask(() => _FetchItemsFromIndex(ctx, qCtx, index));

@@ -31,7 +31,7 @@ namespace DalveRo.DS.Query.Providers
 		public bool HasMoreResults { get; private set; }
 		public long StartingIndex { get; private set; }
 		public long BatchSize { get; private set; }
-		public Collection<long> StartIndice { get; private set; }
+		public Collection<long> StartIndices { get; private set; }
 		
 		/// <summary>
 		/// Records the paging state after a fetch, so the remaining start indices can be worked
@@ -45,17 +45,17 @@ namespace DalveRo.DS.Query.Providers
 			this.BatchSize = batchSize;
 		}
 		
-		public void CalcStartIndice (long totalSize)
+		public void CalcStartIndices (long totalSize)
 		{
-			var sissues = this.StartIndice ?? new Collection<long> ();
-			this.StartIndice = sissues;
+			var indices = this.StartIndices ?? new Collection<long> ();
+			this.StartIndices = indices;
 			// Adds the start of each further batch. Example: start 0, batch 50, total 120 gives 50
 			// and 100. A batch size of 0 never ends the loop. Repeat calls add to the existing
 			// list.
 			for (var i = this.StartingIndex; i <= totalSize - this.BatchSize; )
 			{
 				i += this.BatchSize;
-				sissues.Add (i);
+				indices.Add (i);
 			}
 		}
 	}

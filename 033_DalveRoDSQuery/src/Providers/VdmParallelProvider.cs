@@ -136,8 +136,8 @@ namespace DalveRo.DS.Query.Providers
             // Total size comes from the VDM object, so the page start indexes depend on the first
             // page having returned it.
             var totalSize = ctx.GetTotalSize(ctx.VdmObject);
-            qCtx.CalcStartIndice(totalSize);
-            foreach (var index in qCtx.StartIndice)
+            qCtx.CalcStartIndices(totalSize);
+            foreach (var index in qCtx.StartIndices)
             {
                 // Each page runs as a child task, so the next continuation waits for all of them
                 // before publishing.
