@@ -59,7 +59,7 @@ namespace DalveRo.DS.Taskman
 
             menu.Add(null);
 
-            menu.AddRange(_VersionMenu2(cmd));
+            menu.AddRange(_CheckinCheckoutMenu(cmd));
 
             menu.Add(null);
             menu.Add(_CreateItem("Properties", cmd));
@@ -83,7 +83,7 @@ namespace DalveRo.DS.Taskman
 
             menu.Add(null);
 
-            menu.AddRange(_VersionMenu2(cmd));
+            menu.AddRange(_CheckinCheckoutMenu(cmd));
 
             menu.Add(null);
             menu.Add(_CreateItem("Properties", cmd));
@@ -106,7 +106,7 @@ namespace DalveRo.DS.Taskman
 
             menu.Add(null);
 
-            menu.AddRange(_VersionMenu2(cmd));
+            menu.AddRange(_CheckinCheckoutMenu(cmd));
 
             menu.Add(null);
             menu.Add(_CreateItem("Properties", cmd));
@@ -140,7 +140,7 @@ namespace DalveRo.DS.Taskman
             return items;
         }
 
-        private ObservableCollection<MenuItemModel> _VersionMenu2(DelegateCommand<string> cmd)
+        private ObservableCollection<MenuItemModel> _CheckinCheckoutMenu(DelegateCommand<string> cmd)
         {
             var items = new ObservableCollection<MenuItemModel>
             {
