@@ -53,7 +53,7 @@ namespace DalveRo.DS.Taskman {
         if (Object != null) {
           // The indexer is used directly, so an object whose data lacks "a_content_type" fails
           // here.
-          return ((IDictionary<string, object>) Object.Data)["a_content_type"] as string;
+          return Object.Data["a_content_type"] as string;
         }
         return string.Empty;
       }
@@ -65,7 +65,7 @@ namespace DalveRo.DS.Taskman {
       get {
         if (Object != null) {
           // This reads the raw "score" entry, which ViewData leaves as it is.
-          var score = ((IDictionary<string, object>) Object.Data)["score"] as string;
+          var score = Object.Data["score"] as string;
           return score.ToDouble(0d);
         }
         return 0;

@@ -336,7 +336,7 @@ namespace DalveRo.DS.Checkin
         /// </summary>
         private System.Collections.Generic.IList<System.Collections.Generic.IDictionary<string, object>> _ExportData()
         {
-            return fViewModel.Packages.Select(pkg => (System.Collections.Generic.IDictionary<string, object>)pkg.Export()).ToArray();
+            return fViewModel.Packages.Select(pkg => pkg.Export()).ToArray();
         }
 
         #endregion

@@ -423,7 +423,7 @@ namespace DalveRo.DS.MyFiles
 
         private IList<IDictionary<string, object>> _ExportData(IEnumerable<CheckinPackage> pkgs)
         {
-            return pkgs.Select(pkg => (IDictionary<string, object>)pkg.Export()).ToArray();
+            return pkgs.Select(pkg => pkg.Export()).ToArray();
         }
         #endregion
 

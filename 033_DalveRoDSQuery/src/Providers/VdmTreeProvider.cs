@@ -108,9 +108,9 @@ namespace DalveRo.DS.Query.Providers
             {
                 var props = dob.Properties;
                 var lockOwner = props.Get("r_lock_owner");
-                var lockOwnerStr = (string)lockOwner?.GetValueAsString();
+                var lockOwnerStr = lockOwner?.GetValueAsString();
                 var objectWithLock = props.Get("r_object_id");
-                var objectWithLockStr = (string)objectWithLock?.GetValueAsString();
+                var objectWithLockStr = objectWithLock?.GetValueAsString();
                 // A lock on the queried object itself is ignored; only a locked descendant with a
                 // non-empty owner counts.
                 return string.IsNullOrEmpty(lockOwnerStr) == false && objectWithLockStr != oid;
