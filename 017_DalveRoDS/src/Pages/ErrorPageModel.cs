@@ -54,8 +54,7 @@ namespace DalveRo.DS.Pages
         /// <param name="error"> Error to display </param>
         public void Add(string error)
         {
-            var item = error;
-            Errors.Add(item);
+            Errors.Add(error);
         }
 
         /// <summary> Add errors to display </summary>

@@ -144,8 +144,7 @@ namespace DalveRo.DS.Query.Cache
             // Joins the "; "-separated labels with plain commas, e.g. "1.0; CURRENT" (or
             // "; 1.0; CURRENT", as an array property gives it) becomes "1.0,CURRENT".
             var parts = label.SplitWith("; ").Where(part => part.HasValue());
-            var xform = string.Join(",", parts);
-            return xform;
+            return string.Join(",", parts);
         }
 
         #endregion

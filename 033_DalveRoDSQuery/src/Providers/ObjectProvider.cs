@@ -56,15 +56,13 @@ namespace DalveRo.DS.Query.Providers
       private void _StartFetch(IEnumerable<PassthroughQuery> cidQueries, IEnumerable<PassthroughQuery> oidQueries, FetchObjectContext ctx)
       {
          var actions = new List<Action>();
-         foreach (var x in cidQueries)
+         foreach (var query in cidQueries)
          {
-            var query = x;
             actions.Add(() => _FetchDocuments(query, ctx));
          }
 
-         foreach (var x in oidQueries)
+         foreach (var query in oidQueries)
          {
-            var query = x;
             actions.Add(() => _FetchPrevDocuments(query, ctx));
          }
 

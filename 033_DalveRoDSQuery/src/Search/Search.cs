@@ -144,9 +144,7 @@ namespace DalveRo.DS.Query.Search
             var scopes   = fDfs.CreateRepositoryScopes(where);
             var exprSet  = searchName ? fDfs.CreateObjectNameExprSet(text) : fDfs.CreateFullTextExprSet(text);
 
-            // The result is assigned through dynamic and converted back to OpResult when returned.
-            dynamic result = _StartSearch(data, "dm_document", scopes, exprSet);
-            return result;
+            return _StartSearch(data, "dm_document", scopes, exprSet);
         }
         
 
@@ -156,8 +154,7 @@ namespace DalveRo.DS.Query.Search
             var scopes   = fDfs.CreateRepositoryScopes(where);
             var exprSet  = fDfs.CreateSearchExprSet(text, conditions);
 
-            dynamic result = _StartSearch(data, objectType, scopes, exprSet);
-            return result;
+            return _StartSearch(data, objectType, scopes, exprSet);
         }
 
 
@@ -422,8 +419,7 @@ namespace DalveRo.DS.Query.Search
 
             // ToArray builds the objects right away, so the enumeration is not deferred into
             // subscribers on another thread.
-            var documents = dataObjects.Select(dob => new Depot.CmsObject(dfFactory.CreateSearchedDocumentData(dob))).ToArray();
-            return documents;
+            return dataObjects.Select(dob => new Depot.CmsObject(dfFactory.CreateSearchedDocumentData(dob))).ToArray();
         }
 
 
