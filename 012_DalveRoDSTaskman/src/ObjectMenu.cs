@@ -119,16 +119,14 @@ namespace DalveRo.DS.Taskman
         private MenuItemModel _CreateMenu(DelegateCommand<string> cmd)
         {
             // The Create parent has no command. Its enabled state comes only from its children.
-            var mi = _CreateItem("Create")
+            return _CreateItem("Create")
                 .Add(_CreateItem("CreateDocument", cmd))
                 .Add(_CreateItem("CreateFolder", cmd));
-
-            return mi;
         }
 
         private ObservableCollection<MenuItemModel> _VersionMenu(DelegateCommand<string> cmd)
         {
-            var items = new ObservableCollection<MenuItemModel>
+            return new ObservableCollection<MenuItemModel>
             {
                 _CreateItem("Edit", cmd),
                 _CreateItem("View", cmd),
@@ -136,20 +134,16 @@ namespace DalveRo.DS.Taskman
                 _CreateItem("ViewVdm", cmd),
                 _CreateItem("ViewVdmRemote", cmd),
             };
-
-            return items;
         }
 
         private ObservableCollection<MenuItemModel> _CheckinCheckoutMenu(DelegateCommand<string> cmd)
         {
-            var items = new ObservableCollection<MenuItemModel>
+            return new ObservableCollection<MenuItemModel>
             {
                 _CreateItem("Checkin", cmd),
                 _CreateItem("Checkout", cmd),
                 _CreateItem("CancelCheckout", cmd)
             };
-
-            return items;
         }
 
         private MenuItemModel _CreateItem(string key, System.Windows.Input.ICommand cmd = null)

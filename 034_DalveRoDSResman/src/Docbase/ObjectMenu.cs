@@ -78,7 +78,7 @@ namespace DalveRo.DS.Resman.Docbase
 
         private ObservableCollection<MenuItemModel> _ObjectMenu(DelegateCommand<string> cmd, string refresh)
         {
-            var menu = new ObservableCollection<MenuItemModel>
+            return new ObservableCollection<MenuItemModel>
             {
                 _CreateMenu(cmd),
                 _CreateItem("Import", cmd),
@@ -99,7 +99,6 @@ namespace DalveRo.DS.Resman.Docbase
                 null,
                 _CreateItem(refresh, cmd)
             };
-            return menu;
         }
 
         /// <summary>
