@@ -16,14 +16,14 @@ namespace DalveRo.SP.Common.Command
         #region Fields
 
         private readonly IImageService fImageService;
-        private readonly IL10NService fL10Nservice ;
+        private readonly IL10NService fL10NService ;
         
         #region Constructor
 
         protected CommandFactoryBase(IImageService imageService, IL10NService l10NService)
         {
             fImageService = imageService;
-            fL10Nservice = l10NService;
+            fL10NService = l10NService;
         }
         
         #endregion
@@ -69,7 +69,7 @@ namespace DalveRo.SP.Common.Command
             return new CommandViewModel(cmdInfo.Item1)
 				{
 					Icon = fImageService[cmdInfo.Item2],
-					Name = cmdInfo.Item5 ?? fL10Nservice[cmdInfo.Item3],
+					Name = cmdInfo.Item5 ?? fL10NService[cmdInfo.Item3],
 					Command = new Microsoft.Practices.Prism.Commands.DelegateCommand(() => action(cmdInfo.Item1)),
 					GroupId = cmdInfo.Item4,
 					Custom = CommandInfo.IsCustom(cmdInfo.Item1)

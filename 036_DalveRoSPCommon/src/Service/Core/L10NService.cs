@@ -11,14 +11,14 @@ namespace DalveRo.SP.Common.Service.Core
         private readonly string fL10NDir;
         private readonly IXLogger fLogger;
 
-        public L10NService(IHostService hostSerivce, IXLogger logger)
+        public L10NService(IHostService hostService, IXLogger logger)
         {
-            if (hostSerivce == null)
-                throw new ArgumentNullException("hostSerivce");
+            if (hostService == null)
+                throw new ArgumentNullException("hostService");
             if (logger == null)
                 throw new ArgumentNullException("logger");
 
-            fL10NDir = hostSerivce.L10NDir;
+            fL10NDir = hostService.L10NDir;
             fLogger = logger;
             // All text is loaded once at construction; later file changes are not picked up.
             _LoadText();
