@@ -66,7 +66,7 @@ namespace DalveRo.SP.Application
             _Logger.Error((Exception)e.ExceptionObject);
         }
 
-        private void _OnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
+        private void _OnUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
             _Logger.Error("--- OnobservedTaskException ---");
             // Marking the exception observed keeps it from ending the process on this framework;
@@ -90,13 +90,13 @@ namespace DalveRo.SP.Application
         private void _SubscribeEvents()
         {
             AppDomain.CurrentDomain.UnhandledException += _OnUnhandledException;
-            TaskScheduler.UnobservedTaskException += _OnobservedTaskException;
+            TaskScheduler.UnobservedTaskException += _OnUnobservedTaskException;
         }
 
         private void _UnsubscribeEvents()
         {
             AppDomain.CurrentDomain.UnhandledException -= _OnUnhandledException;
-            TaskScheduler.UnobservedTaskException -= _OnobservedTaskException;
+            TaskScheduler.UnobservedTaskException -= _OnUnobservedTaskException;
         }
 
         private void _CloseShellViewModel()

@@ -19,7 +19,7 @@ namespace DalveRo.SP.Display
     public CheckinViewModel(IXspServiceProvider xspProvider, IPrismServiceProvider prismProvider)
       : base(xspProvider, prismProvider)
     {
-      RetainLockComamnd = new DelegateCommand(() => IsRetainLockRequested = !IsRetainLockRequested);
+      RetainLockCommand = new DelegateCommand(() => IsRetainLockRequested = !IsRetainLockRequested);
       // Checking in another local file in place of the cached copy is not offered.
       SelectFileCommand = new DelegateCommand(() => { }, () => IsFileSelectionEnabled);
     }
@@ -77,12 +77,12 @@ namespace DalveRo.SP.Display
       {
         return fOptionActions ?? (fOptionActions = new ObservableCollection<ICommandViewModel>
         {
-          new CommandViewModel { Name = RetainLockMessage, Command = RetainLockComamnd }
+          new CommandViewModel { Name = RetainLockMessage, Command = RetainLockCommand }
         });
       }
     }
 
-    public ICommand RetainLockComamnd { get; private set; }
+    public ICommand RetainLockCommand { get; private set; }
 
     public ICommand SelectFileCommand { get; private set; }
 

@@ -38,7 +38,7 @@ namespace DalveRo.SP.Display {
     /// <summary>
     /// Spelled as declared; bindings use this exact name.
     /// </summary>
-    ICommand RetainLockComamnd { get; }
+    ICommand RetainLockCommand { get; }
 
     ICommand SelectFileCommand { get; }
   }

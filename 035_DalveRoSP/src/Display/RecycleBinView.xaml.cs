@@ -74,7 +74,7 @@ namespace DalveRo.SP.Display
 						// Columns are built here rather than in the constructor because their
 						// headers need the localization service, which arrives only through
 						// property injection after construction.
-						_InitalizeRecycleBin();
+						_InitializeRecycleBin();
 					}
 				}
 			}
@@ -197,7 +197,7 @@ namespace DalveRo.SP.Display
 		/// <summary>
 		/// Initializes the recycle bin.
 		/// </summary>
-		private void _InitalizeRecycleBin()
+		private void _InitializeRecycleBin()
 		{
 			ObservableCollection<DataGridColumn> columns = uxRecycleBin.Columns;
 

@@ -24,7 +24,7 @@ namespace DalveRo.SP.Event
         /// <summary>
         /// One-way flag: once requested it stays set for every later subscriber.
         /// </summary>
-        public void ReqestLoadChildren()
+        public void RequestLoadChildren()
         {
             LoadChildrenRequested = true;
         }

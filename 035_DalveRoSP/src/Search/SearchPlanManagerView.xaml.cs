@@ -25,7 +25,7 @@ namespace DalveRo.SP.Search
     public SearchPlanManagerView()
     {
       InitializeComponent();
-      _Initiialize();
+      _Initialize();
       Loaded += OnSearchPlanManagerViewLoaded;
     }
 
@@ -107,9 +107,9 @@ namespace DalveRo.SP.Search
     #region Methods used to update SearchPlan
     private void OnSearchTextUpdated(object sender, RoutedEventArgs e)
     {
-      var ediatbleText = e.OriginalSource as EditableTextBlock;
-      if (ediatbleText != null){
-        fPubSub.Publish(new SearchPlanNameUpdatedEvent(ediatbleText.Text));
+      var editableText = e.OriginalSource as EditableTextBlock;
+      if (editableText != null){
+        fPubSub.Publish(new SearchPlanNameUpdatedEvent(editableText.Text));
       }
     }
     #endregion
@@ -226,7 +226,7 @@ namespace DalveRo.SP.Search
       }
     }
 
-    private void _Initiialize()
+    private void _Initialize()
     {
       _InitializeFilterList();
     }    
@@ -235,11 +235,11 @@ namespace DalveRo.SP.Search
     {
       // Edits only when the source lies inside a list item, an item is selected, and its template
       // holds an EditableTextBlock; returns whether edit mode was entered.
-      return _ShouldEcitListItem(evtSource)
+      return _ShouldEditListItem(evtSource)
           && _DisplayEditableTextArea();
     }
 
-    private bool _ShouldEcitListItem(DependencyObject evtSource)
+    private bool _ShouldEditListItem(DependencyObject evtSource)
     {
       return evtSource != null
           && uxSearchList.SelectedItem != null

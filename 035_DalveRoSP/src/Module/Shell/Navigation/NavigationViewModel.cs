@@ -38,7 +38,7 @@ namespace DalveRo.SP.Module.Shell.Navigation
 
       _Initialize();
       _InitializeCommands();
-      _SubsribeEvents();
+      _SubscribeEvents();
       IsActive = true;
     }
     #endregion
@@ -162,7 +162,7 @@ namespace DalveRo.SP.Module.Shell.Navigation
       ActionCommand = new DelegateCommand<object>(k => _InvokeAction((int)k));
     }
 
-    private void _SubsribeEvents()
+    private void _SubscribeEvents()
     {
       _PubSub.Subscribe<CollapseAllRootContainersRequestedEvent>(_OnCollapseAllRootContainersRequested);
     }

@@ -444,7 +444,7 @@ namespace DalveRo.SP.Module.Dashboard.Site.Core
 			this.fContainer = evt.SelectedContainer;
 			// Loading is requested before the loading state is raised; the matching update event
 			// later sets IsLoading back to false in _UpdateItems.
-			evt.ReqestLoadChildren();
+			evt.RequestLoadChildren();
 			this._StartLoading();
 		}
 
