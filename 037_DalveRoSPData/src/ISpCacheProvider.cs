@@ -30,7 +30,7 @@ namespace DalveRo.SP.Data
         string QueryFreshItemKey(ICacheId cacheId, OpenMode openMode);
         string QueryCachedFilePath(ICacheId cacheId, OpenMode openMode);
         string QueryFreshItemFilePath(ICacheId cacheId, OpenMode openMode);
-        VersionData QueryVerionData(ICacheId cacheId, OpenMode openMode);
+        VersionData QueryVersionData(ICacheId cacheId, OpenMode openMode);
         ICacheId QueryCacheIdFromFilePath(string filepath);
         XLockStatus QueryLockStatusFromFilePath(string filepath);
         void RemoveItem(ICacheId cacheId, OpenMode openMode);

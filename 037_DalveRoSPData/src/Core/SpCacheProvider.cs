@@ -307,7 +307,7 @@ namespace DalveRo.SP.Data.Core
 		/// <summary>
 		/// openMode is not used; the lookup is the same for both modes.
 		/// </summary>
-		public VersionData QueryVerionData(ICacheId cacheId, OpenMode openMode)
+		public VersionData QueryVersionData(ICacheId cacheId, OpenMode openMode)
 		{
 			if( cacheId == null )
 				return null;

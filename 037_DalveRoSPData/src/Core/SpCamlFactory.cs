@@ -18,7 +18,7 @@ namespace DalveRo.SP.Data.Core {
 		/// Same filter as BuildInViewQueryXml, but Scope='RecursiveAll' also returns items in every
 		/// subfolder.
 		/// </summary>
-		public static string BuildInResursiveViewQueryXml {
+		public static string BuildInRecursiveViewQueryXml {
 			get {
 				return string.Format(_ViewFieldsRecursiveCaml, _CreateFieldRefsString(), SpCamlFactory.RowLimit);
 			}

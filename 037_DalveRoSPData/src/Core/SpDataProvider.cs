@@ -161,13 +161,13 @@ namespace DalveRo.SP.Data.Core
         Task _StartDocumentOperation(IExecuteResourceActionRequest request, ExecuteResourceActionResponse response,
                                      Func<ResourcePacket, SpNodeResult> opFunc)
         {
-            var operationPacket = ResouceOperationPacket.Create(request, fCacheProvider);
+            var operationPacket = ResourceOperationPacket.Create(request, fCacheProvider);
             // Resource packets run concurrently, so opFunc and response.AddNodeResult may be
             // called from several threads at once. Results arrive in completion order, not request
             // order.
-            return _StartLongTask(() => Parallel.ForEach(operationPacket.ResourcePackets, resoucePacket =>
+            return _StartLongTask(() => Parallel.ForEach(operationPacket.ResourcePackets, resourcePacket =>
                 {
-                    var nodeResult = opFunc(resoucePacket);
+                    var nodeResult = opFunc(resourcePacket);
                     response.AddNodeResult(nodeResult);
                 }));
         }
@@ -466,7 +466,7 @@ namespace DalveRo.SP.Data.Core
                     RelativeWebUrl = request.ListRelativeUrl.GetParentUrl(),
                     Token = request.WorkPackage.Token
                 };
-            var queryCallback = _CreateQuertListResponseCallback(callback);
+            var queryCallback = _CreateQueryListResponseCallback(callback);
             var logger = _CreateScopedLogger("SpDataProvider.QueryList");
             _StartQueryListTask(request, response)
                 .ContinueOnMainThread(t => _FinishTask(t, response, queryCallback, logger));
@@ -480,7 +480,7 @@ namespace DalveRo.SP.Data.Core
                 Token = ((IXNodeActionPackage)request).WorkPackage.Token,
                 DisplayFields = request.DisplayFields,
             };
-            var queryCallback = _CreateQuertListItemsResponseCallback(callback);
+            var queryCallback = _CreateQueryListItemsResponseCallback(callback);
             // This shares the logger scope name with QueryList, so log entries from both look
             // alike.
             var logger = _CreateScopedLogger("SpDataProvider.QueryList");
@@ -494,7 +494,7 @@ namespace DalveRo.SP.Data.Core
             // it twice.
             var locatorArray = locators as ISpLocator[] ?? locators.ToArray();
             var cacheId = _ToCacheId(locatorArray.FirstOrDefault());
-            var versionData = fCacheProvider.QueryVerionData(cacheId, OpenMode.Edit);
+            var versionData = fCacheProvider.QueryVersionData(cacheId, OpenMode.Edit);
             if (versionData == null)
             {
                 return new VersionData(VersionMode.Disabled, null);
@@ -625,7 +625,7 @@ namespace DalveRo.SP.Data.Core
             };
         }
 
-        Action<IQueryListResponse> _CreateQuertListResponseCallback(Action<IQueryListResponse> callback)
+        Action<IQueryListResponse> _CreateQueryListResponseCallback(Action<IQueryListResponse> callback)
         {
             var queryCallback = new Action<IQueryListResponse>(response =>
             {
@@ -640,7 +640,7 @@ namespace DalveRo.SP.Data.Core
             return queryCallback;
         }
 
-        Action<IQueryListItemsResponse> _CreateQuertListItemsResponseCallback(Action<IQueryListItemsResponse> callback)
+        Action<IQueryListItemsResponse> _CreateQueryListItemsResponseCallback(Action<IQueryListItemsResponse> callback)
         {
             var queryCallback = new Action<IQueryListItemsResponse>(response =>
             {

@@ -40,7 +40,7 @@ namespace DalveRo.SP.Data.Core
                 // Scopes the query to this folder, so the folder must already be set before the
                 // property is read.
                 camlQuery.FolderServerRelativeUrl = Folder.ServerRelativeUrl;
-                camlQuery.ViewXml = SpCamlFactory.BuildInResursiveViewQueryXml;
+                camlQuery.ViewXml = SpCamlFactory.BuildInRecursiveViewQueryXml;
                 var collection = List.GetItems(camlQuery);
 
                 Folder.Context.LoadAndExecute(collection);

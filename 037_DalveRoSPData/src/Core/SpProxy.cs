@@ -1242,7 +1242,7 @@ namespace DalveRo.SP.Data.Core
             }
             catch (Exception)
             {
-                info = _ToUnqiueFileLocation(packet, file, NlsKey.CopyDone);
+                info = _ToUniqueFileLocation(packet, file, NlsKey.CopyDone);
                 return _CopyDocumentSameWebImpl(packet, file, info);
             }
         }
@@ -1268,7 +1268,7 @@ namespace DalveRo.SP.Data.Core
             }
             catch (Exception)
             {
-                info = _ToUnqiueFileLocation(packet, file, NlsKey.CopyDone);
+                info = _ToUniqueFileLocation(packet, file, NlsKey.CopyDone);
                 location = _CopyDocumentDiffWebImpl(context, packet, file, info);
             }
             // A copy made by upload is checked in as a major version, because the copied file
@@ -1451,7 +1451,7 @@ namespace DalveRo.SP.Data.Core
             return info;
         }
 
-        private dynamic _ToUnqiueFileLocation(ListItemPacket packet, Microsoft.SharePoint.Client.File file, NlsKey nlsKey)
+        private dynamic _ToUniqueFileLocation(ListItemPacket packet, Microsoft.SharePoint.Client.File file, NlsKey nlsKey)
         {
             var fileName = _QueryTargetFileName(packet, file);
             // The timestamped variant is used only for the retry after a failed copy.

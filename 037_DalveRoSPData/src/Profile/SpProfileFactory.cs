@@ -160,8 +160,8 @@ namespace DalveRo.SP.Data.Profile
             var name = nameAttr.Value;
             if (string.IsNullOrEmpty(name)) return;
 
-            var asendingAttr = field.Attribute("Ascending");
-            if (asendingAttr == null)
+            var ascendingAttr = field.Attribute("Ascending");
+            if (ascendingAttr == null)
             {
                 // A missing Ascending attribute means ascending order.
                 profile.AddAscRule(name);
@@ -170,8 +170,8 @@ namespace DalveRo.SP.Data.Profile
 
             // bool.Parse accepts only "True" or "False" in any case; anything else throws and ends
             // the walk in CreateOrderProfile.
-            var asending = bool.Parse(asendingAttr.Value);
-            if (asending)
+            var ascending = bool.Parse(ascendingAttr.Value);
+            if (ascending)
                 profile.AddAscRule(name);
             else
                 profile.AddDescRule(name);

@@ -8,11 +8,11 @@ namespace DalveRo.SP.Data.Packet
     /// <summary>
     /// Groups one resource packet per target locator of a request.
     /// </summary>
-    internal sealed class ResouceOperationPacket
+    internal sealed class ResourceOperationPacket
     {
         #region Private constructors
 
-        private ResouceOperationPacket(IEnumerable<ResourcePacket> packets)
+        private ResourceOperationPacket(IEnumerable<ResourcePacket> packets)
         {
             // Materialised at once, so each packet is created, and its cache lookup done, exactly
             // once.
@@ -29,12 +29,12 @@ namespace DalveRo.SP.Data.Packet
 
         #region Internal methods
 
-        public static ResouceOperationPacket Create(IExecuteResourceActionRequest request, ISpCacheProvider cacheProvider)
+        public static ResourceOperationPacket Create(IExecuteResourceActionRequest request, ISpCacheProvider cacheProvider)
         {
             var packets = request.TargetLocators.Select(
                 locator => ResourcePacket.Create(locator, request, cacheProvider));
 
-            return new ResouceOperationPacket(packets);
+            return new ResourceOperationPacket(packets);
         }
 
         #endregion
