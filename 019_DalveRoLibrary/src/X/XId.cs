@@ -40,8 +40,7 @@ namespace DalveRo.Library.X {
 
         public bool MatchByKey(string key) {
             // Key and name comparisons use Match while path comparisons ignore case.
-            bool result = Key.Match(key);
-            return result;
+            return Key.Match(key);
         }
 
         public bool MatchByPath(string path) {
@@ -53,8 +52,7 @@ namespace DalveRo.Library.X {
         }
 
         public bool MatchByName(string name) {
-            bool result = Name.Match(name);
-            return result;
+            return Name.Match(name);
         }
 
         public bool MatchByData(IXId xid) {

@@ -1338,8 +1338,7 @@ namespace DalveRo.SP.Data.Core
             var newName = actionInfo.NewName;
             // Joins the folder and the name with "/". For example "/docs" and "a.xml" give
             // "/docs/a.xml". A trailing slash on the folder would produce a double slash.
-            var result = String.Join("/", toUrl, newName);
-            return result;
+            return String.Join("/", toUrl, newName);
         }
 
 	    private SpNodeResult _HandleCreationFailure(ListItemPacket packet, Exception ex)
@@ -1447,16 +1446,14 @@ namespace DalveRo.SP.Data.Core
             context.LoadAndExecute(file);
             // Loads the file so that its Name is available for building the target name.
             var fileName = _QueryTargetFileName(packet, file);
-            var info = _ToFileLocation(packet, fileName, nlsKey);
-            return info;
+            return _ToFileLocation(packet, fileName, nlsKey);
         }
 
         private dynamic _ToUniqueFileLocation(ListItemPacket packet, Microsoft.SharePoint.Client.File file, NlsKey nlsKey)
         {
             var fileName = _QueryTargetFileName(packet, file);
             // The timestamped variant is used only for the retry after a failed copy.
-            var info = _ToFileLocation(packet, fileName.TimestampfyFileName(), nlsKey);
-            return info;
+            return _ToFileLocation(packet, fileName.TimestampfyFileName(), nlsKey);
         }
         
         private dynamic _ToFileLocation(ListItemPacket packet, string fileName, NlsKey nlsKey)
@@ -1530,8 +1527,7 @@ namespace DalveRo.SP.Data.Core
         private static Microsoft.SharePoint.Client.File _QueryFileFromPacket(ListItemPacket packet, ClientContext context)
         {
             var web = context.Site.OpenWeb(packet.ActionInfo.FromWebLocation);
-            var file = web.GetFileByServerRelativeUrl(packet.Id.Path);
-            return file;
+            return web.GetFileByServerRelativeUrl(packet.Id.Path);
         }
 
         public SpNodeResult CreateFolder(ListItemPacket packet)

@@ -19,8 +19,7 @@ namespace DalveRo.SP.Connector.Link.Core
         public string ToLinkValue(string serverRelativePath, string siteLocation)
         {
             // The link value is the full absolute address under the site.
-            var absoluteUri = siteLocation.ConcatUrlSegment(serverRelativePath);
-            return absoluteUri;
+            return siteLocation.ConcatUrlSegment(serverRelativePath);
         }
 
         public bool Recognize(string resourceId)

@@ -86,8 +86,7 @@ namespace DalveRo.SP.Domain.Site.Core {
       // Version details are queried only when exactly one path is selected; a multi-selection gets
       // null info.
       var versionInfo        = idPathArray.Count() == 1 ? fNodeService.QueryVersion(node) : null;
-      var versionData        = new VersionData(versionMode, versionInfo);
-      return versionData;
+      return new VersionData(versionMode, versionInfo);
     }
 
     public IXNode FindNodeByHeadId(IXId xid) {

@@ -41,8 +41,7 @@ namespace DalveRo.SP.Domain.Template.Core {
                 var element = elem.Element("ServerRelativeUrl");
                 if (element != null) {
                     // The Name attribute overrides the file-derived name.
-                    var item = new TemplateItem(element.Value) { Name = elem.AttrString("Name") };
-                    return item;
+                    return new TemplateItem(element.Value) { Name = elem.AttrString("Name") };
                 }
             }
             return null;

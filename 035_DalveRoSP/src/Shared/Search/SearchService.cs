@@ -88,8 +88,7 @@ namespace DalveRo.SP.Shared.Search
       // Subscribers may set LoadChildrenRequested while handling the event; it is read only after
       // Publish returns, so the choice has to be made synchronously.
       var requestMode = evt.LoadChildrenRequested ? LoadRequestMode.AutoLoad : LoadRequestMode.ManualLoad;
-      var packet = new XContainerSelectionChangePacket(requestMode);
-      return packet;
+      return new XContainerSelectionChangePacket(requestMode);
     }
 
     public void NotifyContainerSelectionChanged(IXContainerViewModel container)

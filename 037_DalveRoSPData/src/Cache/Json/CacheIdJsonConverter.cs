@@ -10,8 +10,7 @@ namespace DalveRo.SP.Data.Cache.Json
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // The base creates a concrete CacheId for an ICacheId member before it is populated.
-            var id = (CacheId)base.ReadJson(reader, objectType, existingValue, serializer);
-            return id;
+            return (CacheId)base.ReadJson(reader, objectType, existingValue, serializer);
         }
     }
 
@@ -20,8 +19,7 @@ namespace DalveRo.SP.Data.Cache.Json
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // SpGuidPath is created directly as its own concrete type.
-            var id = (SpGuidPath)base.ReadJson(reader, objectType, existingValue, serializer);
-            return id;
+            return (SpGuidPath)base.ReadJson(reader, objectType, existingValue, serializer);
         }
     }
 }

@@ -39,8 +39,7 @@ namespace DalveRo.SP.Display.Browser.Core
         {
             // Passes itself so the site service can reach this controller as its
             // ISiteServiceProvider.
-            IXContainerViewModel viewModel = SiteService.CreateRootViewModel(this);
-            return viewModel;
+            return SiteService.CreateRootViewModel(this);
         }
 
         // IBrowserController
