@@ -477,7 +477,7 @@ namespace DalveRo.SP.Data.Core
             var response = new QueryListItemsResponse
             {
                 RelativeWebUrl = request.ListRelativeUrl.GetParentUrl(),
-                Token = ((IXNodeActionPackage)request).WorkPackage.Token,
+                Token = request.WorkPackage.Token,
                 DisplayFields = request.DisplayFields,
             };
             var queryCallback = _CreateQueryListItemsResponseCallback(callback);

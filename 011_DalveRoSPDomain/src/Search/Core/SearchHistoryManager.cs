@@ -143,7 +143,7 @@ namespace DalveRo.SP.Domain.Search.Core
             // Results of removed plans are dropped and results of renamed plans take the current
             // plan name, then one event reports both sets.
             var removedColl = fSearchHistoryNode.Remove(evt.RemovedCollection);
-            var updatedColl = fSearchHistoryNode.Update((IEnumerable<KeyValue>)evt.UpdatedCollection
+            var updatedColl = fSearchHistoryNode.Update(evt.UpdatedCollection
                 .Select(planId => new KeyValue(planId, fPlanManager.FindPlanName(planId))));
 
             _PubSub.Publish(new SearchResultSyncRequestedEvent(removedColl, updatedColl));

@@ -190,7 +190,7 @@ namespace DalveRo.SP.Module.Shell.Base
 
         protected T _RaiseEvent<T>(T evt)
         {
-            ((IPublisher)_PubSub).Publish(evt);
+            _PubSub.Publish(evt);
             return evt;
         }
 

@@ -232,7 +232,7 @@ namespace DalveRo.SP.Module.Dashboard.Site.Core
 		private void _OnSearchResultSyncRequested(SearchResultSyncRequestedEvent evt)
 		{
 			// Each updated item is paired with a freshly created view model for its ID.
-			var updatedItems = evt.UpdatedViewDataItems.Select(item => new Tuple<IXId, IXNodeViewModel>(item.Item1, (IXNodeViewModel)fDashboardController.CreateSearchResultViewModel(item.Item2)));
+			var updatedItems = evt.UpdatedViewDataItems.Select(item => new Tuple<IXId, IXNodeViewModel>(item.Item1, fDashboardController.CreateSearchResultViewModel(item.Item2)));
 			fSearchHistoryHandler.SyncSearchResults(evt.RemovedResultIds, updatedItems);
 		}
 

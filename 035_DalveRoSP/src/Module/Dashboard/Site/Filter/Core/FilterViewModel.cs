@@ -78,7 +78,7 @@ namespace DalveRo.SP.Module.Dashboard.Site.Filter.Core
     {
       // The event carries the item as a weaker type. The cast throws if it is not an IFilterItem,
       // and Remove does nothing if the item is already gone.
-      fFilterItems.Remove((IFilterItem)evt.FilterItem);
+      fFilterItems.Remove(evt.FilterItem);
       // Removing an item can re-enable Add (below three) or disable Apply (none left), so both
       // command states are refreshed.
       _UpdateDisplay();
