@@ -26,7 +26,7 @@ namespace DalveRo.SP.Domain.Util.Core
     public bool ShouldUpdateNodesWithActionResponse(IExecuteNodeActionResponse response)
     {
       // Responses with action key 1062 never touch the tree.
-      return response.ActionKey != 1062;
+      return response.ActionKey != ActionKeys.FetchResourceId;
     }
 
     public void UpdateNodesWithActionResponse(IExecuteNodeActionResponse response)
@@ -45,8 +45,8 @@ namespace DalveRo.SP.Domain.Util.Core
         // well.
         switch (response.ActionKey)
         {
-          case 110:
-          case 111:
+          case ActionKey.MoveHere:
+          case ActionKey.MoveHereAsNewFolder:
             _UpdateForMoveAction(response, container);
             break;
         }
@@ -96,7 +96,7 @@ namespace DalveRo.SP.Domain.Util.Core
       // Copy, move and key 1008 are skipped on a container whose children were never loaded, so no
       // partial child list is built; the children come in full when the container is first
       // expanded.
-      if (((actionKey == 1008) || (ActionKey.IsCopyMoveAction(actionKey))) 
+      if (((actionKey == ActionKeys.CreateDoc) || (ActionKey.IsCopyMoveAction(actionKey))) 
           && (container.ChildrenInitialized == false))
       {
         return false;
@@ -118,7 +118,7 @@ namespace DalveRo.SP.Domain.Util.Core
     {
       // Key 1063 changes no children; a null result still gets published, since the notify step
       // only drops non-null results that are not effective.
-      if (response.ActionKey == 1063)
+      if (response.ActionKey == ActionKeys.ImportXml)
       {
         return null;
       }

@@ -18,14 +18,12 @@ namespace DalveRo.SP.Command.Core
 
         /// <summary>
         /// Group numbers set the menu sections; entries with the same number are shown together.
-        /// Action key 13 is used as a raw number here, while the node factory's refresh entry uses
-        /// the named key.
         /// </summary>
         private static readonly CommandInfo[] ContainerCommandInfoCollection =
         {
             #region [0]: ActionKey, [1]: ImageKey, [2]: NlsKey, [3]: GroupNumber
 
-            new CommandInfo(13,                                     ImageKey.Refresh,           NlsKey.UpdateView,          0),
+            new CommandInfo(ActionKeyCollection.RefreshView,        ImageKey.Refresh,           NlsKey.UpdateView,          0),
             new CommandInfo(ActionKeyCollection.ViewVersions,       ImageKey.None,              NlsKey.ViewVersions,        0),
             new CommandInfo(ActionKeyCollection.ViewProperties,     ImageKey.Properties,        NlsKey.MetaData,            0),
 
