@@ -807,7 +807,7 @@ namespace DalveRo.SPO.Connector {
                     Session = fSession
                 };
                 _Select(ref token, request, e => {
-                    resourceId = e.ChornicleId;
+                    resourceId = e.ChronicleId;
 
                     fLogger.Info($"{m} => {resourceId}");
                 });
@@ -892,16 +892,16 @@ namespace DalveRo.SPO.Connector {
                 token = fPubSub.SubscribeOne<SelectDone>(e => {
                     if (folderSelectDone == null) {
                         folderSelectDone = e;
-                        fLogger.Info($"{m} => {folderSelectDone.ChornicleId} - folderSelectDone");
+                        fLogger.Info($"{m} => {folderSelectDone.ChronicleId} - folderSelectDone");
                     }
                     else {
-                        resourceId = e.ChornicleId;
+                        resourceId = e.ChronicleId;
                         fLogger.Info($"{m} => {resourceId} - SelectDone");
                     }
                 });
                 var request = new RequestSelectFolder(fId) { 
                     Title = fNls.DlgTitleSearch, 
-                    Chronicleid = documentResourceId 
+                    ChronicleId = documentResourceId 
                 };
 
                 fPubSub.Publish(request);
@@ -913,7 +913,7 @@ namespace DalveRo.SPO.Connector {
                 }
 
                 // FindObject is a query event: handlers fill Object while Publish runs.
-                var folderEvent = new FindObject(folderSelectDone.ChornicleId);
+                var folderEvent = new FindObject(folderSelectDone.ChronicleId);
                 fPubSub.Publish(folderEvent);
                 if (folderEvent.Object == null) {
                     return resourceId;

@@ -10,7 +10,7 @@ namespace DalveRo.SPO.Domain.Connector
         public RequestSelectFolder(string src) : base(src) { }
         public string Title { get; set; }
 
-        public string Chronicleid { get; set; }
+        public string ChronicleId { get; set; }
     }
 
     public sealed class SelectFolder : Message
@@ -58,7 +58,7 @@ namespace DalveRo.SPO.Domain.Connector
         /// <summary>
         /// Null when no object id was given.
         /// </summary>
-        public string ChornicleId => ObjectId?.ChronicleId;
+        public string ChronicleId => ObjectId?.ChronicleId;
 
         public ISession Session { get; set; }
 

@@ -158,7 +158,7 @@ namespace DalveRo.SPO.Query.Providers
         // 处理"RequestSelectFolder"消息
         private void _Handle(RequestSelectFolder e)
         {
-            ISession            session = fCache.FindSession(e.Chronicleid);
+            ISession            session = fCache.FindSession(e.ChronicleId);
             string              entryid = fDepot.FindEntryId(session?.Site);
             SelectFolder        sel;
 
