@@ -58,7 +58,7 @@ namespace DalveRo.SPO.Author
         void _Subscribe()
         {
             fPubSub
-                .Subscribe<AdatperReady>(_Handle)
+                .Subscribe<AdapterReady>(_Handle)
                 .Subscribe<EditDocs>(_Handle)
                 .Subscribe<ViewDocs>(_Handle)
                 .Subscribe<FetchDone>(_Handle)
@@ -77,9 +77,9 @@ namespace DalveRo.SPO.Author
         }
 
         /// <summary>
-        /// Every later request carries this adapter id; until AdatperReady arrives, zero is sent.
+        /// Every later request carries this adapter id; until AdapterReady arrives, zero is sent.
         /// </summary>
-        void _Handle(AdatperReady e)
+        void _Handle(AdapterReady e)
         {
             fAdapterId = e.AdapterId;
         }

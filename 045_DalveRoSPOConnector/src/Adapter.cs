@@ -1546,8 +1546,8 @@ namespace DalveRo.SPO.Connector {
         public override void SetAdapterInstanceId(int adapterInstanceId) {
             fAdapterId = adapterInstanceId;
             // The instance id must be set before locators are created. Other components learn the
-            // id through AdatperReady.
-            fPubSub.Publish(new AdatperReady(CommandId, fAdapterId));
+            // id through AdapterReady.
+            fPubSub.Publish(new AdapterReady(CommandId, fAdapterId));
         }
 
         public override int GetAdapterInstanceId() {

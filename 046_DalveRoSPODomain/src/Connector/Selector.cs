@@ -65,9 +65,9 @@ namespace DalveRo.SPO.Domain.Connector
         public string EntryIdHint { get; set; }
     }
 
-    public sealed class AdatperReady : Message
+    public sealed class AdapterReady : Message
     {
-        public AdatperReady(string src, int adapterId) : base(src)
+        public AdapterReady(string src, int adapterId) : base(src)
         {
             AdapterId = adapterId;
         }
