@@ -63,7 +63,7 @@ namespace DalveRo.SPO.Connector {
             fLogger.Info($"{m}({resourceId}, {documentResourceId})");
 
             // if resourceId is unique id - fast path
-            if (_IsUnqiueId(resourceId))
+            if (_IsUniqueId(resourceId))
             {
                 // A GUID needs no cache or URL work, so it is wrapped as it is. Passing -1 makes
                 // the locator use this adapter's instance id.
@@ -152,7 +152,7 @@ namespace DalveRo.SPO.Connector {
                 }
 
                 // Case 3: unique id
-                if (_IsUnqiueId(rrid.Path)) {
+                if (_IsUniqueId(rrid.Path)) {
                     var o = _FindObject(rrid.Path);
                     // An id the library query cannot resolve is left as it is instead of being
                     // written as an empty link.
@@ -219,7 +219,7 @@ namespace DalveRo.SPO.Connector {
                 return string.Empty;
             }
 
-            if (_IsUnqiueId(ret.Path)) {
+            if (_IsUniqueId(ret.Path)) {
                 return ret.Path;
             }
 
@@ -304,7 +304,7 @@ namespace DalveRo.SPO.Connector {
             }
 
             // Case 1: UniqueId
-            if (_IsUnqiueId(resourceId)) {
+            if (_IsUniqueId(resourceId)) {
                 // Case 1.1: UniqueId + Cache hit
                 if (ci.IsValid) {
                     ret = _CheckOutById(resourceId, ci);
@@ -333,7 +333,7 @@ namespace DalveRo.SPO.Connector {
 
             var newResourceId = string.Empty;
 
-            if (!_IsUnqiueId(resourceId)) {
+            if (!_IsUniqueId(resourceId)) {
                 return newResourceId;
             }
 
@@ -384,7 +384,7 @@ namespace DalveRo.SPO.Connector {
 
             var newResourceId = string.Empty;
 
-            if (!_IsUnqiueId(resourceId)) {
+            if (!_IsUniqueId(resourceId)) {
                 return newResourceId;
             }
 
@@ -479,7 +479,7 @@ namespace DalveRo.SPO.Connector {
                     }
                 }
             }
-            else if (_IsUnqiueId(resourceId)) {
+            else if (_IsUniqueId(resourceId)) {
                 try {
                     token = fPubSub.SubscribeOne<FetchDone>(OnFetchDone);
                     // Session choice, in order: the session of an active drag, then the session of
@@ -787,7 +787,7 @@ namespace DalveRo.SPO.Connector {
                 return;
             }
 
-            if (_IsUnqiueId(rid.Path)) {
+            if (_IsUniqueId(rid.Path)) {
                 var ce = _FindCacheInfoById(rid.Path);
                 // Properties are only shown for unique ids. Other reference forms are ignored.
                 fPubSub.Publish(new ShowProperties(fId, ce.Object, ce.Session) { Input = fUserData.MetadataInput });
@@ -842,10 +842,10 @@ namespace DalveRo.SPO.Connector {
                 var filepath = (string)hintLocator.resourceID;
                 // The reusable-component template is recognised only by its file name suffix, and
                 // it gets its own dialog title.
-                var isReuseableComponent = filepath.EndsWith("Reusable Component Template.xml");
+                var isReusableComponent = filepath.EndsWith("Reusable Component Template.xml");
 
                 var package = new UploadPackage {
-                    Title = isReuseableComponent ? fNls.DlgTitleCreateReusableComponent : title,
+                    Title = isReusableComponent ? fNls.DlgTitleCreateReusableComponent : title,
                     Template = filepath
                 };
                 var request = new RequestUpload(fId) {
@@ -1296,7 +1296,7 @@ namespace DalveRo.SPO.Connector {
 
             var ret = string.Empty;
             var uid = resourceId;
-            if (_IsUnqiueId(uid)) {
+            if (_IsUniqueId(uid)) {
                 ret = _GetCachedFilePath(uid, openForEdit);
                 if (!ret.HasValue() && !openForEdit) {
                     uid = DoFetch(resourceId, true, false);
@@ -1377,7 +1377,7 @@ namespace DalveRo.SPO.Connector {
             dynamic q;
             
             // server path to find exist object first, then url (filepath excluded)
-            if (_IsUnqiueId(rid.Path)) {
+            if (_IsUniqueId(rid.Path)) {
                 var uid = rid.Path;
                 q = _FindCacheInfoById(uid);
             }
@@ -1458,7 +1458,7 @@ namespace DalveRo.SPO.Connector {
             var m = System.Reflection.MethodBase.GetCurrentMethod().Name;
 
             // Resource Id Is Not Supposed to be UniqueId even if it is "pre-post processed"
-            if (_IsUnqiueId(resourceId)) {
+            if (_IsUniqueId(resourceId)) {
                 fLogger.Info($"{m}({resourceId}, {docUid}) - resourceId is UniqueId - not resolved to url");
                 return string.Empty;
             }
@@ -1526,7 +1526,7 @@ namespace DalveRo.SPO.Connector {
         /// <summary>
         /// A unique id is any string that parses as a GUID. Null is treated as not an id.
         /// </summary>
-        private bool _IsUnqiueId(string s) {
+        private bool _IsUniqueId(string s) {
             Guid uid;
             return Guid.TryParse(s ?? string.Empty, out uid);
         }
@@ -1575,7 +1575,7 @@ namespace DalveRo.SPO.Connector {
 
         public override object GetResourceRoles(string resourceId) {
             var ret = new List<string>();
-            if (_IsUnqiueId(resourceId)) {
+            if (_IsUniqueId(resourceId)) {
                 var ce = _FindObject(resourceId);
                 if (ce != null) {
                     // A unique id takes its role from the object's format. A local file takes its
