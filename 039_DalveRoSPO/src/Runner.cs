@@ -33,7 +33,7 @@ namespace DalveRo.SPO {
     /// </summary>
     public string Initialize(object envData) {
       _Initialize(new EnvData((dynamic)envData));
-      dynamic constants = _CollectContants();
+      dynamic constants = _CollectConstants();
       string post = Json.ToString(constants);
       return post;
     }

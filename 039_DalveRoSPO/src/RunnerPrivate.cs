@@ -84,7 +84,7 @@ namespace DalveRo.SPO {
       Query.Bootstrap.Resolve(this.fScope, env);
     }
 
-    object _CollectContants() {
+    object _CollectConstants() {
       var kv = new ExpandoObject();
       WorkSet.Bootstrap.CollectConstants(kv);
       return kv;
