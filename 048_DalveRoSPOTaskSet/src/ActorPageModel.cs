@@ -148,12 +148,12 @@ namespace DalveRo.SPO.TaskSet
         /// </summary>
         private void _InitializeActions()
         {
-            _IntializeFilterActions();
-            _IntializeSummaryActions();
+            _InitializeFilterActions();
+            _InitializeSummaryActions();
             _UpdateStatus(0);
         }
 
-        private void _IntializeFilterActions()
+        private void _InitializeFilterActions()
         {
             FilterActions = new MenuItemCollection
             {
@@ -164,7 +164,7 @@ namespace DalveRo.SPO.TaskSet
             FilterActions.Enable();
         }
 
-        private void _IntializeSummaryActions()
+        private void _InitializeSummaryActions()
         {
             SummaryActions = new MenuItemCollection
             {

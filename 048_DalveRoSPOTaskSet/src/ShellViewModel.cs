@@ -27,7 +27,7 @@ namespace DalveRo.SPO.TaskSet
       fUserData = userdata;
       fActors = new List<ActorPageModel>() { actor, actor2, actor3, actor4 };
       fNls    = nls.Create("TaskSet");
-      _Intialize();
+      _Initialize();
       _Subscribe();
     }
     //
@@ -50,7 +50,7 @@ namespace DalveRo.SPO.TaskSet
     public ICommand OpenResultsActionsCommand => new DelegateCommand(() => { });
     public ICommand RefreshResultsCommand => new DelegateCommand(_RefreshResults); 
     //
-    private void _Intialize()
+    private void _Initialize()
     {
       // Page names are 1-based ("1".."4") and follow constructor argument order.
       for (int i = 1; i <= fActors.Count; i++) { fActors[i - 1].Name = i.ToString(); }

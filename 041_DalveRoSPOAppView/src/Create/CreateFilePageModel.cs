@@ -193,7 +193,7 @@ namespace DalveRo.SPO.App.View.Create {
             // Local templates are passed _Select as their callback, so picking one in the group
             // view sets CurrentTemplate.
             this.LocalTemplates.Initialize(this._CreateTemplateGroup(locals), this._Select);
-            this.LocalTemplates.ResetSelction();
+            this.LocalTemplates.ResetSelection();
 
             this.UpdateRemoteTemplates(remotes);
         }
@@ -223,7 +223,7 @@ namespace DalveRo.SPO.App.View.Create {
             // The server list always has a group with the localized NewGroup name, even when no
             // server templates exist.
             this.RemoteTemplates.EnsureGroup(Nls.NewGroup, this.GroupIcon);
-            this.RemoteTemplates.ResetSelction();
+            this.RemoteTemplates.ResetSelection();
         }
         #endregion
 

@@ -55,7 +55,7 @@ internal sealed class TemplateGroupPageModel : BindableBase, IPurgeable
         }
     }
 
-    public void ResetSelction()
+    public void ResetSelection()
     {
         TemplateGroups.MoveCurrentToFirst();
         SelectedGroup = TemplateGroups.CurrentItem as TemplateGroup;

@@ -194,7 +194,7 @@ namespace DalveRo.SPO.App.View.Create {
 			
 			fTemplateGroups.ReplaceRange(groups);
 			
-			ResetSelction();
+			ResetSelection();
 		}
 
 		public void LoadRepository(RootWebEntryLoaded e) {
@@ -420,7 +420,7 @@ namespace DalveRo.SPO.App.View.Create {
 		/*
 		 * reset selection to first item
 		 */
-		public void ResetSelction() {
+		public void ResetSelection() {
 			TemplateGroups.MoveCurrentToFirst();
 			SelectedGroup = TemplateGroups.CurrentItem as TemplateGroup;
 		}
@@ -432,7 +432,7 @@ namespace DalveRo.SPO.App.View.Create {
 		void _EnsureGroup() {
 			// Prefer the first existing group and create a new one only when none exist.
 			if (SelectedGroup == null) {
-				ResetSelction();
+				ResetSelection();
 
 				if (SelectedGroup == null) {
 					_AddGroup();

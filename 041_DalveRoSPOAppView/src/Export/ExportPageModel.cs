@@ -92,7 +92,7 @@ namespace DalveRo.SPO.App.View.Export
         /// <summary>
         /// A new command is built on every read; it keeps no state, so this is harmless.
         /// </summary>
-        public ICommand SelectCommand => new DelegateCommand(_SelectFoler);
+        public ICommand SelectCommand => new DelegateCommand(_SelectFolder);
 
         public ICommand ExportCommand { get; private set; }
         public ICommand CancelCommand { get; private set; }
@@ -113,7 +113,7 @@ namespace DalveRo.SPO.App.View.Export
 
         // Implementation
 
-        private void _SelectFoler()
+        private void _SelectFolder()
         {
             var folderPath = fShell.SelectFolder();
             

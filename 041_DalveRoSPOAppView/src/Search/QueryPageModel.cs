@@ -80,7 +80,7 @@ namespace DalveRo.SPO.App.View.Search {
 			}
 		}
 
-		public bool IsExporing { get; private set; }
+		public bool IsExploring { get; private set; }
 
 		public ICommand SetupQueryFieldsCommand {
 			get {
@@ -181,7 +181,7 @@ namespace DalveRo.SPO.App.View.Search {
 
 			fInfoPane.Initialize(source, _Select);
 			fPackage     = pkg;
-			IsExporing   = exploring;
+			IsExploring   = exploring;
 		}
 
 		public void Initialize(IEnumerable<QueryPlanItem> plans,IEnumerable<QueryField> commonFields , IEnumerable<QueryField> listFields) {

@@ -95,13 +95,13 @@ namespace DalveRo.SPO.App.View.Search
       fSelect = select;
       fCancel = cancel;
       fInput = input;
-      _IntializeFilterActions();
-      _IntializeSummaryActions();
+      _InitializeFilterActions();
+      _InitializeSummaryActions();
       // Brings the results view in line with any visibility already stored in the input.
       _UpdateState();
     }
 
-    private void _IntializeFilterActions()
+    private void _InitializeFilterActions()
     {
       this.FilterActions = new MenuItemCollection()
       {
@@ -115,7 +115,7 @@ namespace DalveRo.SPO.App.View.Search
       this.FilterActions.Enable();
     }
 
-    private void _IntializeSummaryActions()
+    private void _InitializeSummaryActions()
     {
       this.SummaryActions = new MenuItemCollection()
       {

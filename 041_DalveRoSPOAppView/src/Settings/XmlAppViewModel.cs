@@ -54,9 +54,9 @@ namespace DalveRo.SPO.App.View.Settings
             // The view is refreshed before restoring the current item, so MoveCurrentTo finds the
             // selected scheme in the rebuilt view.
             Schemes.Refresh();
-            Schemes.MoveCurrentTo(fSelectdScheme);
-            fSelectdScheme?.Attributes?.Refresh();
-            fSelectdScheme?.FileExts?.Refresh();
+            Schemes.MoveCurrentTo(fSelectedScheme);
+            fSelectedScheme?.Attributes?.Refresh();
+            fSelectedScheme?.FileExts?.Refresh();
         }
 
 
@@ -66,13 +66,13 @@ namespace DalveRo.SPO.App.View.Settings
 
         public System.ComponentModel.ICollectionView Schemes { get; }
 
-        private XmlSchemeItem fSelectdScheme;
+        private XmlSchemeItem fSelectedScheme;
         public XmlSchemeItem SelectedScheme
         {
-            get { return fSelectdScheme; }
+            get { return fSelectedScheme; }
             set
             {
-                if (SetProperty(ref fSelectdScheme, value, nameof(SelectedScheme)))
+                if (SetProperty(ref fSelectedScheme, value, nameof(SelectedScheme)))
                     OnPropertyChanged(nameof(SelectedScheme));
             }
         }
@@ -127,28 +127,28 @@ namespace DalveRo.SPO.App.View.Settings
         private void _RemoveScheme()
         {
             // Passing a null selection removes nothing.
-            fSchemes.Remove(fSelectdScheme);
+            fSchemes.Remove(fSelectedScheme);
         }
 
 
         private void _AddAttribute()
         {
-            fSelectdScheme?.AddAttribute(Nls.newAttr);
+            fSelectedScheme?.AddAttribute(Nls.newAttr);
         }
 
         private void _RemoveAttribute()
         {
-            fSelectdScheme?.RemoveAttribute();
+            fSelectedScheme?.RemoveAttribute();
         }
 
         private void _AddFileExt()
         {
-            fSelectdScheme?.AddFileExt(Nls.newExt);
+            fSelectedScheme?.AddFileExt(Nls.newExt);
         }
 
         private void _RemoveFileExt()
         {
-            fSelectdScheme?.RemoveFileExt();
+            fSelectedScheme?.RemoveFileExt();
         }
 
         #endregion
