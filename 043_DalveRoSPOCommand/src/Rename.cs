@@ -92,9 +92,9 @@ namespace DalveRo.SPO.Command
             spCtx.LoadAndExecute(file);
             // True when nobody holds the file; only then is it checked out here and checked back
             // in after the move, so a checkout held by someone else is left untouched.
-            var isCheckoutedOut = file.CheckOutType == CheckOutType.None;
+            var checkOutHere = file.CheckOutType == CheckOutType.None;
 
-            if (isCheckoutedOut)
+            if (checkOutHere)
             {
                 _Notify(string.Format(fNls.Checkout, pkg.Name));
                 file.CheckOut();
@@ -110,7 +110,7 @@ namespace DalveRo.SPO.Command
             }
             catch
             {
-                if (isCheckoutedOut)
+                if (checkOutHere)
                 {
                     file.UndoCheckOut();
                     spCtx.ExecuteQuery();
@@ -122,7 +122,7 @@ namespace DalveRo.SPO.Command
             // its new location before check-in and reload.
             file = _CreateSPFile(pkg.ChronicleId, pkg.ToLocation, spCtx);
 
-            if (isCheckoutedOut)
+            if (checkOutHere)
             {
                 _Notify(string.Format(fNls.Checkin, pkg.NewName));
                 // Checks in as a minor version with an empty comment.

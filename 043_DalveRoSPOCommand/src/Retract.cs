@@ -37,12 +37,12 @@ namespace DalveRo.SPO.Command
         }
 
         public void StartProcess(
-            Message src, IEnumerable<RetractPackage> pkgs, ISession session, string commment)
+            Message src, IEnumerable<RetractPackage> pkgs, ISession session, string comment)
         {
             fMessage = src;
             fSession = session;
             // A null comment becomes an empty string so the withdrawal call always gets a value.
-            fComment = commment ?? string.Empty;
+            fComment = comment ?? string.Empty;
             pkgs.Execute(session, (pkg, sess) => _Retract((RetractPackage)pkg, sess)).
                 ContinueOnMainThread(_DoneRetract);
         }
