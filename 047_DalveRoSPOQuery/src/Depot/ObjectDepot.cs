@@ -230,14 +230,14 @@ namespace DalveRo.SPO.Query.Depot
     void _Handle(ChildObjectsFetched e)
     {
       var syncResult = this.fPool.AddOrUpdate(e.Data, e.Container, e.User);
-      this.fWorkSet.AddOrUpdateChilren(syncResult);
+      this.fWorkSet.AddOrUpdateChildren(syncResult);
       this.fPubSub.Publish(new ObjectsAdded(e, syncResult));
     }
 
     void _Handle(SomeChildObjectsFetched e)
     {
       var syncResult = this.fPool.AddOrUpdate(e.Data, e.Container, e.User);
-      this.fWorkSet.AddOrUpdateChilren(syncResult);
+      this.fWorkSet.AddOrUpdateChildren(syncResult);
       this.fPubSub.Publish(new SomeObjectsAdded(e, syncResult));
     }
 

@@ -54,7 +54,7 @@ namespace DalveRo.SPO.Query.Depot
             updater.SyncContainers();
         }
 
-        public void AddOrUpdateChilren(CmsSyncResult result)
+        public void AddOrUpdateChildren(CmsSyncResult result)
         {
             var updater = new ObjectTreeUpdater(result);
             _Walk(fRoot, updater);

@@ -141,9 +141,9 @@ internal sealed class WorkSet : IPurgeable
         fEntries.ForEach(entry => entry.SyncContainer(syncResult));
     }
     
-    public void AddOrUpdateChilren(CmsSyncResult syncResult)
+    public void AddOrUpdateChildren(CmsSyncResult syncResult)
     {
-        fEntries.ForEach(entry => entry.AddOrUpdateChilren(syncResult));
+        fEntries.ForEach(entry => entry.AddOrUpdateChildren(syncResult));
     }
 
     public void Remove(CmsSite site)
@@ -317,9 +317,9 @@ internal sealed class WorkSetEntry
         fTree.SyncContainer(syncResult);
     }
     
-    public void AddOrUpdateChilren(CmsSyncResult syncResult)
+    public void AddOrUpdateChildren(CmsSyncResult syncResult)
     {
-        fTree.AddOrUpdateChilren(syncResult);
+        fTree.AddOrUpdateChildren(syncResult);
     }
     
     public CmsNode CloneTree(CmsId cid)

@@ -46,19 +46,19 @@ namespace DalveRo.SPO.Query.Search
                 return null;
 
             var group = new Disjuncts();
-            Conjuncts conjunts = null;
+            Conjuncts conjuncts = null;
 
             foreach (ICondition condi in conditions)
             {
                 // The first condition always opens a group, so its own Binder is ignored and
-                // conjunts is never null at the Add.
+                // conjuncts is never null at the Add.
                 if (group.IsEmpty || condi.Binder == LogicGroup.Or)
                 {
-                    conjunts = new Conjuncts();
-                    group.Add(conjunts);
+                    conjuncts = new Conjuncts();
+                    group.Add(conjuncts);
                 }
 
-                conjunts.Add(condi);
+                conjuncts.Add(condi);
             }
 
             return group.CreateGroup().Caml;
@@ -260,11 +260,11 @@ namespace DalveRo.SPO.Query.Search
 
             // Each token becomes its own condition under And, so all tokens must appear; Create is
             // given the binder that BuildFilters uses for grouping.
-            var conditis = items
+            var conditions = items
                 .Select(val => condi.Create(LogicGroup.And, Selector.Contains, val))
                 .ToArray();
 
-            return BuildFilters(conditis);
+            return BuildFilters(conditions);
         }
 
         private static string _ContainsAnyOf(IQueryField field, ICondition condi)
@@ -275,11 +275,11 @@ namespace DalveRo.SPO.Query.Search
             if (items.Count() <= 1)
                 return _Contains(field, value);
 
-            var conditis = items
+            var conditions = items
                 .Select(val => condi.Create(LogicGroup.Or, Selector.Contains, val))
                 .ToArray();
 
-            return BuildFilters(conditis);
+            return BuildFilters(conditions);
         }
 
         private static string _BeginsWithAnyOf(IQueryField field, ICondition condi)
@@ -290,11 +290,11 @@ namespace DalveRo.SPO.Query.Search
             if (items.Count() <= 1)
                 return _BeginsWith(field, value);
 
-            var conditis = items
+            var conditions = items
                 .Select(val => condi.Create(LogicGroup.Or, Selector.BeginsWith, val))
                 .ToArray();
 
-            return BuildFilters(conditis);
+            return BuildFilters(conditions);
         }
 
         private static string _MatchesAnyOf(IQueryField field, ICondition condi)
@@ -305,11 +305,11 @@ namespace DalveRo.SPO.Query.Search
             if (items.Count() <= 1)
                 return _Matches(field, value, condi);
 
-            var conditis = items
+            var conditions = items
                 .Select(val => condi.Create(LogicGroup.Or, Selector.Matches, val))
                 .ToArray();
 
-            return BuildFilters(conditis);
+            return BuildFilters(conditions);
         }
 
         private static string _MatchesNoneOf(IQueryField field, ICondition condi)
@@ -321,11 +321,11 @@ namespace DalveRo.SPO.Query.Search
                 return _DoesNotMatch(field, value, condi);
 
             // Uses And with DoesNotMatch so that no token may match.
-            var conditis = items
+            var conditions = items
                 .Select(val => condi.Create(LogicGroup.And, Selector.DoesNotMatch, val))
                 .ToArray();
 
-            return BuildFilters(conditis);
+            return BuildFilters(conditions);
         }
 
         private static string _EqualsAnyNumberOf(IQueryField field, ICondition condi)
@@ -337,11 +337,11 @@ namespace DalveRo.SPO.Query.Search
 
             // Reuses Matches per token, which routes numeric field types back to the number
             // comparison.
-            var conditis = items
+            var conditions = items
                 .Select(val => condi.Create(LogicGroup.Or, Selector.Matches, val))
                 .ToArray();
 
-            return BuildFilters(conditis);
+            return BuildFilters(conditions);
         }
 
         private static string _EqualsNoneNumberOf(IQueryField field, ICondition condi)
@@ -351,11 +351,11 @@ namespace DalveRo.SPO.Query.Search
             if (items.Count() <= 1)
                 return _IsNumberNotEqual(field, condi);
 
-            var conditis = items
+            var conditions = items
                 .Select(val => condi.Create(LogicGroup.And, Selector.DoesNotMatch, val))
                 .ToArray();
 
-            return BuildFilters(conditis);
+            return BuildFilters(conditions);
         }
 
         /// <summary>
@@ -372,11 +372,11 @@ namespace DalveRo.SPO.Query.Search
             if (items.Count() <= 1)
                 return _By(field, value);
 
-            var conditis = items
+            var conditions = items
                 .Select(val => condi.Create(LogicGroup.Or, Selector.Author, val))
                 .ToArray();
 
-            return BuildFilters(conditis);
+            return BuildFilters(conditions);
         }
 
         /// <summary>
