@@ -1,7 +1,7 @@
 namespace DalveRo.SPO.App.View.Settings
 {
     /// <summary>
-    /// The settings page view of SearchViewModel (the model stands in SearchView.xaml.cs).
+    /// The settings page view of SearchViewModel (the model stands in SearchViewModel.cs).
     /// </summary>
     internal partial class SearchView : System.Windows.Controls.UserControl
     {
