@@ -34,8 +34,7 @@ namespace DalveRo.SPO {
     public string Initialize(object envData) {
       _Initialize(new EnvData((dynamic)envData));
       dynamic constants = _CollectConstants();
-      string post = Json.ToString(constants);
-      return post;
+      return Json.ToString(constants);
     }
 
     /// <summary>

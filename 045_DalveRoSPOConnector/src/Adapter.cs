@@ -1055,8 +1055,7 @@ namespace DalveRo.SPO.Connector {
                 case "--export-all":
                     string oid = (string)args.objectId;
                     string folderName = (string)args.folder;
-                    string result = _ExportAll(oid, folderName);
-                    return result;
+                    return _ExportAll(oid, folderName);
                 case "--set-locator-context":
                     fDocResourceId = (string)args.resourceId;
                     break;
@@ -1404,8 +1403,7 @@ namespace DalveRo.SPO.Connector {
                 return string.Empty;
             }
 
-            var ret = ci.FilePath;
-            return ret;
+            return ci.FilePath;
         }
 
         /// <summary>
@@ -1425,9 +1423,7 @@ namespace DalveRo.SPO.Connector {
         private string _FindObjectIdFromCache(string path) {
             var q = new FindCacheInfoByPath() { FilePath = path };
             fPubSub.Publish(q);
-            var ret = q.ChronicleId;
-
-            return ret;
+            return q.ChronicleId;
         }
 
         private string _FindFilePath(ResourceId rid) {
@@ -1437,8 +1433,7 @@ namespace DalveRo.SPO.Connector {
         private string _FindFilePath(string oid) {
             var q = new FindFilePath() { ChronicleId = oid };
             fPubSub.Publish(q);
-            var ret = q.FilePath;
-            return ret;
+            return q.FilePath;
         }
 
         #endregion        

@@ -281,14 +281,12 @@ namespace DalveRo.SPO.App.Fetch
     {
       // One package names that package and any other count, including zero, shows the count. With
       // zero packages, First is never reached because Count is 0, not 1.
-      string msg = cmd.Packages.Count() != 1 ? string.Format(fNls.StartFetchAll, cmd.Packages.Count()) : string.Format(fNls.StartFetch, cmd.Packages.First().Name);
-      return msg;
+      return cmd.Packages.Count() != 1 ? string.Format(fNls.StartFetchAll, cmd.Packages.Count()) : string.Format(fNls.StartFetch, cmd.Packages.First().Name);
     }
 
     private string _StartMessage(Checkout cmd)
     {
-      string msg = cmd.Packages.Count() != 1 ? string.Format(fNls.StartCheckoutAll, cmd.Packages.Count()) : string.Format(fNls.StartCheckout, cmd.Packages.First().Name);
-      return msg;
+      return cmd.Packages.Count() != 1 ? string.Format(fNls.StartCheckoutAll, cmd.Packages.Count()) : string.Format(fNls.StartCheckout, cmd.Packages.First().Name);
     }
 
     //  Processes pending message by setting up a command to update paths in the document.

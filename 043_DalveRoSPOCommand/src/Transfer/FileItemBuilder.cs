@@ -175,8 +175,7 @@ namespace DalveRo.SPO.Command.Transfer {
 
     private XDocument _LoadXml(String filepath) {
       try {
-        var doc = XDocument.Load(filepath);
-        return doc;
+        return XDocument.Load(filepath);
 
       } catch (System.Xml.XmlException e) {
         fErrors.Add(filepath, e);

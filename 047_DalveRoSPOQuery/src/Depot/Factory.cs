@@ -254,8 +254,7 @@ namespace DalveRo.SPO.Query.Depot
                 // The dynamic call picks the Session.Create overload at run time from the actual
                 // type of the data, such as the dictionary built by CreateSessionData.
                 dynamic dynData = data;
-                var session = Session.Create(dynData);
-                return session;
+                return Session.Create(dynData);
             }
 
         #endregion

@@ -146,9 +146,7 @@ namespace DalveRo.SPO.Query.Search
 
             string orderBy = _OrderBy(plan.OrderFields);
 
-            string query = CAML.Query(filter + orderBy);
-
-            return query;
+            return CAML.Query(filter + orderBy);
         }
 
         private string _Where(IQueryPlan plan)
@@ -385,8 +383,7 @@ namespace DalveRo.SPO.Query.Search
         private static IEnumerable<string> _Tokenize(string value)
         {
             value = value ?? string.Empty;
-            var tokens = value.Tokenize(';');
-            return tokens;
+            return value.Tokenize(';');
         }
 
         private static string _FileOnlyFilter() =>

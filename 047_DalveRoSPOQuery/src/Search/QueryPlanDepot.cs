@@ -54,9 +54,7 @@ namespace DalveRo.SPO.Query.Search {
 		}
 
 		public QueryPlan Find(string filepath) {
-			QueryPlan plan = fPlans.FirstOrDefault(p => p.HasPath(filepath));
-
-			return plan;
+			return fPlans.FirstOrDefault(p => p.HasPath(filepath));
 		}
 
 		/// <summary>

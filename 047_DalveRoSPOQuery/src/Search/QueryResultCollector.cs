@@ -112,9 +112,7 @@ namespace DalveRo.SPO.Query.Search {
 		/// duplicates the first one found wins.
 		/// </summary>
 		private QueryUnit _FindKqlUnit(QueryUnit camlUnit) {
-			QueryUnit kqlUnit = fKqlUnits.FirstOrDefault(unit => unit.Id == camlUnit.Id);
-
-			return kqlUnit;
+			return fKqlUnits.FirstOrDefault(unit => unit.Id == camlUnit.Id);
 		}
 
 		/// <summary>

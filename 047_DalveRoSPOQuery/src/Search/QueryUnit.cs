@@ -131,8 +131,7 @@ namespace DalveRo.SPO.Query.Search {
 				fResultMap = Results.ToDictionary(r => {
 					string uniqueId = (string) r["UniqueId"];
 
-					var uid = Guid.Parse(uniqueId);
-					return uid;
+					return Guid.Parse(uniqueId);
 				}, r => r);
 			}
 		}
