@@ -758,7 +758,7 @@ namespace DalveRo.SPO.Connector {
             var title = _Title(chooserTask);
 
             // A hint string replaces the title only for chooser task 3.
-            if (hintString.HasValue() && chooserTask == 3L) {
+            if (hintString.HasValue() && chooserTask == ChooserTask.SelectFile) {
                 title = hintString;
             }
 
