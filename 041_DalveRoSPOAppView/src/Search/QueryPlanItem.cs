@@ -1,6 +1,7 @@
 using System;
 using DalveRo.Kit.Extensions;
 using DalveRo.Kit.Wpf.Mvvm;
+using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Fields;
 using DalveRo.SPO.Domain.Search;
 
@@ -74,9 +75,9 @@ namespace DalveRo.SPO.App.View.Search
 					// The range check runs only when the value differs from the plan's current
 					// value, and zero, negative and values above 5000 all become 5000. For
 					// example, setting 8000 stores 5000.
-					if (value <= 0 || value > 5000)
+					if (value <= 0 || value > Constants.MaxRowLimit)
 					{
-						value = 5000;
+						value = Constants.MaxRowLimit;
 					}
 					Plan.RowLimit = value;
 					OnPropertyChanged("RowLimit");

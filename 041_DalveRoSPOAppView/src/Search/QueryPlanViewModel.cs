@@ -10,6 +10,7 @@ using DalveRo.Kit.Wpf.Models;
 using DalveRo.Kit.Wpf.Mvvm;
 using DalveRo.Kit.Wpf.Commands;
 using DalveRo.Kit.Extensions;
+using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Fields;
 using DalveRo.SPO.Domain.Search;
 using DalveRo.SPO.Domain.Settings;
@@ -183,7 +184,7 @@ namespace DalveRo.SPO.App.View.Search
 
 		ObservableCollection<ConditionItem> fConditions = new ObservableCollection<ConditionItem>();
 
-		int fDefaultRowLimit = 500;
+		int fDefaultRowLimit = Constants.RowLimit;
 
 		QueryPlanItem fPlan;
 	}

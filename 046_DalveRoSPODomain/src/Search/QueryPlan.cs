@@ -61,7 +61,7 @@ namespace DalveRo.SPO.Domain.Search
         public bool Recursive { get; set; } = true;
 
         [XmlElement(ElementName = "RowLimit")]
-        public int RowLimit { get; set; } = 500;
+        public int RowLimit { get; set; } = Constants.RowLimit;
 
         [XmlElement(ElementName = "Where")]
         public XmlElement Where { get; set; }

@@ -66,14 +66,14 @@ namespace DalveRo.SPO.Domain.Settings
         public int SearchKQLSnippetLength { get; set; } = 1024;
         
         [JsonProperty("search.rowlimit")]
-        public int SearchRowLimitValue { get; set; } = 500;
+        public int SearchRowLimitValue { get; set; } = Constants.RowLimit;
 
         [JsonIgnore]
         public int SearchRowLimit
         {
             // Values outside 1..5000, including zero and negatives, read as 500; the stored value
             // is left untouched until Sanitize runs.
-            get { return SearchRowLimitValue > 0 && SearchRowLimitValue <= 5000 ? SearchRowLimitValue : 500; }
+            get { return SearchRowLimitValue > 0 && SearchRowLimitValue <= Constants.MaxRowLimit ? SearchRowLimitValue : Constants.RowLimit; }
         }
 
         [JsonProperty("dnd.ref_or_copy")]

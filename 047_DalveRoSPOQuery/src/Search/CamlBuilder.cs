@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalveRo.Kit.Extensions;
+using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Fields;
 using DalveRo.SPO.Domain.Metadata;
 using DalveRo.SPO.Domain.Search;
@@ -25,7 +26,7 @@ namespace DalveRo.SPO.Query.Search
             string viewFields = _ViewFields(plan);
 
             // Caps the row limit at 5000, so any larger plan value is clamped to that.
-            string rowLimit = CAML.RowLimit(Math.Min(plan.RowLimit, 5000));
+            string rowLimit = CAML.RowLimit(Math.Min(plan.RowLimit, Constants.MaxRowLimit));
 
             // RecursiveAll makes the query also return items in subfolders; Default stays in the
             // list's top folder.

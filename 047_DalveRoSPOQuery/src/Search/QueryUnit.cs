@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalveRo.Kit.Extensions;
+using DalveRo.SPO.Domain;
 using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Connect;
 using DalveRo.SPO.SharePoint;
@@ -18,7 +19,7 @@ namespace DalveRo.SPO.Query.Search {
 
 		public string Id { get; set; }
 
-		public int RowLimit { get; set; } = 500;
+		public int RowLimit { get; set; } = Constants.RowLimit;
 
 		public ICmsObject Container { get; set; }
 
