@@ -9,7 +9,7 @@ namespace DalveRo.SPO.Domain.Search
         public bool ResultsFilterVisible { get; set; }
 
         [JsonProperty("search.results.summary.mode")]
-        public int ResultsSummaryMode { get; set; } = 1;
+        public int ResultsSummaryMode { get; set; } = SummaryMode.Visible;
 
         /// <summary>
         /// Each read returns a fresh instance, so callers may change it without affecting others.
