@@ -364,14 +364,14 @@ namespace DalveRo.MD
             // A selection entirely outside the current line produces an empty context.
             if (lineEnd<begOffset || endOffset<lineBeg) { return context; }
 
-            IEnumerable<MarkdownObject> begObjs = _AnaylyzeContext(begOffset);
+            IEnumerable<MarkdownObject> begObjs = _AnalyzeContext(begOffset);
             if (begObjs == null) { return context; }
             IEnumerable<MarkdownObject> endObjs = begObjs;
             if (endOffset>begOffset)
             {
                 // The end offset is exclusive, so the last selected character is at endOffset - 1.
                 var newPos = endOffset - 1;
-                endObjs = _AnaylyzeContext(newPos);
+                endObjs = _AnalyzeContext(newPos);
             }
 
             var comObjs = _GetCommonAncestors(begObjs, endObjs);
@@ -384,7 +384,7 @@ namespace DalveRo.MD
         /// Builds the path from the root to the deepest object at pos: block ancestors come first,
         /// then the nested inlines.
         /// </summary>
-        private IEnumerable<MarkdownObject> _AnaylyzeContext(int pos)
+        private IEnumerable<MarkdownObject> _AnalyzeContext(int pos)
         {
             var objs = new List<MarkdownObject>();
             var block = fDoc.FindBlockAtPosition(pos);
@@ -459,7 +459,7 @@ namespace DalveRo.MD
         private bool _AnalyzeInlineContext(Inline inline, int pos, ICollection<MarkdownObject> objs)
         {
             if (inline == null) { return false; }
-            if (!_HasPoistion(inline, pos)) { return false; }
+            if (!_HasPosition(inline, pos)) { return false; }
 
             objs.Add(inline);
             for (var child = (inline as ContainerInline)?.FirstChild; child != null; child = child.NextSibling)
@@ -479,7 +479,7 @@ namespace DalveRo.MD
         /// <param name="obj">The object to test</param>
         /// <param name="pos">Position</param>
         /// <returns>Whether the object contains the position</returns>
-        private bool _HasPoistion(MarkdownObject obj, int pos)
+        private bool _HasPosition(MarkdownObject obj, int pos)
         {
             int begPos = obj.Span.Start;
             int endPos = obj.Span.End;

@@ -178,7 +178,7 @@ namespace DalveRo.MD
             if (line == null)
                 return ViewPosition.None;
 
-            var pos = _GetObjectWithIdPostion(doc, line);
+            var pos = _GetObjectWithIdPosition(doc, line);
             if (pos == null)
                 return ViewPosition.None;
 
@@ -1645,9 +1645,9 @@ namespace DalveRo.MD
 
             var oldOffset = textArea.Caret.Offset;
             Window.GetWindow(textArea);
-            var caretPositon = document == null || oldOffset == textArea.Caret.Offset ? textArea.Caret.Position : new TextViewPosition(document.GetLocation(oldOffset));
-            var ptTop = textView.GetVisualPosition(caretPositon, VisualYPosition.LineBottom);
-            var ptBottom = textView.GetVisualPosition(caretPositon, VisualYPosition.LineTop);
+            var caretPosition = document == null || oldOffset == textArea.Caret.Offset ? textArea.Caret.Position : new TextViewPosition(document.GetLocation(oldOffset));
+            var ptTop = textView.GetVisualPosition(caretPosition, VisualYPosition.LineBottom);
+            var ptBottom = textView.GetVisualPosition(caretPosition, VisualYPosition.LineTop);
             var ptScreenTop = textView.PointToScreen(ptTop - textView.ScrollOffset);
             var ptScreenBottom = textView.PointToScreen(ptBottom - textView.ScrollOffset);
             var menuWidth = contextMenu.ActualWidth;
@@ -1852,7 +1852,7 @@ namespace DalveRo.MD
         /// It returns null if the lookup finds nothing, and gives up at the last line, which may
         /// leave an id-less position. The caller treats both of those like any other position.
         /// </summary>
-        private static ObjectPosition _GetObjectWithIdPostion(MarkdigDoc doc, DocumentLine line)
+        private static ObjectPosition _GetObjectWithIdPosition(MarkdigDoc doc, DocumentLine line)
         {
             var pos = doc.FindObjectWithId(line.Offset, line.LineNumber);
             while (pos != null && pos.Id == null && line != null)

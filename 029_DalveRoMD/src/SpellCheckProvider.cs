@@ -280,7 +280,7 @@ namespace DalveRo.MD {
          var cleaned = SpellingTest.QuotesTest.Replace(original, "'");
          var working = new StringBuilder(cleaned);
          cleaned = _Clean(cleaned, SpellingTest.UriTest, working);
-         cleaned = _Clean(cleaned, SpellingTest.MardownUriTest, working);
+         cleaned = _Clean(cleaned, SpellingTest.MarkdownUriTest, working);
          if (Setting.IgnoreMarkupTags) {
             cleaned = _Clean(cleaned, SpellingTest.MarkupTagTest, working);
          }
@@ -381,7 +381,7 @@ namespace DalveRo.MD {
          originalText = SpellingTest.QuotesTest.Replace(originalText, "'");
          var text = originalText;
          text = SpellingTest.UriTest.Replace(text, "");
-         text = SpellingTest.MardownUriTest.Replace(text, "");
+         text = SpellingTest.MarkdownUriTest.Replace(text, "");
          if (_SkipCheck()) {
             return;
          }

@@ -121,7 +121,7 @@ namespace DalveRo.MD {
          if (File.Exists(affFile) && File.Exists(dicFile)) {
             result = new Hunspell();
             result.Load(affFile, dicFile);
-            _LoadCustomDictonary(result);
+            _LoadCustomDictionary(result);
          } else {
             Notify.Alert($"{language} {Nls.SpellError_DictNotFound}");
          }
@@ -148,7 +148,7 @@ namespace DalveRo.MD {
          }
          try {
             _EnsureUserDictionary();
-            // Appends one word per line, which is the format _LoadCustomDictonary reads back.
+            // Appends one word per line, which is the format _LoadCustomDictionary reads back.
             File.AppendAllLines(fSetting.UserDictionary, new[] { word });
          } catch (Exception ex) {
             Notify.Log(ex);
@@ -160,7 +160,7 @@ namespace DalveRo.MD {
       /// Blank lines are skipped. A read failure is reported, and the speller keeps only the main
       /// dictionary.
       /// </summary>
-      private void _LoadCustomDictonary(Hunspell speller) {
+      private void _LoadCustomDictionary(Hunspell speller) {
          try {
             if (!File.Exists(fSetting.UserDictionary)) {
                return;

@@ -67,10 +67,10 @@ namespace DalveRo.MD.Dita
         /// </summary>
         public void Reset()
         {
-            var strWritter = fWriter as StringWriter;
-            if (strWritter != null)
+            var stringWriter = fWriter as StringWriter;
+            if (stringWriter != null)
             {
-                strWritter.GetStringBuilder().Length = 0;
+                stringWriter.GetStringBuilder().Length = 0;
             }
             else
             {
