@@ -41,16 +41,16 @@ namespace DalveRo.MD
         private const int DITA = 4;
         private const int PDF = 5;
 
-        private const string Exception_1 = "Error_Export_Pandoc_NotFound";
-        private const string Exception_2 = "Error_Export_Template_NotFound";
-        private const string Exception_3 = "Error_Export_Container_NotFound";
+        private const string PANDOC_NOT_FOUND = "Error_Export_Pandoc_NotFound";
+        private const string TEMPLATE_NOT_FOUND = "Error_Export_Template_NotFound";
+        private const string CONTAINER_NOT_FOUND = "Error_Export_Container_NotFound";
 
         public static void Export(this TextEditor editor, string docPath,
                  Action<string> config)
         {
             try {
                 if (!File.Exists(InOutSetting.PandocPath)) {
-                    throw new Exception(Exception_1);
+                    throw new Exception(PANDOC_NOT_FOUND);
                 }
                 dynamic context = _Prompt(docPath);
                 if (context == null) {
@@ -88,7 +88,7 @@ namespace DalveRo.MD
                 // Errors are told apart by their message text, so the thrown messages must stay
                 // equal to the Exception_n constants.
                 switch (ex.Message) {
-                    case Exception_1:
+                    case PANDOC_NOT_FOUND:
                         // A missing converter triggers a prompt, and the config callback then
                         // opens the matching setting so the user can fix the path.
                         Notify.Info(string.Format(Nls.Error_Export_Pandoc_NotFound,
@@ -96,12 +96,12 @@ namespace DalveRo.MD
                         config?.Invoke("PandocPath");
                         break;
 
-                    case Exception_2:
+                    case TEMPLATE_NOT_FOUND:
                         Notify.Info(Nls.Error_Export_Template_NotFound);
                         config?.Invoke("TemplatePath");
                         break;
 
-                    case Exception_3:
+                    case CONTAINER_NOT_FOUND:
                         Notify.Info(Nls.Error_Export_Container_NotFound);
                         config?.Invoke("MarkdownContainerId");
                         break;
@@ -144,7 +144,7 @@ namespace DalveRo.MD
                string filepath)
         {
             if (!InOutSetting.HtmlTemplate.HasValue()) {
-                throw new Exception(Exception_2);
+                throw new Exception(TEMPLATE_NOT_FOUND);
             }
 
             string html = InOut.ToFullHtml(markdown, docPath, filepath);
@@ -2112,7 +2112,7 @@ namespace DalveRo.MD
             return editor.Document.GetLineByOffset(editor.CaretOffset);
         }
 
-        public static MarkdigHighlightingColorizer GetMarkdigMarker(this TextEditor editor)
+        public static MarkdigHighlightingColorizer GetMarkdigColorizer(this TextEditor editor)
         {
             // The colorizer is expected to be the last line transformer; if something else is
             // last, the result is null and callers get an empty context.
@@ -2122,7 +2122,7 @@ namespace DalveRo.MD
 
         public static RangeContext QuerySelectionContext(this TextEditor editor)
         {
-            var colorizer = editor.GetMarkdigMarker();
+            var colorizer = editor.GetMarkdigColorizer();
             if (colorizer == null) {
                 return new RangeContext();
             }
@@ -2135,7 +2135,7 @@ namespace DalveRo.MD
 
         public static RangeContent QuerySelectionContent(this TextEditor editor)
         {
-            var colorizer = editor.GetMarkdigMarker();
+            var colorizer = editor.GetMarkdigColorizer();
             if (colorizer == null) {
                 return new RangeContent();
             }
@@ -2149,7 +2149,7 @@ namespace DalveRo.MD
         public static RangeContext QuerySelectionContext(this TextEditor editor,
                DocumentLine line)
         {
-            var colorizer = editor.GetMarkdigMarker();
+            var colorizer = editor.GetMarkdigColorizer();
             if ((colorizer == null) || (line == null)) {
                 return new RangeContext();
             }

@@ -148,10 +148,10 @@ namespace DalveRo.Kit.Extensions
         public static bool SameAttrValue(this XElement elem, XElement otherElem, string attrName)
         {
             var attValue = elem.Attribute(attrName);
-            var othattValue = otherElem.Attribute(attrName);
+            var otherAttValue = otherElem.Attribute(attrName);
             return attValue != null
-                && othattValue != null
-                && attValue.Value.Match(othattValue.Value);
+                && otherAttValue != null
+                && attValue.Value.Match(otherAttValue.Value);
 
         }
 
@@ -210,17 +210,17 @@ namespace DalveRo.Kit.Extensions
         /// </summary>
         public static void ForEachChild(this XElement elem, Action<string> action)
         {
-            foreach (var congruent in elem.Elements())
+            foreach (var child in elem.Elements())
             {
-                action(congruent.Name.LocalName);
+                action(child.Name.LocalName);
             }
         }
 
         public static void ForEachChild(this XElement elem, Action<string, XElement> action)
         {
-            foreach (var congruent in elem.Elements())
+            foreach (var child in elem.Elements())
             {
-                action(congruent.Name.LocalName, congruent);
+                action(child.Name.LocalName, child);
             }
         }
 
@@ -237,12 +237,12 @@ namespace DalveRo.Kit.Extensions
 
         public static IEnumerable<XElement> RemoveAllFrom(this string elemName, XElement fromElem)
         {
-            var foundElem = fromElem?.Descendants(elemName ?? "").ToArray();
-            foundElem.ForEach(elem =>
+            var foundElems = fromElem?.Descendants(elemName ?? "").ToArray();
+            foundElems.ForEach(elem =>
             {
                 elem.Remove();
             });
-            return foundElem;
+            return foundElems;
         }
 
         public static XElement DescendantFrom(this string elemName, XElement fromElem)
