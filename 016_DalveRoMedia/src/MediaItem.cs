@@ -49,9 +49,7 @@ namespace DalveRo.Media
             get { return fIsSelected; }
             set
             {
-                var b = SetProperty(ref fIsSelected, value);
-
-                if (b)
+                if (SetProperty(ref fIsSelected, value))
                 {
                     OnPropertyChanged(() => IsSelected);
                 }

@@ -19,13 +19,9 @@ namespace DalveRo.Media
         // Constructors
         public ShellViewModel(Settings settings, IPlayer webPlayer, IPlayer wpfPlayer)
         {
-            var s = settings;
-            var web = webPlayer;
-            var wpf = wpfPlayer;
-
-            fSettings = s;
-            fWebPlayer = web;
-            fWpfPlayer = wpf;
+            fSettings = settings;
+            fWebPlayer = webPlayer;
+            fWpfPlayer = wpfPlayer;
         }
 
 
@@ -134,9 +130,7 @@ namespace DalveRo.Media
             // the value really changed.
             set
             {
-                var b = SetProperty(ref fSelectedItem, value);
-
-                if (b)
+                if (SetProperty(ref fSelectedItem, value))
                 {
                     OnPropertyChanged(() => SelectedItem);
                 }
@@ -148,9 +142,7 @@ namespace DalveRo.Media
             get { return fStatus; }
             set
             {
-                var b = SetProperty(ref fStatus, value);
-
-                if (b)
+                if (SetProperty(ref fStatus, value))
                 {
                     OnPropertyChanged(() => Status);
                 }

@@ -88,8 +88,7 @@ namespace DalveRo
 
         public string ProgramDataFolder()
         {
-            string dataDir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-            return dataDir;
+            return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
         }
 
         public double DpiScale()

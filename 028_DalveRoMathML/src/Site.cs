@@ -64,7 +64,7 @@ namespace DalveRo.MathML
                 // an aware host keeps its setting.
                 if (dpi == PROCESS_DPI_AWARENESS.Process_DPI_Unaware)
                 {
-                    var ret = SetProcessDpiAwareness(PROCESS_DPI_AWARENESS.Process_DPI_Unaware);
+                    SetProcessDpiAwareness(PROCESS_DPI_AWARENESS.Process_DPI_Unaware);
                 }
             }
             catch (Exception ex)
@@ -128,23 +128,19 @@ namespace DalveRo.MathML
         private GeckoWebBrowser _CreateGecko(Settings settings)
         {
             Xpcom.Initialize(settings.FireFoxPath);
-            var ret = new GeckoWebBrowser
+            return new GeckoWebBrowser
             {
                 Name = "gecko",
                 Dock = DockStyle.Fill,
             };
-
-            return ret;
         }
 
         private SeriLogger _CreateLogger(Settings settings)
         {
-            var ret = new SeriLogger(settings.LogPath)
+            return new SeriLogger(settings.LogPath)
             {
                 IsEnabled = settings.Debug
             };
-
-            return ret;
         }
 
         //////// Gecko

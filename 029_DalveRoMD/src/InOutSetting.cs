@@ -35,8 +35,7 @@ namespace DalveRo.MD {
     /// </summary>
     public static IEnumerable<KeyValue> _ParseElemAtts(string str) {
       if ( str.HasValue () ) {
-        var result = str.Split ( ',' ).Select ( _ParseElemAtt ).Where ( ( kv ) => kv != null ).ToArray ();
-        return result;
+        return str.Split ( ',' ).Select ( _ParseElemAtt ).Where ( ( kv ) => kv != null ).ToArray ();
       }
       return Enumerable.Empty<KeyValue>();
     }

@@ -171,8 +171,7 @@ namespace DalveRo.MD
             renderer.UseNonAsciiNoEscape = true;
             renderer.Render(fDoc);
             writer.Flush();
-            var text = writer.ToString();
-            return text;
+            return writer.ToString();
         }
 
         /// <summary>

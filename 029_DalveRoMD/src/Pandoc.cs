@@ -33,8 +33,7 @@ namespace DalveRo.MD
          // Standard input is redirected only when there is text to send; with null text the
          // arguments alone must name the input.
          var si  = ProcessStartInfo(InOutSetting.PandocPath, fArgs, fText != null);
-         var res = ResultFromExecuteProcess(fText, si);
-         return res;
+         return ResultFromExecuteProcess(fText, si);
       }
 
       public static ProcessStartInfo ProcessStartInfo(string fileName, string arguments, bool redirectInput)

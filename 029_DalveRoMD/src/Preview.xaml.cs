@@ -430,8 +430,7 @@ namespace DalveRo.MD
 		{
 			get
 			{
-				var htmlDoc = _HtmlDoc;
-				return htmlDoc?.getElementById(ContentDivId);
+				return _HtmlDoc?.getElementById(ContentDivId);
 			}
 		}
 

@@ -1298,8 +1298,7 @@ namespace DalveRo.MD
 
         private void _KillFocus()
         {
-            var editor = uxEditor;
-            editor?.CloseCompletionWindow();
+            uxEditor?.CloseCompletionWindow();
         }
 
         private OpResult _Close()
@@ -1671,8 +1670,7 @@ namespace DalveRo.MD
                     target.Y = area.Top;
             }
 
-            target = target.TransformFromDevice(textView);
-            return target;
+            return target.TransformFromDevice(textView);
         }
 
         #endregion

@@ -36,9 +36,8 @@ namespace DalveRo.MD {
       /// </summary>
       public IEnumerable<string> Languages {
          get {
-            var languages = Directory.GetFiles(fSetting.DictionaryDir, "*.dic")
+            return Directory.GetFiles(fSetting.DictionaryDir, "*.dic")
                .Select(Path.GetFileNameWithoutExtension).ToArray();
-            return languages;
          }
       }
 
@@ -134,8 +133,7 @@ namespace DalveRo.MD {
          if (!File.Exists(thesFile)) {
             return default(MyThes);
          }
-         var result = new MyThes(thesFile);
-         return result;
+         return new MyThes(thesFile);
       }
 
       private void _EnsureUserDictionary() {

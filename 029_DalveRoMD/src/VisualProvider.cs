@@ -40,8 +40,7 @@ namespace DalveRo.MD {
             return null;
          }
          try {
-            FontWeight? weight = (FontWeight)new FontWeightConverter().ConvertFromString(fontWeight);
-            return weight;
+            return (FontWeight)new FontWeightConverter().ConvertFromString(fontWeight);
          } catch (System.FormatException ex) {
             Notify.Log(ex);
             return null;
@@ -59,8 +58,7 @@ namespace DalveRo.MD {
             return null;
          }
          try {
-            FontStyle? style = (FontStyle)new FontStyleConverter().ConvertFromString(fontStyle);
-            return style;
+            return (FontStyle)new FontStyleConverter().ConvertFromString(fontStyle);
          } catch (System.FormatException ex) {
             Notify.Log(ex);
             return null;

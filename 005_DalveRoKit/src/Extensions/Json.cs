@@ -25,8 +25,7 @@ namespace DalveRo.Kit.Extensions
                 if (!File.Exists(path)) return null;
                 var json = File.ReadAllText(path);
                 if (string.IsNullOrEmpty(json)) return null;
-                var jobj = JsonConvert.DeserializeObject(json);
-                return jobj;
+                return JsonConvert.DeserializeObject(json);
             }
             catch (Exception)
             {

@@ -120,12 +120,11 @@ namespace DalveRo.Kit.Extensions
 
             // Only public static string fields; ToDictionary cannot hit duplicates because field
             // names are unique per type.
-            var fields = type.GetFields(
+            return type.GetFields(
                          BindingFlags.Static
                        | BindingFlags.Public).Where(
                          f => f.FieldType == typeof(string)).ToDictionary(
                          f => f.Name, f => (string)f.GetValue(null));
-            return fields;
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace DalveRo.Kit.Transfer
       _Collect();
       _Normalize();
 
-      Result result = new Result
+      return new Result
       {
         FolderItems = fFolderItems ?? Enumerable.Empty<PathItem>(),
         FilePaths = fFilePaths ?? Enumerable.Empty<string>(),
@@ -83,8 +83,6 @@ namespace DalveRo.Kit.Transfer
         FileNames = fFilePaths?.Select(System.IO.Path.GetFileName)
                       .ToArray() ?? Enumerable.Empty<string>()
       };
-
-      return result;
     }
 
     #endregion

@@ -38,8 +38,7 @@ namespace DalveRo.MD.Dita.Handler
             yaml.Load(new StringReader(yamlBlock.Lines.ToString()));
             // Only the first YAML document is read. An empty block gives a null root, which _Setup
             // ignores.
-            var root = yaml.Documents.FirstOrDefault()?.RootNode;
-            return root;
+            return yaml.Documents.FirstOrDefault()?.RootNode;
         }
 
         private static void _Setup(YamlFrontMatter frontmatter, YamlNode root)
