@@ -1497,16 +1497,16 @@ namespace DalveRo.MD
                 if (selEnd < lineEndOffset) {
                     string code = Environment.NewLine + mk + sel.TrimStart() + Environment.NewLine + mk;
                     editor.SelectedText = code;
-                    // The "+ 2" steps over the leading newline, so the caret lands right after the
+                    // _CR_LENGTH steps over the leading newline, so the caret lands right after the
                     // quote marker on the new quoted line.
-                    editor.Select(selBeg + mk.Length + 2, 0);
+                    editor.Select(selBeg + mk.Length + _CR_LENGTH, 0);
                 }
                 else {
                     string code = Environment.NewLine + mk + sel.TrimStart() ;
                     editor.SelectedText = code;
-                    // Same placement as above: the leading newline is 2 chars, followed by the
-                    // marker.
-                    editor.Select(selBeg + mk.Length + 2, 0);
+                    // Same placement as above: the leading newline is _CR_LENGTH chars, followed by
+                    // the marker.
+                    editor.Select(selBeg + mk.Length + _CR_LENGTH, 0);
                 }
             }
         }
@@ -1972,9 +1972,9 @@ namespace DalveRo.MD
             if (rindex < 0) {
                 return ZoomRatio.Z50;
             }
-            // 9 is the last index in sZoomRatio, so any change to the table has to update this
-            // bound.
-            if (rindex > 9) {
+            // ZoomRatio.MAX (9) is the last index in sZoomRatio, so any change to the table has to
+            // update the enum.
+            if (rindex > (int)ZoomRatio.MAX) {
                 return ZoomRatio.Z400;
             }
 
