@@ -1861,24 +1861,24 @@ namespace DalveRo.MD
             string hdr1 = "|";
             string hdr2 = "|";
             string line = "|";
-            string dash1 = new string('-', 6);
+            string dashes = new string('-', 6);
             foreach (var col in data.Columns) {
                 hdr1 += (col.Header ?? string.Empty) + "|";
                 switch (col.Alignment) {
                     case Alignment.Left:
-                        hdr2 += ":" + dash1 + "|";
+                        hdr2 += ":" + dashes + "|";
                         break;
 
                     case Alignment.Middle:
-                        hdr2 += ":" + dash1 + ":|";
+                        hdr2 += ":" + dashes + ":|";
                         break;
 
                     case Alignment.Right:
-                        hdr2 += dash1 + ":|";
+                        hdr2 += dashes + ":|";
                         break;
 
                     default:
-                        hdr2 += dash1 + "|";
+                        hdr2 += dashes + "|";
                         break;
                 }
 

@@ -146,11 +146,11 @@ namespace DalveRo.Log
         private void _InitLog4NetLogger()
         {
             var layout = _CreateLayout();
-            var appender0 = _CreateTraceAppender(layout);
-            var appender1 = this._CreateFileAppender(layout);
+            var traceAppender = _CreateTraceAppender(layout);
+            var fileAppender = this._CreateFileAppender(layout);
 
 
-            _ConfigureHierarchy(appender0, appender1);
+            _ConfigureHierarchy(traceAppender, fileAppender);
         }
 
         private static ILayout _CreateLayout()

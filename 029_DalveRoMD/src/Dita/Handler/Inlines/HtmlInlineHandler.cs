@@ -115,8 +115,8 @@ namespace DalveRo.MD.Dita.Handler.Inlines {
 
             // Prefix match: "</b>" becomes "<b", so it matches "<b>" and "<b class=x>", but also
             // "<br>".
-            var aTag2 = aTag.Replace("</", "<").Replace(">", "");
-            return tag.StartsWith(aTag2);
+            var openTagPrefix = aTag.Replace("</", "<").Replace(">", "");
+            return tag.StartsWith(openTagPrefix);
         }
     }
 }
