@@ -86,7 +86,7 @@ namespace DalveRo.MD
             }
             catch (Exception ex) {
                 // Errors are told apart by their message text, so the thrown messages must stay
-                // equal to the Exception_n constants.
+                // equal to the *_NOT_FOUND constants.
                 switch (ex.Message) {
                     case PANDOC_NOT_FOUND:
                         // A missing converter triggers a prompt, and the config callback then
