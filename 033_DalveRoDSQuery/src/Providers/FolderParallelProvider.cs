@@ -271,7 +271,7 @@ namespace DalveRo.DS.Query.Providers
          // A new context per fetch keeps the results of concurrent fetches apart.
          var ctx = new FetchFolderContext(folderId, trigger, fDfs.QueryService, folderQuery, documentQuery);
          Task.Factory
-             .StartNew(() => _StartFetch(ctx), TaskCreationOptions.LongRunning)
+             .StartNew(() => _StartFetch(ctx), CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default)
              .ContinueWith(t => _ContinueFetch(t, ctx))
              .ContinueWith(t => _DoneFetch(t, ctx), CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
       }

@@ -76,7 +76,7 @@ namespace DalveRo.DS.Query.Providers
          // There is no middle continuation; paging runs inside each child task, so _DoneFetch runs
          // after all pages are in.
          Task.Factory
-            .StartNew(() => _StartFetch(ctx), TaskCreationOptions.LongRunning)
+            .StartNew(() => _StartFetch(ctx), CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default)
             .ContinueWith(t => _DoneFetch(t, ctx, retried), CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
       }
 

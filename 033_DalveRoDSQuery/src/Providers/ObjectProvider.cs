@@ -137,7 +137,7 @@ namespace DalveRo.DS.Query.Providers
          };
          // Publishing runs on the synchronization context captured here.
          Task.Factory
-            .StartNew(() => _StartFetch(cidQueries, oidQueries, ctx), TaskCreationOptions.LongRunning)
+            .StartNew(() => _StartFetch(cidQueries, oidQueries, ctx), CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default)
             .ContinueWith(t => _DoneFetch(t, ctx, @event), CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
       }
 

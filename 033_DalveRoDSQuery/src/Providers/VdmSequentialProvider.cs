@@ -84,7 +84,7 @@ namespace DalveRo.DS.Query.Providers
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 _StartFetch(ctx);
-            }, System.Threading.Tasks.TaskCreationOptions.LongRunning)
+            }, System.Threading.CancellationToken.None, System.Threading.Tasks.TaskCreationOptions.LongRunning, System.Threading.Tasks.TaskScheduler.Default)
             .ContinueWith(t =>
             {
                 _DoneFetch(t, ctx);
