@@ -106,40 +106,27 @@ namespace DalveRo.SPO.View.Browser
 
     public IEnumerable<CmsId> SelectedContainers
     {
-      get
-      {
-        // In tree-only mode the list is ignored and at most one container, the tree selection, is
-        // returned.
-        if ( IsTreeOnly )
-        {
-          return ( this.fTreeView.SelectedItem?.IsContainer ?? false ) ? new[] { this.fTreeView.SelectedItem.Id } : Enumerable.Empty<CmsId>();
-        }
-        var lids = this.fListView.SelectedItems.Cast<IObjectItem>().Where( item => item.IsContainer ).Select( item => item.Id ).ToList();
-        // The tree selection is used only when no container is selected in the list, so list
-        // containers take precedence.
-        if ( lids.IsEmpty() )
-        {
-          if ( this.fTreeView.SelectedItem?.IsContainer ?? false )
-          {
-            lids.Add( this.fTreeView.SelectedItem.Id );
-          }
-        }
-        return lids;
-      }
+      get { return this._SelectedContainerItems().Select( item => item.Id ).ToList(); }
     }
 
     public IEnumerable<CmsId> SelectedFolders
     {
       // The selection that SelectedContainers takes, keeping only folders and microsites.
-      get
+      get { return this._SelectedContainerItems().Where( item => item.BaseType == CmsType.Folder || item.BaseType == CmsType.Microsite ).Select( item => item.Id ).ToArray(); }
+    }
+
+    private List<IObjectItem> _SelectedContainerItems()
+    {
+      // In tree-only mode the list is ignored and at most one container, the tree selection, is
+      // returned.
+      var items = IsTreeOnly ? new List<IObjectItem>() : this.fListView.SelectedItems.Cast<IObjectItem>().Where( item => item.IsContainer ).ToList();
+      // The tree selection is used only when no container is selected in the list, so list
+      // containers take precedence.
+      if ( items.IsEmpty() && ( this.fTreeView.SelectedItem?.IsContainer ?? false ) )
       {
-        var items = IsTreeOnly ? new List<IObjectItem>() : this.fListView.SelectedItems.Cast<IObjectItem>().Where( item => item.IsContainer ).ToList();
-        if ( items.IsEmpty() && ( this.fTreeView.SelectedItem?.IsContainer ?? false ) )
-        {
-          items.Add( this.fTreeView.SelectedItem );
-        }
-        return items.Where( item => item.BaseType == CmsType.Folder || item.BaseType == CmsType.Microsite ).Select( item => item.Id ).ToArray();
+        items.Add( this.fTreeView.SelectedItem );
       }
+      return items;
     }
 
     public IEnumerable<CmsId> TreeViewSelectedContainers
