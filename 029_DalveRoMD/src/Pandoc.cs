@@ -65,6 +65,10 @@ namespace DalveRo.MD
                return text;
             }
 
+            // The error text is read alongside, so a full error pipe cannot block the child while
+            // this thread writes its input or reads its output.
+            var errRead = proc.StandardError.ReadToEndAsync();
+
             if (text != null)
             {
                // Input is written as UTF-8 and the writer is closed so the converter sees end of
@@ -81,7 +85,7 @@ namespace DalveRo.MD
 
             if (proc.ExitCode != 0)
             {
-               var err = proc.StandardError.ReadToEnd();
+               var err = errRead.Result;
                // A non-zero exit throws with the converter's error text, or a generic message when
                // that text is empty.
                throw new Exception(err.HasValue() ? err : Nls.Error_Pandoc_Run);
@@ -104,6 +108,8 @@ namespace DalveRo.MD
                return null;
             }
 
+            var errRead = proc.StandardError.ReadToEndAsync();
+
             var writer = new StreamWriter(proc.StandardInput.BaseStream, Encoding.UTF8);
             writer.Write(text);
             writer.Close();
@@ -114,7 +120,7 @@ namespace DalveRo.MD
 
             if (proc.ExitCode != 0)
             {
-               var err = proc.StandardError.ReadToEnd();
+               var err = errRead.Result;
                throw new Exception(err.HasValue() ? err : Nls.Error_Pandoc_Run);
             }
 
