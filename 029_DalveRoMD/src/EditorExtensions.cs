@@ -164,7 +164,7 @@ namespace DalveRo.MD
 
         private static void _SaveAsDita(string markdown, string docPath, string filepath)
         {
-            var options = new Dita.RenderOptions { BaseUri = docPath, Html2DitaXsl = InOutSetting.Html2DitaXsl };
+            var options = new Dita.RenderOptions { BaseUri = docPath, Html2DitaXsl = InOutSetting.Html2DitaXsl, EnableHtmlEscape = true };
             options.Normalize();
             Dita.Dita.Render(Markdig.Markdown.Parse(markdown, MarkdigDoc.Pipeline), options)?.Save(filepath);
         }

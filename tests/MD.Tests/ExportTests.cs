@@ -15,7 +15,7 @@ namespace MD.Tests
         public void DitaExport_WritesTopicWithTitleBodyAndPrologFromFrontMatter()
         {
             Nls.Initialize(Path.Combine(Bin, "nls", "MD.txt"));
-            var options = new RenderOptions { BaseUri = Bin, Html2DitaXsl = Path.Combine(Bin, "xsl", "html2dita.xsl") };
+            var options = new RenderOptions { BaseUri = Bin, Html2DitaXsl = Path.Combine(Bin, "xsl", "html2dita.xsl"), EnableHtmlEscape = true };
             options.Normalize();
             var md = "---\nauthor: Ann\n---\n# My Title\n\nSome **bold** text.\n\n<table><tr><td>x</td></tr></table>\n";
 
@@ -43,7 +43,7 @@ namespace MD.Tests
         public void DitaExport_KeepsTheContentOfListsAndLinks()
         {
             Nls.Initialize(Path.Combine(Bin, "nls", "MD.txt"));
-            var options = new RenderOptions { BaseUri = Bin, Html2DitaXsl = Path.Combine(Bin, "xsl", "html2dita.xsl") };
+            var options = new RenderOptions { BaseUri = Bin, Html2DitaXsl = Path.Combine(Bin, "xsl", "html2dita.xsl"), EnableHtmlEscape = true };
             options.Normalize();
             var md = "# T\n\nSee [the guide](a.md) now.\n\n- item one\n";
 
