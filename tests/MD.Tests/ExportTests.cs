@@ -38,19 +38,20 @@ namespace MD.Tests
             Assert.Equal("Just text.", wrapped.SelectSingleNode("body/p").InnerText);
         }
 
-        /// <summary>Blocks and inlines without a handler of their own, such as a list or a link, still give their content.</summary>
+        /// <summary>Blocks and inlines without a handler of their own, such as a list or a link, still give their content; entities stay text.</summary>
         [Fact]
         public void DitaExport_KeepsTheContentOfListsAndLinks()
         {
             Nls.Initialize(Path.Combine(Bin, "nls", "MD.txt"));
             var options = new RenderOptions { BaseUri = Bin, Html2DitaXsl = Path.Combine(Bin, "xsl", "html2dita.xsl"), EnableHtmlEscape = true };
             options.Normalize();
-            var md = "# T\n\nSee [the guide](a.md) now.\n\n- item one\n";
+            var md = "# T\n\nSee [the guide](a.md) now.\n\n- item one\n\nA &lt; B &amp; C\n";
 
             var body = Dita.Render(Markdig.Markdown.Parse(md, MarkdigDoc.Pipeline), options).DocumentElement.SelectSingleNode("body");
 
             Assert.Equal("See the guide now.", body.SelectSingleNode("p[1]").InnerText);
             Assert.Equal("item one", body.SelectSingleNode("p[2]").InnerText);
+            Assert.Equal("A < B & C", body.SelectSingleNode("p[3]").InnerText);
             Assert.Null(body.SelectSingleNode("//comment()"));
         }
 

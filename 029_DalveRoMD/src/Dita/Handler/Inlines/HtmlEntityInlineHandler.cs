@@ -15,9 +15,9 @@ namespace DalveRo.MD.Dita.Handler.Inlines
             {
                 return;
             }
-            // The entity is written in decoded form, so characters such as '<' coming from &lt;
-            // are not escaped again here.
-            writer.Write(entity.Transcoded.ToString());
+            // The entity is written in decoded form and escaped again, so '<' coming from &lt;
+            // stays text in the XML.
+            writer.WriteEscape(entity.Transcoded.ToString());
         }
     }
 }
