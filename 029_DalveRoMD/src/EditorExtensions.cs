@@ -2047,8 +2047,8 @@ namespace DalveRo.MD
         {
             ToggleData tdata = new ToggleData {
                 Selection = editor.SelectedText,
-                Test = context => (context.CodeSpan != null),
-                Query = context => context.CodeSpan,
+                Test = context => (context.MarkedText != null),
+                Query = context => context.MarkedText,
                 Quote = MarkdownDelimiter.MarkedText,
             };
             editor._Toggle(tdata);

@@ -58,6 +58,8 @@ namespace DalveRo.MD
 
         public RangeItem CodeSpan { get { return Find(MarkdownName.Code); } }
 
+        public RangeItem MarkedText { get { return Find(MarkdownName.MarkedText); } }
+
         public RangeItem FencedCodeBlock { get { return Find(MarkdownName.FencedCode); } }
 
         /// <summary>

@@ -34,6 +34,8 @@ namespace MD.Tests
             Assert.Equal(MarkdownName.AtxHeading, heading.Name);
             Assert.Equal("## ", heading.Data);
             Assert.NotNull(doc.QueryRangeContext(23, 26, 25, 25).List);
+            Assert.NotNull(MarkdigDoc.Parse("a ==mark== c\n").QueryRangeContext(0, 12, 5, 5).MarkedText);
+            Assert.Null(MarkdigDoc.Parse("a `code` c\n").QueryRangeContext(0, 10, 4, 4).MarkedText);
         }
 
         [Fact]
