@@ -6,8 +6,7 @@ using ICSharpCode.AvalonEdit.Document;
 namespace DalveRo.MD
 {
     /// <summary>
-    /// Start and length of a range in source characters, used by Error. Both are private, so no
-    /// other code can read them.
+    /// Start and length of a range in source characters, used by Error.
     /// </summary>
     public class Span
     {
@@ -17,7 +16,7 @@ namespace DalveRo.MD
             Length = length;
         }
 
-        private int Start { get; set; }
-        private int Length { get; set; }
+        public int Start { get; private set; }
+        public int Length { get; private set; }
     }
 }
