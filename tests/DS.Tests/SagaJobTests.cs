@@ -187,6 +187,41 @@ namespace DS.Tests
         }
 
         [Fact]
+        public void TheImportDialogShowsOnlyItsOwnProgress()
+        {
+            using (var standIn = Seed())
+            using (var app = new AppParts(standIn))
+            {
+                var docs = app.Login("Docs");
+                var other = new MessagePosted { Trigger = "OtherSaga_1", Message = "elsewhere" };
+                // Another job's progress while an import saga is made but not started yet.
+                using (var scope = app.Parts.Container.BeginLifetimeScope())
+                {
+                    scope.Resolve<ImportSaga>();
+                    app.Parts.Bus.Publish(other);
+                }
+
+                // And while the import dialog is up.
+                ImportViewModel dialog = null;
+                string[] shown = null;
+                app.Dialogs.User = page =>
+                {
+                    dialog = dialog ?? page as ImportViewModel;
+                    var import = page as ImportPageModel;
+                    if (import == null) return true;
+                    if (!import.IsReady) return false;
+                    app.Parts.Bus.Publish(other);
+                    shown = dialog.ProgressPageModel.Messages.ToArray();
+                    dialog.RaiseRequestClose();
+                    return true;
+                };
+                app.Parts.Bus.Publish(new Import(new ImportPackage(docs)));
+
+                Assert.DoesNotContain("elsewhere", shown);
+            }
+        }
+
+        [Fact]
         public void ExportFromThePaneAsksForTheFolderAndWritesThere()
         {
             using (var standIn = Seed())

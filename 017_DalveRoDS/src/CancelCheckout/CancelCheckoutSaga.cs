@@ -87,7 +87,9 @@ namespace DalveRo.DS.CancelCheckout
 
     private void _Handle(MessagePosted e)
     {
-      fViewModel.ProgressPageModel.Reset(e.Message);
+      // Messages of other sagas are ignored, so only this revert's progress shows.
+      if (e.Trigger == fId)
+        fViewModel.ProgressPageModel.Reset(e.Message);
     }
 
     private void _Handle(CancelCheckoutDone e)

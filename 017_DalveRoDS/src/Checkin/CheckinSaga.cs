@@ -96,7 +96,9 @@ namespace DalveRo.DS.Checkin
 
         private void _Handle(MessagePosted e)
         {
-            fViewModel.ProgressPageModel.Reset(e.Message);
+            // Messages of other sagas are ignored, so only this check-in's progress shows.
+            if (e.Trigger == fId)
+                fViewModel.ProgressPageModel.Reset(e.Message);
         }
 
         private void _Handle(CheckinDone e)

@@ -102,7 +102,9 @@ namespace DalveRo.DS.Create
     // events
     private void _Handle(MessagePosted e)
     {
-      fViewModel.ProgressPageModel.Reset(e.Message);
+      // Messages of other sagas are ignored, so only this creation's progress shows.
+      if (e.Trigger == fId)
+        fViewModel.ProgressPageModel.Reset(e.Message);
     }
     private void _Handle(CreateDone e)
     {

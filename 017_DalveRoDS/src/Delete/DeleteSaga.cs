@@ -98,7 +98,9 @@ namespace DalveRo.DS.Delete
 
 		private void _Handle(MessagePosted e)
 		{
-			this._StartWithProgressPage(e.Message);
+			// Messages of other sagas are ignored, so only this deletion's progress shows.
+			if (e.Trigger == fId)
+				this._StartWithProgressPage(e.Message);
 		}
 
 		/// <summary>

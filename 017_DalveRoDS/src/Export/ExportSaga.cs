@@ -69,7 +69,9 @@ namespace DalveRo.DS.Export
         #region event handlers
         void _Handle(MessagePosted e)
         {
-            fViewModel.ProgressPageModel.Reset(e.Message);
+            // Messages of other sagas are ignored, so only this export's progress shows.
+            if (e.Trigger == fId)
+                fViewModel.ProgressPageModel.Reset(e.Message);
         }
 
         /// <summary>

@@ -78,7 +78,10 @@ namespace DalveRo.DS.Import
 
         private void _Handle(MessagePosted e)
         {
-            fViewModel.ProgressPageModel.Reset(e.Message);
+            // Only this saga's import, started after StartWith, posts under fId; messages of
+            // other sagas are ignored.
+            if (e.Trigger == fId)
+                fViewModel.ProgressPageModel.Reset(e.Message);
         }
 
         /// <summary>

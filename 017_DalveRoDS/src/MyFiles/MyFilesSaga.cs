@@ -80,8 +80,8 @@ namespace DalveRo.DS.MyFiles
         private void _Handle(MessagePosted e)
         {
             // Messages only update the dialog while a progress page is shown, so they cannot
-            // replace the list, warning or error page.
-            if (fViewModel.IsProgressPageActive)
+            // replace the list, warning or error page; those of other sagas are ignored.
+            if (e.Trigger == fId && fViewModel.IsProgressPageActive)
             {
                 _StartWithProgressPage(e.Message);
             }

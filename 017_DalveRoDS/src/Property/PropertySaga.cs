@@ -125,9 +125,12 @@ namespace DalveRo.DS.Property
             _StartWithPropertyPage();
         }
 
-        /// <summary> Handle message posted </summary>
+        /// <summary> Handle message posted by this saga's update; others are ignored </summary>
         private void _Handle(MessagePosted e)
-            => fViewModel.ProgressPageModel.Reset(e.Message);
+        {
+            if (e.Trigger == fId)
+                fViewModel.ProgressPageModel.Reset(e.Message);
+        }
 
         /// <summary> Handle update properties done </summary>
         private void _Handle(PropertiesUpdateDone e)
