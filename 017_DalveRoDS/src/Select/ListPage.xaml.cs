@@ -115,10 +115,11 @@ namespace DalveRo.DS.Select
 		}
 
 		/// <summary>
-		/// Always suppresses the grid's context menu from the opening event.
+		/// Asks for the selection's actions first; the menu opens only when it has entries.
 		/// </summary>
 		private void uxObjectList_ContextMenuOpening(object sender, ContextMenuEventArgs e) {
-			e.Handled = true;
+			_Context?.PreviewContext();
+			e.Handled = !_View.MenuVisible;
 		}
 
 		private void btnClearSearch_Click(object sender, RoutedEventArgs e) {
