@@ -106,7 +106,8 @@ namespace DalveRo.DS.CancelCheckout
     #region Public Methods
 
     /// <summary>
-    /// pkg must not be null; every display property dereferences it.
+    /// pkg may be null, as it is for an empty package list; the display properties dereference it
+    /// and are then not to be read.
     /// </summary>
     public void Initialize(RevertPackage pkg, Action revert)
     {
@@ -130,10 +131,11 @@ namespace DalveRo.DS.CancelCheckout
         Cancel = t("Cancel")
       };
 
-      var format = fPackage.Document;
+      var format = fPackage?.Document;
       // Viewsets always use the vdoc icon; other documents use their format icon, falling back to
-      // the type icon when the format has none.
-      Icon = (format.BaseType == CmsType.Viewset)
+      // the type icon when the format has none. Without a package there is no icon.
+      Icon = (format == null) ? null
+        : (format.BaseType == CmsType.Viewset)
         ? fImages.Types["vdoc"]
         : (fImages.Formats[format.Format] ?? fImages.Types[format.Type]);
       RevertCommand = new DelegateCommand(revert);
