@@ -2,6 +2,7 @@ using System.Linq;
 using Autofac;
 using DalveRo.Kit.Cms;
 using Microsoft.SharePoint.Client;
+using DalveRo.SPO.Domain.Cms;
 using DalveRo.SPO.Domain.Fetch;
 using DalveRo.SPO.Domain.WorkSet;
 using DalveRo.SPO.View.Docbase;
@@ -42,6 +43,11 @@ namespace SPO.Tests
 
                 Apply(sp, sp.Ask<ContainerUpdated>(() => docs.IsExpanded = true, root.IsSenderOf).SyncResult, docs);
                 Assert.Equal(new[] { "a.xml", "b.xml", "Sub" }, docs.Children.Select(c => c.Name).OrderBy(n => n));
+
+                // A later sync of the loaded library no longer lists b.xml: the tree drops it.
+                var kept = docs.Children.Where(c => c.Name != "b.xml").Select(c => (ICmsObject)c.Data).ToArray();
+                Apply(sp, new CmsSyncResult(kept, (ICmsObject)docs.Data), docs);
+                Assert.Equal(new[] { "a.xml", "Sub" }, docs.Children.Select(c => c.Name).OrderBy(n => n));
 
                 var sub = docs.Children.Single(c => c.Name == "Sub");
                 Apply(sp, sp.Ask<ContainerUpdated>(() => sub.IsExpanded = true, root.IsSenderOf).SyncResult, sub);

@@ -75,7 +75,7 @@ namespace DalveRo.SPO.View.Docbase
             if (container.IsLoaded)
             {
                 // A loaded container keeps its existing child items; the child list is only
-                // replaced when a new child shows up.
+                // replaced when a child shows up or goes away.
                 var newChildren = _UpdateChildren(container, updatedChildren);
                 if (newChildren != null) container.SetChildren(newChildren);
             }
@@ -102,8 +102,8 @@ namespace DalveRo.SPO.View.Docbase
                 }
                 newChildren.Add(found);
             }
-            // Null means every child was already present, so the caller leaves the children alone.
-            if (changed == false) return null;
+            // Null means the children are the same as before, so the caller leaves them alone.
+            if (changed == false && newChildren.Count == (container.Children?.Count() ?? 0)) return null;
             return newChildren;
         }
         private void _AddOrUpdateChildren(IObjectItem container)
