@@ -154,6 +154,32 @@ namespace SPO.Tests
         }
 
         [Fact]
+        public void Adapter_DoCheckIn_Silent_GivesAMajorOnlyLibraryAMajorVersion()
+        {
+            using (var app = new AppStandIn(port: false))
+            {
+                // Docs keeps major versions only; the default mode of the settings is minor.
+                var meta = Path.Combine(app.Sp.SiteDir, ".sp", "site.json");
+                var json = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(meta));
+                json["Lists"].Single(l => (string)l["Path"] == "Docs")["EnableMinorVersions"] = false;
+                System.IO.File.WriteAllText(meta, json.ToString());
+                var uid = app.Children(app.Library)["a.xml"].ChronicleId;
+                Assert.Equal(uid, app.Adapter.DoFetch(uid, true, false));
+                Assert.Equal(uid, app.Adapter.DoCheckOut(uid, true));
+                ((DalveRo.SPO.Domain.Settings.Settings)app.Scope.Resolve<DalveRo.SPO.Domain.Settings.ISettings>()).CheckinSilentEnabled = true;
+                var sent = new List<CheckinPackage>();
+                app.Sp.Bus.Subscribe<DalveRo.SPO.Domain.Checkin.Checkin>(e => sent.AddRange(e.Packages));
+
+                // A silent check-in displays the dialog without initializing it: reset, it waits for the end.
+                app.View.Initialize((Action)null, null);
+                app.Sp.OnMain(() => app.Adapter.DoCheckIn(uid, false));
+
+                Assert.Equal(CmsVersionMode.Major, sent.Single().VersionMode);
+                Assert.Equal(CheckOutType.None, app.File("a.xml").CheckOutType);
+            }
+        }
+
+        [Fact]
         public void Adapter_Chooser_OpensTheSelectAndUploadDialogsUnderTheirTitles()
         {
             using (var app = new AppStandIn())

@@ -48,7 +48,7 @@ namespace DalveRo.SPO.App.Checkin {
         Source        = src,
         Title         = _GetTitle(pkgs),
         VersionScheme = _GetVersionScheme(pkgs),
-        VersionMode   = _GetVersionMode(pkgs),
+        VersionMode   = GetVersionMode(pkgs),
         Version       = _GetVersion(pkgs),
         Cancel        = cancel,
         Multiple      = pkgs.Count() > 1
@@ -92,7 +92,7 @@ namespace DalveRo.SPO.App.Checkin {
     /// The default from settings is used as it stands, except that Minor becomes Major when every
     /// package is major-only.
     /// </summary>
-    private CmsVersionMode _GetVersionMode(IEnumerable<CheckinPackage> pkgs) {
+    public CmsVersionMode GetVersionMode(IEnumerable<CheckinPackage> pkgs) {
       var scheme = _GetVersionScheme(pkgs);
       if (scheme == CmsVersionScheme.None) {
         return CmsVersionMode.None;

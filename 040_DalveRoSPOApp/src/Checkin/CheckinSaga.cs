@@ -99,8 +99,8 @@ namespace DalveRo.SPO.App.Checkin
 			fView.UpdateProgress((string)fNls.StartCheckin, TextType.Default);
 			fPackages.ForEach(pkg =>
 			{
-				// Update the mode from settings
-				pkg.VersionMode = fSettings.CheckinVersionDefault;
+				// Update the mode from settings, fitted to the package's scheme as for the dialog
+				pkg.VersionMode = fHelper.GetVersionMode(new[] { pkg });
 			});
 			// Checkin
 			fCheckin.StartProcess(Command, fPackages, fSession);
