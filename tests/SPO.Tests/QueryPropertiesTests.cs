@@ -11,7 +11,7 @@ namespace SPO.Tests
     {
         static readonly Guid Colors = Guid.NewGuid(), Store = Guid.NewGuid(), Tags = Guid.NewGuid(), Alpha = Guid.NewGuid(), AlphaOne = Guid.NewGuid();
 
-        /// <summary>The library with a lookup (to the list Colors) and a taxonomy field, and a.xml's values.</summary>
+        /// <summary>The library with a lookup (to the list Colors), a taxonomy and a number field, and a.xml's values.</summary>
         static void Seed(string site)
         {
             QueryBrowseTests.Seed(site);
@@ -23,7 +23,7 @@ namespace SPO.Tests
                 Id = Store,
                 Lists = new object[]
                 {
-                    new { Path = "Docs", Title = "Docs", NextId = 10, Fields = new[] { $"<Field Type='Lookup' Name='Topic' DisplayName='Topic' List='{Colors:B}' ShowField='Title' />", tags } },
+                    new { Path = "Docs", Title = "Docs", NextId = 10, Fields = new[] { $"<Field Type='Lookup' Name='Topic' DisplayName='Topic' List='{Colors:B}' ShowField='Title' />", tags, "<Field Type='Number' Name='Weight' DisplayName='Weight' Min='0.5' Max='12.25' Decimals='2' />" } },
                     new { Path = "Colors", Title = "Colors", Id = Colors, BaseTemplate = 100, NextId = 3 },
                 },
                 Items = new System.Collections.Generic.Dictionary<string, object>
@@ -65,6 +65,15 @@ namespace SPO.Tests
                 Assert.Equal(FieldType.Taxonomy, tags.BaseType);
                 Assert.Equal("Alpha", tags.DisplayValue);
                 Assert.Equal("a.xml", props.Single(p => p.InternalName == "FileLeafRef").DisplayValue);
+                // The schema's bounds are invariant text, read alike where the decimal mark is a comma.
+                var culture = System.Globalization.CultureInfo.CurrentCulture;
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try
+                {
+                    var bounds = props.Single(p => p.InternalName == "Weight").Field.NumberSource;
+                    Assert.Equal((0.5m, 12.25m), (bounds.Minimum, bounds.Maximum));
+                }
+                finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 
                 var choices = sp.Ask<LookupItemsFetched>(new FetchLookupItems(null, topic, session)).Items;
                 Assert.Equal(new[] { "1:Red", "2:Blue" }, choices.Select(c => c.Name + ":" + c.Value));

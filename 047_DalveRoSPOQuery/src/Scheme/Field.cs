@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Newtonsoft.Json;
@@ -211,15 +212,16 @@ namespace DalveRo.SPO.Query.Scheme
                     }
                     else
                     {
-                        // A Min or Max that does not parse leaves that bound open (null).
+                        // A Min or Max that does not parse leaves that bound open (null). The schema
+                        // writes them culture-invariant, e.g. "0.5".
                         decimal? decMin = null;
                         decimal minDec;
-                        if (decimal.TryParse(minValue, out minDec))
+                        if (decimal.TryParse(minValue, NumberStyles.Number, CultureInfo.InvariantCulture, out minDec))
                             decMin = minDec;
 
                         decimal? decMax = null;
                         decimal maxDec;
-                        if (decimal.TryParse(maxValue, out maxDec))
+                        if (decimal.TryParse(maxValue, NumberStyles.Number, CultureInfo.InvariantCulture, out maxDec))
                             decMax = maxDec;
 
                         // Without a Decimals attribute the format carries no precision, so .NET's
