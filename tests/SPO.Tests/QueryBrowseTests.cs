@@ -3,6 +3,7 @@ using System.Linq;
 using DalveRo.Kit.Cms;
 using DalveRo.SPO.Domain.Fetch;
 using DalveRo.SPO.Domain.WorkSet;
+using DalveRo.SPO.Query.Depot;
 using Microsoft.SharePoint.Client;
 using Xunit;
 
@@ -28,6 +29,18 @@ namespace SPO.Tests
                 var web = Browsed.Web(sp, session);
                 var (entry, lib) = (web.Entry, web.Library);
                 Assert.Equal("alice", session.User.Title);
+
+                // Paths kept for the site and for its library name the web and the list they are.
+                var (sitePath, libPath) = (new CmsPath(entry.Container, sp.SiteUrl), new CmsPath(lib, sp.SiteUrl));
+                using (var ctx = new ClientContext(sp.SiteUrl) { Credentials = new SharePointOnlineCredentials("alice@tenant.example", "x".ToSecure()) })
+                {
+                    var list = ctx.Web.Lists.GetByTitle("Docs");
+                    ctx.Load(ctx.Web);
+                    ctx.Load(list);
+                    ctx.ExecuteQuery();
+                    Assert.Equal((ctx.Web.Id.ToString(), "/sites/s"), (sitePath.WebId, sitePath.WebRelativeUrl));
+                    Assert.Equal(list.Id.ToString(), libPath.ListId);
+                }
 
                 var docs = sp.Ask<ContainerUpdated>(new FetchDocumentLibrary("test", new FetchArgs { ObjectId = lib.Id, EntryId = entry.EntryId }));
                 Assert.Equal(new[] { "a.xml", "b.xml", "Sub" }, docs.SyncResult.UpdatedChildren.Select(o => o.Name).OrderBy(n => n));

@@ -15,11 +15,11 @@ namespace DalveRo.SPO.Query.Depot
         public CmsPath(ICmsObject obj, string siteUrl)
         {
             SiteUrl = siteUrl;
-            // These values are read from the item's raw fields by name and stay null when a field
-            // is absent.
-            WebId = obj["ParentWeb.Id"];
-            WebRelativeUrl = obj["ParentWebUrl"];
-            ListId = obj["ListId"];
+            // A site names itself as the web, and a list or library without a ListId field
+            // names itself as the list.
+            WebId = obj.WebId;
+            WebRelativeUrl = obj.WebRelativeUrl;
+            ListId = obj.ListId;
             ServerRelativeUrl = obj.ServerRelativeUrl;
             ChronicleId = obj.ChronicleId;
             Name = obj.Name;
