@@ -140,7 +140,7 @@ namespace DalveRo.Kit.Transfer
         // begin with the top folder's own name.
         fFolderItems.Add(new PathItem(rootFolderPath, parentPath));
 
-        foreach (DirectoryInfo dirInfo in rootFolderInfo.EnumerateDirectories("*", SearchOption.AllDirectories))
+        foreach (DirectoryInfo dirInfo in _SubFolders(rootFolderInfo))
         {
           try
           {
@@ -157,7 +157,8 @@ namespace DalveRo.Kit.Transfer
     private void _CollectFilePathsInFolders()
     {
       foreach (FileInfo fileInfo in fRootFolderPaths.Select(dp => new DirectoryInfo(dp))
-                                                    .SelectMany(di => di.EnumerateFiles("*", SearchOption.AllDirectories)))
+                                                    .SelectMany(di => _SubFolders(di).Prepend(di))
+                                                    .SelectMany(_Files))
       {
         try
         {
@@ -166,6 +167,33 @@ namespace DalveRo.Kit.Transfer
         catch (UnauthorizedAccessException) { }
         catch (Exception) { }
       }
+    }
+
+    /// <summary>
+    /// All folders below the given one; a folder that cannot be read is listed but not entered.
+    /// </summary>
+    private static IEnumerable<DirectoryInfo> _SubFolders(DirectoryInfo dirInfo)
+    {
+      DirectoryInfo[] subInfos;
+      try
+      {
+        subInfos = dirInfo.GetDirectories();
+      }
+      catch (UnauthorizedAccessException) { subInfos = new DirectoryInfo[0]; }
+
+      return subInfos.SelectMany(di => _SubFolders(di).Prepend(di));
+    }
+
+    /// <summary>
+    /// The files directly in the folder; none when it cannot be read.
+    /// </summary>
+    private static IEnumerable<FileInfo> _Files(DirectoryInfo dirInfo)
+    {
+      try
+      {
+        return dirInfo.GetFiles();
+      }
+      catch (UnauthorizedAccessException) { return new FileInfo[0]; }
     }
 
     private void _CollectFilePaths()
