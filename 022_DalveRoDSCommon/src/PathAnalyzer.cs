@@ -130,6 +130,10 @@ namespace DalveRo.DS.Common
         }
         private void _Process(string path, IList<string> covered)
         {
+            // To keep track of all covered item files along the way for 
+            // skipping a single (full) path input item with need.
+            covered.Add(path);
+
             // fDones is shared across all inputs for one call. A file reached from an earlier
             // input is not walked again, so its references do not count again for a later input.
             if (fDones.Contains(path))
@@ -140,10 +144,6 @@ namespace DalveRo.DS.Common
 
             // To prevent recursive pass through
             fDones.Add(path);
-
-            // To keep track of all covered item files along the way for 
-            // skipping a single (full) path input item with need.
-            covered.Add(path);
 
             if (_HasXmlFileExt(path))
             {

@@ -90,5 +90,31 @@ namespace DS.Tests
                 Assert.True(clipboard.IsEmpty);
             }
         }
+
+        /// <summary>
+        /// Import with IgnoreDuplicates keeps the map and drops the topic it links, in either order.
+        /// </summary>
+        [Fact]
+        public void PathAnalyzerDropsALinkedInputWhateverItsPlace()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "ds-pa-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var topic = Path.Combine(dir, "a.dita");
+                var map = Path.Combine(dir, "m.ditamap");
+                File.WriteAllText(topic, "<topic/>");
+                File.WriteAllText(map, "<map><topicref href=\"a.dita\"/></map>");
+                var analyzer = new DalveRo.DS.Common.PathAnalyzer();
+                analyzer.SetRefAttrNames(new[] { "href" });
+
+                Assert.Equal(new[] { map }, analyzer.Consolidate(new[] { map, topic }));
+                Assert.Equal(new[] { map }, analyzer.Consolidate(new[] { topic, map }));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
