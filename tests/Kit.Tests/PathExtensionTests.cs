@@ -56,5 +56,20 @@ namespace Kit.Tests
             Assert.Equal("SharePoint://h/a%20b.xml", id.RemoveQueryStringAndFragment());
             Assert.True("/sites/A%20B/".MatchUrl("/sites/a b"));
         }
+
+        [Fact]
+        public void PathAnalyzer_DropsALinkedInput_WhateverItsPlace()
+        {
+            using (var dir = new TempDir())
+            {
+                var topic = dir.Write("a.dita", "<topic/>");
+                var map = dir.Write("m.ditamap", "<map><topicref href=\"a.dita\"/></map>");
+                var analyzer = new DalveRo.Kit.Utils.PathAnalyzer();
+                analyzer.SetRefAttrNames(new[] { "href" });
+
+                Assert.Equal(new[] { map }, analyzer.Consolidate(new[] { map, topic }));
+                Assert.Equal(new[] { map }, analyzer.Consolidate(new[] { topic, map }));
+            }
+        }
     }
 }

@@ -145,14 +145,15 @@ namespace DalveRo.Kit.Utils
 
     private void _Process(string path, IList<string> covered)
     {
+      // The starting path is added to covered too. _Filter skips the item itself.
+      covered.Add(path);
+
       // fDones is shared by all items in one call, so each file is read once and cycles stop. A
-      // file already reached from an earlier item is not added to a later item's covered list.
+      // file already reached from an earlier item still counts as covered, but is not read again.
       if (fDones.Contains(path))
         return;
 
       fDones.Add(path);
-      // The starting path is added to covered too. _Filter skips the item itself.
-      covered.Add(path);
 
       if (_HasXmlFileExt(path))
         _ProcessXmlFile(path, covered);
