@@ -37,5 +37,22 @@ namespace SP.Tests
                 Assert.True(site.Resolve<ISessionManager>().IsLoginRequired(site.Url));
             }
         }
+
+        /// <summary>
+        /// The login's work package still answers for its token once the work is cancelled or
+        /// finished, as a login still running polls it.
+        /// </summary>
+        [Fact]
+        public void WorkPackage_TellsCancellationAfterCancelAndFinish()
+        {
+            var work = new DalveRo.Library.Work.UnitOfWork();
+            var cancelled = work.Start();
+            work.Cancel();
+            var finished = work.Start();
+            work.Finish();
+
+            Assert.True(cancelled.Token.IsCancellationRequested);
+            Assert.False(finished.Token.IsCancellationRequested);
+        }
     }
 }

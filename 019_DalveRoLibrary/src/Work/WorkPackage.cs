@@ -9,16 +9,18 @@ namespace DalveRo.Library.Work
 	{
 		public WorkPackage(CancellationTokenSource tokenSource)
 		{
-			fTokenSource = tokenSource;
+			// Taken now: the unit disposes its source on Cancel and Finish, and a disposed source
+			// hands out no token.
+			fToken = tokenSource == null ? CancellationToken.None : tokenSource.Token;
 		}
 
 		/// <summary>
 		/// A null source yields CancellationToken.None, which never signals cancellation.
 		/// </summary>
-		public CancellationToken Token { get { return fTokenSource == null ? CancellationToken.None : fTokenSource.Token; } }
+		public CancellationToken Token { get { return fToken; } }
 
 		// Members
 
-		private readonly CancellationTokenSource fTokenSource;
+		private readonly CancellationToken fToken;
 	}
 }
