@@ -18,7 +18,8 @@ namespace Kit.Tests
                 var a = dir.Combine("a");
                 var sub = dir.Combine("a", "sub");
 
-                var result = new Analyzer().Run(new[] { sub, a, b, y });
+                var analyzer = new Analyzer();
+                var result = analyzer.Run(new[] { sub, a, b, y });
 
                 Assert.Equal(new[] { a }, result.RootFolderPaths);
                 Assert.Equal(new[] { b, x, y }.OrderBy(p => p), result.FilePaths.OrderBy(p => p));
@@ -30,6 +31,13 @@ namespace Kit.Tests
                 var folders = result.FolderItems.ToArray();
                 Assert.Equal(new[] { "a", Path.Combine("a", "sub") }, folders.Select(f => f.RelativePath));
                 Assert.Equal(new[] { true, false }, folders.Select(f => f.IsAtRoot));
+
+                // a second run lists its own input alone and leaves the first result as it was
+                var again = analyzer.Run(new[] { b });
+                Assert.Empty(again.RootFolderPaths);
+                Assert.Empty(again.FolderItems);
+                Assert.Equal(new[] { b }, again.FilePaths);
+                Assert.Equal(2, result.FolderItems.Count());
             }
         }
     }

@@ -71,12 +71,15 @@ namespace DalveRo.Kit.Transfer
     public Result Run(IEnumerable<string> paths)
     {
       fPaths = paths;
+      fRootFolderPaths.Clear();
+      fFilePathsInFolders.Clear();
+      fFolderItems.Clear();
       _Collect();
       _Normalize();
 
       return new Result
       {
-        FolderItems = fFolderItems ?? Enumerable.Empty<PathItem>(),
+        FolderItems = fFolderItems.ToArray(),
         FilePaths = fFilePaths ?? Enumerable.Empty<string>(),
         BasePaths = fBasePaths ?? Enumerable.Empty<string>(),
         RootFolderPaths = fRootFolderPaths.ToArray(),
