@@ -118,6 +118,16 @@ namespace DS.Tests
             {
                 app.Login("Docs");
                 var page = app.Resolve<DalveRo.DS.Select.SearchPageModel>();
+                DalveRo.DS.Select.Commands.AdvSearch sent = null;
+                app.Parts.Bus.Subscribe<DalveRo.DS.Select.Commands.AdvSearch>(e => sent = e);
+
+                // Before any type info has come, a condition can't be added and a text search goes
+                // out without a type.
+                page.AddConditionCommand.Execute(null);
+                Assert.Empty(page.Conditions);
+                page.SearchText = "v1";
+                page.AdvSearchCommand.Execute(null);
+                Assert.Null(sent.ObjectType);
 
                 // The saga hands the page the request; the page loads the types, then the chosen
                 // type's info, which gives its first condition.
@@ -126,8 +136,6 @@ namespace DS.Tests
                 var condition = page.Conditions.Single();
                 Assert.Equal("object_name", condition.SelectedProperty.Name);
 
-                DalveRo.DS.Select.Commands.AdvSearch sent = null;
-                app.Parts.Bus.Subscribe<DalveRo.DS.Select.Commands.AdvSearch>(e => sent = e);
                 page.AdvSearchCommand.Execute(null);
 
                 Assert.Equal("dm_document", sent.ObjectType);

@@ -311,7 +311,12 @@ namespace DalveRo.DS.Select
         private void _AddCondition()
         {
             // fInfo is the type info from the latest SchemaReady, so new conditions offer that
-            // type's properties.
+            // type's properties; before any has come there is nothing to offer.
+            if (fInfo == null)
+            {
+                return;
+            }
+
             ConditionItem item = new ConditionItem(fInfo, fItemData);
 
             // The new condition goes next to the selected one rather than always at the end.
@@ -356,7 +361,7 @@ namespace DalveRo.DS.Select
                 {
                     Text = fSearchText,
                     Where = fWhere,
-                    ObjectType = fInfo.Name,
+                    ObjectType = fInfo?.Name,
                     Conditions = conditions
                 }
             );
