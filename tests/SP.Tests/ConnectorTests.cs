@@ -144,6 +144,8 @@ namespace SP.Tests
                 {
                     var form = (NewDocumentViewModel)dialog;
                     app.Browse("Documents");
+                    // no recent template is selected, so there is none to delete
+                    Assert.False(form.TemplateSelector.DeleteRecentTemplateCommand.CanExecute(null));
                     form.TemplateSelector.SelectedTemplate = app.Resolve<ITemplateDomain>().FirstCategory.Items.Single();
                     form.SelectedContainerPath = "/sites/docs/Documents";
                     form.NewFileName = "new";

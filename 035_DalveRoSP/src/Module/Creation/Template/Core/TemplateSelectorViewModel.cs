@@ -161,8 +161,7 @@ namespace DalveRo.SP.Module.Creation.Template.Core
 
         private void _DeleteRecentTemplate ()
         {
-            // Assumes the selection is a recent entry; the command can only run while the recent
-            // category is selected.
+            // The command can only run while a recent entry is selected.
             var template = ((PinnableTemplate) fSelectedTemplate).Item;
             _RecentTemplates.RemoveTemplate(template);
             // The recent list's contents changed but the category object did not, so raising
@@ -241,7 +240,7 @@ namespace DalveRo.SP.Module.Creation.Template.Core
         private void _InitializeCommands ()
         {
             TogglePinnedRecentTemplateCommand = new DelegateCommand<object>(_TogglePinnedRecentTemplate);
-            DeleteRecentTemplateCommand = new DelegateCommand(_DeleteRecentTemplate, _CanDeleteTemplate);
+            DeleteRecentTemplateCommand = new DelegateCommand(_DeleteRecentTemplate, () => _CanDeleteTemplate() && fSelectedTemplate is PinnableTemplate);
             DeleteAllRecentTemplatesCommand = new DelegateCommand(_DeleteAllRecentTemplates, _CanDeleteTemplate);
         }
 
@@ -249,6 +248,8 @@ namespace DalveRo.SP.Module.Creation.Template.Core
         private void _RequestDisplayUpdate ()
         {
             _PubSub.Publish(new TemplateSelectedEvent());
+            (DeleteRecentTemplateCommand as DelegateCommand)?.RaiseCanExecuteChanged();
+            (DeleteAllRecentTemplatesCommand as DelegateCommand)?.RaiseCanExecuteChanged();
         }
 
 
