@@ -480,8 +480,9 @@ namespace DalveRo.SP.Connector.Core
             _RaiseEvent(evt);
 
             // Anything other than a check-out marks the selection read-only by adding to the
-            // caller's role list. This relies on that list being mutable and shared with the host.
-            if (evt.ActionKey != ResourceAction.CheckOut)
+            // caller's role list, when it gave one. This relies on that list being mutable and
+            // shared with the host.
+            if (evt.ActionKey != ResourceAction.CheckOut && resourceRoles != null)
             {
                 resourceRoles.add("-dalvero-readonly-doc");
             }
