@@ -64,6 +64,25 @@ namespace SPO.Tests
         }
     }
 
+    public class QueryTemplateTests
+    {
+        [Fact]
+        public void CreateTemplates_MakesATemplateOfEachDocumentPicked()
+        {
+            using (var sp = new QueryStandIn(QueryBrowseTests.Seed))
+            {
+                var docs = Browsed.Docs(sp, sp.Session());
+
+                // a document, a folder, and an id the depot no longer holds
+                var ids = new[] { docs["a.xml"].Id, docs["Sub"].Id, new DalveRo.SPO.Domain.Cms.CmsId("gone") };
+                var created = sp.Ask<DalveRo.SPO.Domain.Template.TemplatesCreated>(
+                    new DalveRo.SPO.Domain.Template.CreateTemplates("test", new DalveRo.SPO.Domain.Cms.CmsSite(sp.SiteUrl), ids));
+
+                Assert.Equal("a.xml", created.Templates.Single().Name);
+            }
+        }
+    }
+
     /// <summary>What a browse brings: the entry, its library's items and the folder's.</summary>
     sealed class Browsed
     {

@@ -75,11 +75,10 @@ namespace DalveRo.SPO.Query.Depot
     public ICmsObject Find(CmsId cid) => fPool.Find(cid);
 
     /// <summary>
-    /// Keeps one slot per input id, so an unknown id yields null at the same position; unlike
-    /// FindChildren, nulls are not filtered.
+    /// Like FindChildren, ids whose objects are not pooled are dropped.
     /// </summary>
     public IEnumerable<ICmsObject> Find(IEnumerable<CmsId> cids) =>
-      cids.Select(this.fPool.Find).ToArray();
+      cids.Select(this.fPool.Find).Where(obj => obj != null).ToArray();
 
     public IEnumerable<ICmsObject> FindChildren(CmsId cid)
     {
