@@ -269,7 +269,7 @@ namespace SPO.Tests
         public void Initialize(CheckinViewData data)
         {
             Title = data.Title;
-            _Reset(() => Bus.Publish(new CheckinReady(null) { VersionMode = CmsVersionMode.Major, Comment = Input }), data.Cancel);
+            _Reset(() => Bus.Publish(new CheckinReady(data.Source) { VersionMode = CmsVersionMode.Major, Comment = Input }), data.Cancel);
         }
         public void ShowCheckinPage() { }
 

@@ -55,6 +55,7 @@ namespace DalveRo.SPO.App.View.Checkin
                     break;
             }
             fVersionMode = data.VersionMode;
+            fMessage = data.Source;
             Cancel = data.Cancel;
             _InitializeVersionLabels(data);
         }
